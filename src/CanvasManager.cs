@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CanvasManager : MonoBehaviour {
+    [SerializeField]
+    public GameObject Dialog;
+}

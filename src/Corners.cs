@@ -1,0 +1,252 @@
+/*
+ * Builds a texture the size of the element's rect, fills it with one colour, clears the pixels
+ * outside a quarter circle in each corner, and assigns the result as the Image's sprite. Start
+ * does this once and sets finish, so Update only repeats it while finish is false; the
+ * context-menu entry reruns it in the editor. CornersTexture applies the same corner mask to the
+ * pixels of an existing texture, and CalculateTexture keeps only the pixels inside one circle.
+ */
+using UnityEngine;
+using System.Collections.Generic;
+using UnityEngine.UI;
+
+public class Corners : BaseMeshEffect
+{
+    /// <summary>
+    /// Corner radii in pixels. Zero turns that corner's mask off, since no column can be negative.
+    /// </summary>
+    public float top_left = 0;
+    public float top_right = 0;
+    public float bot_right = 0;
+    public float bot_left = 0;
+    /// <summary>
+    /// Set once Start has built the sprite; it stops Update from rebuilding the texture every
+    /// frame.
+    /// </summary>
+    public bool finish = false;
+
+    /// <summary>
+    /// Fill colour for every pixel kept by the mask.
+    /// </summary>
+    public Color color = Color.white;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Debug.Log("Awake");
+    }
+
+    protected override void Start()
+    {
+        base.Start();
+        ApplyCorners();
+        finish = true;
+
+        Debug.Log("Start");
+    }
+
+	// Update is called once per frame
+	void Update () {
+        if (finish)
+        {
+            return;
+        }
+        ApplyCorners();
+        Debug.Log("Apply Corners");
+    }
+
+    public override void ModifyMesh(VertexHelper helper)
+    {
+        Debug.Log("ModifyMesh");
+
+        List<UIVertex> vertexList = new List<UIVertex>();
+        helper.GetUIVertexStream(vertexList);
+
+        float height = GetComponent<RectTransform>().rect.height;
+        float width = GetComponent<RectTransform>().rect.width;
+
+        for (int i = 0; i < vertexList.Count; i++)
+        {
+            
+            UIVertex v = vertexList[i];
+
+            vertexList[i] = v;
+
+        }
+        
+        helper.AddUIVertexTriangleStream(vertexList);
+    }
+
+    [ContextMenu("Apply Corners")]
+    public void ApplyCorners()
+    {
+        RectTransform rectt_drag = GetComponent<RectTransform>();
+        // Here height holds the rect's width, which is the texture's column count, and width holds
+        // its row count; both are cut to whole pixels.
+        int height = (int)rectt_drag.rect.width;
+        int width = (int)rectt_drag.rect.height;
+        Texture2D tex = new Texture2D(height, width);
+
+        for (int i = 0; i < (width * height); i++)
+        {
+            // Walks the pixels in row-major order from the bottom: row is i divided by the column
+            // count, and col is the remainder.
+            int row = Mathf.FloorToInt((float)i / (float)height);
+            int col = Mathf.FloorToInt((float)i - ((float)row * height));
+
+            // Top-left test: the pixel lies in the r-by-r square at the top-left and is kept only
+            // if it is within r of the point (r, rows - r). Example with 100 rows and r 20: (0,99)
+            // gives 400 + 361 = 761 > 400 and is cleared, while (10,85) gives 100 + 25 = 125 and
+            // is kept. Where corners overlap, the earlier branch wins.
+            if (col < top_left && (row > width - top_left))
+            {
+                if (top_left * top_left >= (top_left - col) * (top_left - col) + (width - top_left - row) * (width - top_left - row))
+                {
+                    tex.SetPixel(col, row, color);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col > (float)height - top_right && row > width - top_right)
+            {
+                if (top_right * top_right >= (height - top_right - col) * (height - top_right - col) + (width - top_right - row) * (width - top_right - row))
+                {
+                    tex.SetPixel(col, row, color);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col < bot_left && row < bot_left)
+            {
+                if (bot_left * bot_left >= (bot_left - col) * (bot_left - col) + (bot_left - row) * (bot_left - row))
+                {
+                    tex.SetPixel(col, row, color);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col > (float)height - bot_right && row < bot_right)
+            {
+                if (bot_right * bot_right >= (height - bot_right - col) * (height - bot_right - col) + (bot_right - row) * (bot_right - row))
+                {
+                    tex.SetPixel(col, row, color);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else
+            {
+                // Pixels outside all four corner squares are always filled.
+                tex.SetPixel(col, row, color);
+            }
+        }
+        // Sends the SetPixel changes to the GPU; without this the sprite would show the texture's
+        // old contents.
+        tex.Apply();
+        // The sprite covers the whole texture with a centred pivot.
+        GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, (float)height, (float)width), new Vector2(0.5f, 0.5f));
+    }
+
+    public static Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
+    {
+        // GetPixels returns rows from the bottom, left to right, so index i matches the row and
+        // column derived inside the loop.
+        Color[] pixelarr = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
+        Texture2D tex = new Texture2D(h, w);
+        for (int i = 0; i < (w * h); i++)
+        {
+            int row = Mathf.FloorToInt((float)i / (float)w);
+            int col = Mathf.FloorToInt((float)i - ((float)row * w));
+            // Keeps the source pixel if it lies within distance r of (cx, cy) and clears it
+            // otherwise, which cuts the texture to a disc.
+            if (r * r >= (col - cx) * (col - cx) + (row - cy) * (row - cy))
+            {
+                tex.SetPixel(col, row, pixelarr[i]);
+            }
+            else
+            {
+                tex.SetPixel(col, row, Color.clear);
+            }
+
+        }
+        tex.Apply();
+
+        return tex;
+    }
+
+    public static Texture2D CornersTexture(float top_left, float top_right, float bot_right, float bot_left, Texture2D sourceTex)
+    {
+        int height = sourceTex.width;
+        int width = sourceTex.height;
+        // The source is read in the same bottom-up, row-major order as the loop's index, so
+        // pieceColor[i] is the pixel at (col, row). The mask tests then match ApplyCorners, but
+        // they keep the source colours instead of one fill colour.
+        Color[] pieceColor = sourceTex.GetPixels(0, 0, height, width);
+        Texture2D tex = new Texture2D(height, width);
+
+        for (int i = 0; i < (width * height); i++)
+        {
+            int row = Mathf.FloorToInt((float)i / (float)height);
+            int col = Mathf.FloorToInt((float)i - ((float)row * height));
+
+            if (col < top_left && (row > width - top_left))
+            {
+                if (top_left * top_left >= (top_left - col) * (top_left - col) + (width - top_left - row) * (width - top_left - row))
+                {
+                    tex.SetPixel(col, row, pieceColor[i]);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col > (float)height - top_right && row > width - top_right)
+            {
+                if (top_right * top_right >= (height - top_right - col) * (height - top_right - col) + (width - top_right - row) * (width - top_right - row))
+                {
+                    tex.SetPixel(col, row, pieceColor[i]);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col < bot_left && row < bot_left)
+            {
+                if (bot_left * bot_left >= (bot_left - col) * (bot_left - col) + (bot_left - row) * (bot_left - row))
+                {
+                    tex.SetPixel(col, row, pieceColor[i]);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else if (col > (float)height - bot_right && row < bot_right)
+            {
+                if (bot_right * bot_right >= (height - bot_right - col) * (height - bot_right - col) + (bot_right - row) * (bot_right - row))
+                {
+                    tex.SetPixel(col, row, pieceColor[i]);
+                }
+                else
+                {
+                    tex.SetPixel(col, row, Color.clear);
+                }
+            }
+            else
+            {
+                tex.SetPixel(col, row, pieceColor[i]);
+            }
+        }
+        tex.Apply();
+
+        return tex;
+    }
+}

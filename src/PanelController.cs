@@ -1,0 +1,26 @@
+/*
+ * Activates or deactivates its own GameObject. show still works while the object is inactive,
+ * because it is called on the component directly.
+ */
+using UnityEngine;
+
+public class PanelController : MonoBehaviour
+{
+	private void Start()
+	{
+	}
+
+	private void Update()
+	{
+	}
+
+	public void show()
+	{
+		base.gameObject.SetActive(value: true);
+	}
+
+	public void hide()
+	{
+		base.gameObject.SetActive(value: false);
+	}
+}

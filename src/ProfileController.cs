@@ -1,0 +1,111 @@
+/*
+ * Loads and shows the logged-in player's profile. Start sends a request through the shared UDP
+ * connection. pasterDataResponse picks out the reply with message id 1210 and builds a UserModel
+ * from it, and setData fills the labels. The label update is queued through
+ * UnityMainThreadDispatcher so that the UI objects are touched from the main thread.
+ */
+using System.Collections;
+using UnityEngine;
+using UnityEngine.UI;
+
+public class ProfileController : BaseGameController
+{
+	public GameObject Avatar;
+
+	public GameObject UserName;
+
+	public GameObject Money;
+
+	public GameObject Level;
+
+	public GameObject Experience;
+
+	public GameObject PhoneNumber;
+
+	public GameObject EmailAdress;
+
+	public GameObject Birthday;
+
+	public GameObject Sex;
+
+	protected override void Start()
+	{
+		base.Start();
+		// Runs after base.Start, so the base setup is in place before the request goes out. It
+		// requires BaseGameController.myPlayer to be set.
+		sendRequest();
+	}
+
+	protected override void Update()
+	{
+	}
+
+	private void sendRequest()
+	{
+		UDPConnection.getInstance().sendRequest(RequestDataModel.GetUserProfile(BaseGameController.myPlayer.Uid));
+	}
+
+	public override void pasterDataResponse(IDictionary response)
+	{
+		base.pasterDataResponse(response);
+		// Only replies that carry a code are examined, and the message id then narrows them to
+		// 1210. int.Parse throws if mid or the numeric fields are not numbers.
+		if (response["code"] != null)
+		{
+			string text = response["mid"].ToString();
+			int num = int.Parse(text);
+			if (num != 1210)
+			{
+				return;
+			}
+			UserModel userModel = new UserModel();
+			userModel.Avatar = response["avatar"].ToString();
+			userModel.UserName = response["username"].ToString();
+			userModel.Level = int.Parse(response["level"].ToString());
+			userModel.Experience = int.Parse(response["exp"].ToString());
+			userModel.Sex = response["mid"].ToString();
+			UnityMainThreadDispatcher.Instance().Enqueue(delegate
+			{
+				setData(userModel);
+			});
+		}
+	}
+
+	private void setData(UserModel userModel)
+	{
+		setText(UserName, userModel.UserName);
+		setText(Money, userModel.Money.ToString());
+		setText(Experience, userModel.Experience.ToString());
+		// Empty or missing fields show the placeholder text instead of a blank label.
+		string text = (textIsEmpty(userModel.PhoneNumber) ? "Chưa cập nhật" : userModel.PhoneNumber);
+		string text2 = (textIsEmpty(userModel.EmailAdress) ? "Chưa cập nhật" : userModel.EmailAdress);
+		string text3 = (textIsEmpty(userModel.Birthday) ? "Chưa cập nhật" : userModel.Birthday);
+		string text4 = (textIsEmpty(userModel.Sex) ? "Chưa cập nhật" : userModel.Sex);
+		setText(PhoneNumber, text);
+		setText(EmailAdress, text2);
+		setText(Birthday, text3);
+		setText(Sex, text4);
+	}
+
+	private Text getText(GameObject gameObject)
+	{
+		return gameObject.GetComponent<Text>();
+	}
+
+	private void setText(GameObject gameObject, string text)
+	{
+		gameObject.GetComponent<Text>().text = text;
+	}
+
+	/// <summary>
+	/// Treats null the same as an empty string.
+	/// </summary>
+	private bool textIsEmpty(string text)
+	{
+		if (text != null)
+		{
+			return text.Equals(string.Empty);
+		}
+		return true;
+	}
+}

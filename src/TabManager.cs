@@ -1,0 +1,15 @@
+using UnityEngine;
+
+public class TabManager : BaseViewController
+{
+    public GameObject Content;
+    protected override void Awake()
+    {
+        base.Awake();
+    }
+    // Use this for initialization
+    void Start()
+    {
+        
+    }    
+}
