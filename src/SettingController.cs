@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 
-using BaseCore;
 
 public class SettingController : MonoBehaviour
 {

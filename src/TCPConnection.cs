@@ -7,7 +7,6 @@ using System.IO;
 using System.Collections;
 using UnityEngine;
 using System.Threading;
-using System.Diagnostics;
 
 public class TCPConnection
 {

@@ -259,6 +259,8 @@ public class UDPConnection
     public void checkConnection()
 	{
 		if(this.mStatus != 2)return;
+		// A pending read owns the socket: a peek now would wait behind it and time out.
+		if(this.isWaitingReviceData)return;
 		
 	    bool connected = true;
 		
@@ -326,7 +328,14 @@ public class UDPConnection
 		this.isWaitingReviceData = false;
 		StateObject state = (StateObject) ar.AsyncState;
 		TcpClient handler = state.workSocket;
-		int bytesRead = handler.GetStream().EndRead(ar);
+		int bytesRead;
+		try {
+			bytesRead = handler.GetStream().EndRead(ar);
+		} catch (Exception e) {
+			// The client was closed while this read was pending.
+			MPHelper.DebugLog("[UDPConnection]Read ended: " + e.Message);
+			return;
+		}
 		// Reads under 2 bytes cannot hold the length header and are dropped.
 		if (bytesRead < 2)
         {

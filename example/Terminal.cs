@@ -1,0 +1,112 @@
+// The person at the terminal: types into input fields, clicks buttons, calls a component's public
+// method (what an inspector-wired button does) and reads what the screen shows.
+using System;
+using System.Globalization;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
+
+namespace Example
+{
+	public static class Terminal
+	{
+		/// <summary>An active object by its path of names from a root, e.g. "LoginScene/TxtUserName".</summary>
+		public static GameObject Find(string path)
+		{
+			string[] parts = path.Split('/');
+			GameObject found = Engine.Roots().FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy);
+			for (int i = 1; found != null && i < parts.Length; i++)
+			{
+				Transform child = found.transform.Cast<Transform>().FirstOrDefault(c => c.gameObject.name == parts[i] && c.gameObject.activeInHierarchy);
+				found = child?.gameObject;
+			}
+			if (found == null) throw new ArgumentException("No active object at " + path);
+			return found;
+		}
+
+		static T Own<T>(GameObject go) { return go.GetComponents<T>().FirstOrDefault(); }
+
+		public static void Type(string path, string text)
+		{
+			GameObject go = Find(path);
+			InputField field = Own<InputField>(go) ?? throw new ArgumentException(path + " is not an input field");
+			EventSystem.current.SetSelectedGameObject(go);
+			field.text = text;
+			field.onEndEdit.Invoke(text);
+		}
+
+		public static void Click(string path)
+		{
+			GameObject go = Find(path);
+			var handler = Own<IPointerClickHandler>(go) ?? throw new ArgumentException(path + " has nothing to click");
+			EventSystem.current.SetSelectedGameObject(go);
+			handler.OnPointerClick(new PointerEventData(EventSystem.current));
+		}
+
+		/// <summary>Calls a public method of a component on the object, with its arguments given as text.</summary>
+		public static object Call(string path, string component, string method, params string[] args)
+		{
+			GameObject go = Find(path);
+			Component target = go.GetComponents<Component>().FirstOrDefault(c => c.GetType().Name == component)
+				?? throw new ArgumentException(path + " has no " + component);
+			MethodInfo mi = target.GetType().GetMethods(BindingFlags.Public | BindingFlags.Instance)
+				.FirstOrDefault(m => m.Name == method && m.GetParameters().Length == args.Length)
+				?? throw new ArgumentException(component + " has no public " + method + " taking " + args.Length + " arguments");
+			object[] values = mi.GetParameters().Select((p, i) => Convert.ChangeType(args[i], p.ParameterType, CultureInfo.InvariantCulture)).ToArray();
+			EventSystem.current.SetSelectedGameObject(go);
+			try { return mi.Invoke(target, values); }
+			catch (TargetInvocationException e) { Debug.LogException(e.InnerException); return null; }
+		}
+
+		/// <summary>The current scene: each active object by its path, with what it shows.</summary>
+		public static string Show()
+		{
+			var sb = new StringBuilder();
+			sb.AppendLine("Scene: " + Engine.ActiveScene);
+			foreach (GameObject root in Engine.Roots())
+				Show(root, root.name, sb);
+			return sb.ToString();
+		}
+
+		static void Show(GameObject go, string path, StringBuilder sb)
+		{
+			if (!go.activeInHierarchy) return;
+			sb.Append(path);
+			foreach (Component c in go.GetComponents<Component>())
+			{
+				switch (c)
+				{
+					case Text t when t.text.Length > 0: sb.Append(" \"" + t.text + "\""); break;
+					case InputField f: sb.Append(" [input \"" + f.text + "\"]"); break;
+					case Toggle t: sb.Append(t.isOn ? " [on]" : " [off]"); break;
+					case Slider s: sb.Append(" [slider " + s.value + "/" + s.maxValue + "]"); break;
+					case Button _: sb.Append(" [button]"); break;
+					case Image i when i.sprite != null: sb.Append(" [image " + i.sprite.name + "]"); break;
+				}
+			}
+			sb.AppendLine();
+			foreach (Transform child in go.transform)
+				Show(child.gameObject, path + "/" + child.gameObject.name, sb);
+		}
+
+		/// <summary>Runs one command line; returns what it prints.</summary>
+		public static string Run(string line)
+		{
+			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			if (words.Length == 0) return "";
+			switch (words[0])
+			{
+				case "type": Type(words[1], string.Join(" ", words.Skip(2))); return "";
+				case "click": Click(words[1]); return "";
+				case "call":
+					object result = Call(words[1], words[2], words[3], words.Skip(4).ToArray());
+					return result == null ? "" : result + "\n";
+				case "show": return Show();
+				default: throw new ArgumentException("Commands: type PATH TEXT | click PATH | call PATH COMPONENT METHOD [ARGS] | wait SECONDS | show | quit");
+			}
+		}
+	}
+}

@@ -1,0 +1,153 @@
+/*
+ * Base of every screen controller. It holds what the screens share (the app config, the logged-in
+ * player, the screen that receives server replies, the shop list, the background music and the
+ * loading popup), becomes the top controller when it starts, pings the server while a player is
+ * logged in and turns the Escape key into BackAction. The replies that every screen answers alike
+ * are handled here: a refusal (code 0) hides the loading and shows its message; a login (1000)
+ * fills myPlayer and opens the home screen.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public class BaseGameController : MonoBehaviour
+{
+    public static AppConfig appConfig = AppConfig.LoadAppConfig();
+    public static UserModel myPlayer;
+    public static BaseGameController topController;
+    public static List<ShopGroupModel> ListShop = new List<ShopGroupModel>();
+    public static GameObject MusicBg;
+    public static GameObject popupLoading;
+
+    private const string HTTP_URL = "http://game-server.example:6668/?";
+    private const float PING_TIME = 20f;
+
+    [SerializeField] public GameObject PlayerUI;
+    private float pingTime;
+
+    protected virtual void Start()
+    {
+        topController = this;
+        if (PlayerUI != null && myPlayer != null && myPlayer.Uid > 0)
+        {
+            PlayerUI.GetComponent<OutGamePlayerController>().LoadPlayerData(myPlayer);
+        }
+    }
+
+    protected virtual void Update()
+    {
+        if (Input.GetKeyDown(KeyCode.Escape))
+        {
+            BackAction();
+        }
+        if (myPlayer != null && myPlayer.Uid > 0)
+        {
+            pingTime += Time.deltaTime;
+            if (pingTime >= PING_TIME)
+            {
+                pingTime = 0;
+                UDPConnection.getInstance().sendRequest(RequestDataModel.PingToServer());
+            }
+        }
+    }
+
+    public virtual void BackAction()
+    {
+    }
+
+    public virtual void pasterDataResponse(IDictionary response)
+    {
+        if (response["code"] == null)
+        {
+            return;
+        }
+        int code = Convert.ToInt32(response["code"].ToString());
+        int mid = Convert.ToInt32(response["mid"].ToString());
+        if (code == 0)
+        {
+            string msg = response["msg"] != null ? response["msg"].ToString() : string.Empty;
+            UnityMainThreadDispatcher.Instance().Enqueue(() =>
+            {
+                hideProgressLoading();
+                showNotificationmsg(msg);
+            });
+            return;
+        }
+        if (mid == 1000)
+        {
+            UserModel player = new UserModel();
+            player.PasterData(response);
+            UnityMainThreadDispatcher.Instance().Enqueue(() =>
+            {
+                myPlayer = player;
+                UDPConnection.getInstance().setLogged(true);
+                SceneManager.LoadScene("HomeScene");
+            });
+        }
+    }
+
+    public void showProgressLoading(string msg)
+    {
+        if (popupLoading == null)
+        {
+            popupLoading = Instantiate(GameUIInstance.GetLoading());
+        }
+        LoadingController loading = popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<LoadingController>();
+        loading.Content.text = msg;
+        loading.ShowLoading(true);
+    }
+
+    public void hideProgressLoading()
+    {
+        if (popupLoading == null)
+        {
+            return;
+        }
+        popupLoading.GetComponent<CanvasManager>().Dialog.GetComponent<LoadingController>().ShowLoading(false);
+        Destroy(popupLoading, 0.8f);
+        popupLoading = null;
+    }
+
+    public void showNotificationmsg(string msg)
+    {
+        GameObject popup = Instantiate(GameUIInstance.GetNotificationOutGame());
+        DialogManager dialog = popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>();
+        dialog.isDestroy = true;
+        dialog.setNotificationText(msg);
+        dialog.showDialog(true);
+        dialog.btnClose.onClick.AddListener(dialog.CloseAction);
+    }
+
+    /// <summary>
+    /// Opens a scene; going back to the login screen logs the account out of the server first.
+    /// </summary>
+    public void goToScecen(string sceneName)
+    {
+        if (sceneName == "LoginScene")
+        {
+            UDPConnection.getInstance().sendRequest(RequestDataModel.LogOutGame());
+        }
+        SceneManager.LoadScene(sceneName);
+    }
+
+    /// <summary>
+    /// Sends a request over HTTP (key=value query) and queues the {"res":[...]} reply like a socket
+    /// reply; a failed request queues a refusal for its mid.
+    /// </summary>
+    public IEnumerator WaitForHttpRequest(JSONObject request)
+    {
+        WWW www = new WWW(HTTP_URL + RequestDataModel.GetStringHttpRequest(request));
+        yield return www;
+        if (string.IsNullOrEmpty(www.error))
+        {
+            UDPConnection.getInstance().pasterDataResponse(www.text);
+        }
+        else
+        {
+            int mid = int.Parse(request.GetField("mid").ToString());
+            UDPConnection.getInstance().pasterDataResponse(Messages.BuildErrorMessage(mid, "Không có kết nối internet, vui lòng kiểm tra lại kết nối mạng.").ToString());
+        }
+    }
+}

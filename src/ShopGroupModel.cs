@@ -1,0 +1,6 @@
+/*
+ * One group of the shop list (BaseGameController.ListShop).
+ */
+public class ShopGroupModel
+{
+}

@@ -1,0 +1,297 @@
+// Stand-in for Unity's runtime services: Time, Debug, Application, PlayerPrefs (kept in a file),
+// SystemInfo, Screen, Input, Resources (blank placeholders), assets, yield instructions and WWW.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Text.Json;
+
+namespace UnityEngine
+{
+	public static class Time
+	{
+		public static float time { get; private set; }
+		public static float unscaledTime { get; private set; }
+		public static float deltaTime { get; private set; }
+		public static float unscaledDeltaTime { get; private set; }
+		public static float smoothDeltaTime { get { return deltaTime; } }
+		public static float fixedDeltaTime = 0.02f;
+		public static float timeScale = 1f;
+		public static int frameCount { get; private set; }
+		public static float realtimeSinceStartup { get { return unscaledTime; } }
+		internal static void Advance(float step)
+		{
+			frameCount++;
+			unscaledDeltaTime = step;
+			deltaTime = step * timeScale;
+			unscaledTime += step;
+			time += deltaTime;
+		}
+		internal static void Reset() { time = unscaledTime = deltaTime = unscaledDeltaTime = 0; frameCount = 0; timeScale = 1f; }
+	}
+
+	public enum LogType { Error, Assert, Warning, Log, Exception }
+
+	public static class Debug
+	{
+		/// <summary>Where log lines go; the start program and the tests choose.</summary>
+		public static Action<LogType, string> Sink = (t, m) => { if (t == LogType.Error || t == LogType.Exception) Console.Error.WriteLine(m); };
+		public static void Log(object message) { Sink(LogType.Log, message?.ToString()); }
+		public static void Log(object message, Object context) { Log(message); }
+		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
+		public static void LogWarning(object message) { Sink(LogType.Warning, message?.ToString()); }
+		public static void LogError(object message) { Sink(LogType.Error, message?.ToString()); }
+		public static void LogException(Exception e)
+		{
+			lock (Engine.Exceptions) Engine.Exceptions.Add(e);
+			Sink(LogType.Exception, e.ToString());
+		}
+	}
+
+	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android, WebGLPlayer }
+
+	public static class Application
+	{
+		public static string version = "1.0";
+		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
+		public static bool isPlaying { get { return true; } }
+		public static bool isMobilePlatform { get { return false; } }
+		public static int targetFrameRate = -1;
+		public static bool runInBackground;
+		public static string persistentDataPath { get { return PlayerPrefs.Folder; } }
+		public static void Quit() { Engine.QuitRequested = true; }
+		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
+	}
+
+	/// <summary>Keeps its values in a JSON file under Folder, written on every change, so they
+	/// outlive a restart.</summary>
+	public static class PlayerPrefs
+	{
+		static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
+		static Dictionary<string, JsonElement> values;
+		public static string Folder { get { return folder; } set { folder = value; values = null; } }
+		static string FilePath { get { return Path.Combine(folder, "playerprefs.json"); } }
+		static Dictionary<string, JsonElement> Values
+		{
+			get
+			{
+				if (values == null)
+					values = File.Exists(FilePath) ? JsonSerializer.Deserialize<Dictionary<string, JsonElement>>(File.ReadAllText(FilePath)) : new Dictionary<string, JsonElement>();
+				return values;
+			}
+		}
+		static void Set(string key, object value)
+		{
+			Values[key] = JsonSerializer.SerializeToElement(value);
+			Save();
+		}
+		public static void Save()
+		{
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
+		}
+		public static bool HasKey(string key) { return Values.ContainsKey(key); }
+		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
+		public static void DeleteAll() { Values.Clear(); Save(); }
+		public static void SetString(string key, string value) { Set(key, value); }
+		public static void SetInt(string key, int value) { Set(key, value); }
+		public static void SetFloat(string key, float value) { Set(key, value); }
+		public static string GetString(string key, string defaultValue = "")
+		{
+			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
+		}
+		public static int GetInt(string key, int defaultValue = 0)
+		{
+			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
+		}
+		public static float GetFloat(string key, float defaultValue = 0f)
+		{
+			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
+		}
+	}
+
+	public static class SystemInfo
+	{
+		/// <summary>Made once and kept beside PlayerPrefs, so it stays the same across starts.</summary>
+		public static string deviceUniqueIdentifier
+		{
+			get
+			{
+				string path = Path.Combine(PlayerPrefs.Folder, "device-id");
+				if (!File.Exists(path))
+				{
+					Directory.CreateDirectory(PlayerPrefs.Folder);
+					File.WriteAllText(path, Guid.NewGuid().ToString("N"));
+				}
+				return File.ReadAllText(path).Trim();
+			}
+		}
+		public static string deviceModel { get { return "Stand-in"; } }
+		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
+	}
+
+	public static class Screen
+	{
+		public static int width = 1280;
+		public static int height = 720;
+		public static int sleepTimeout;
+		public static float dpi { get { return 96f; } }
+	}
+
+	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
+
+	public static class Input
+	{
+		internal static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>();
+		/// <summary>Presses a key for the next frame (the stand-in's keyboard).</summary>
+		public static void PressKey(KeyCode key) { keysDown.Add(key); }
+		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
+		public static bool GetKeyUp(KeyCode key) { return false; }
+		public static bool GetMouseButtonDown(int button) { return false; }
+		public static bool GetMouseButton(int button) { return false; }
+		public static Vector3 mousePosition { get { return Vector3.zero; } }
+		public static int touchCount { get { return 0; } }
+	}
+
+	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
+	[AttributeUsage(AttributeTargets.Field)] public sealed class HideInInspector : Attribute { }
+	public sealed class HeaderAttribute : Attribute { public HeaderAttribute(string header) { } }
+	public sealed class TooltipAttribute : Attribute { public TooltipAttribute(string tooltip) { } }
+	public sealed class SpaceAttribute : Attribute { public SpaceAttribute() { } public SpaceAttribute(float height) { } }
+	public sealed class RangeAttribute : Attribute { public RangeAttribute(float min, float max) { } }
+	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
+	public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
+	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
+	public sealed class ExecuteInEditMode : Attribute { }
+	public sealed class DisallowMultipleComponent : Attribute { }
+	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
+
+	public class Texture : Object { public int width, height; }
+	public class Texture2D : Texture
+	{
+		public Texture2D() { }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+	}
+	public class Sprite : Object
+	{
+		public Texture2D texture;
+		public Rect rect;
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" }; }
+	}
+	public class AudioClip : Object { public float length; }
+	public class Material : Object { }
+	public class Font : Object { }
+
+	public static class Resources
+	{
+		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+		/// <summary>Missing art and prefabs: a blank placeholder of the asked type, named by the
+		/// last part of its path, the same object for the same path.</summary>
+		public static Object Load(string path, Type type)
+		{
+			string key = type.FullName + ":" + path;
+			if (cache.TryGetValue(key, out Object found) && found != null) return found;
+			string name = path.Substring(path.LastIndexOf('/') + 1);
+			Object asset;
+			if (type == typeof(GameObject) || type == typeof(Object)) asset = new GameObject(name, true) { placeholder = true };
+			else if (typeof(Component).IsAssignableFrom(type)) asset = new GameObject(name, true) { placeholder = true }.GetComponent(type);
+			else { asset = (Object)Activator.CreateInstance(type); asset.name = name; }
+			cache[key] = asset;
+			return asset;
+		}
+		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
+		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
+	}
+
+	public class YieldInstruction { }
+	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
+	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
+	public sealed class WaitForEndOfFrame : YieldInstruction { }
+	public abstract class CustomYieldInstruction { public abstract bool keepWaiting { get; } }
+	public sealed class WaitUntil : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitUntil(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting { get { return !predicate(); } }
+	}
+	public sealed class WaitWhile : CustomYieldInstruction
+	{
+		readonly Func<bool> predicate;
+		public WaitWhile(Func<bool> predicate) { this.predicate = predicate; }
+		public override bool keepWaiting { get { return predicate(); } }
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		internal volatile bool done;
+		public bool isDone { get { return done; } }
+		public float progress { get { return done ? 1f : 0.9f; } }
+		public bool allowSceneActivation = true;
+	}
+
+	/// <summary>An HTTP GET on a worker thread; a coroutine yields on it until it is done.</summary>
+	public class WWW : CustomYieldInstruction, IDisposable
+	{
+		static readonly HttpClient client = new HttpClient { Timeout = TimeSpan.FromSeconds(10) };
+		volatile bool done;
+		public string url { get; }
+		public string text { get; private set; } = "";
+		public byte[] bytes { get; private set; } = new byte[0];
+		public string error { get; private set; }
+		public bool isDone { get { return done; } }
+		public override bool keepWaiting { get { return !done; } }
+		public WWW(string url)
+		{
+			this.url = url;
+			System.Threading.Tasks.Task.Run(async () =>
+			{
+				try
+				{
+					using (HttpResponseMessage r = await client.GetAsync(url))
+					{
+						bytes = await r.Content.ReadAsByteArrayAsync();
+						text = System.Text.Encoding.UTF8.GetString(bytes);
+						if (!r.IsSuccessStatusCode) error = (int)r.StatusCode + " " + r.ReasonPhrase;
+					}
+				}
+				catch (Exception e) { error = e.Message; }
+				done = true;
+			});
+		}
+		public Texture2D texture { get { return new Texture2D(); } }
+		public void Dispose() { }
+	}
+
+	public sealed class CanvasGroup : Behaviour
+	{
+		public float alpha = 1f;
+		public bool interactable = true;
+		public bool blocksRaycasts = true;
+	}
+	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
+	public sealed class Canvas : Behaviour
+	{
+		public int sortingOrder;
+		public RenderMode renderMode;
+		public bool overrideSorting;
+		public float scaleFactor = 1f;
+	}
+	public sealed class AudioSource : Behaviour
+	{
+		public AudioClip clip;
+		public float volume = 1f;
+		public bool loop, mute, playOnAwake = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = clip != null; }
+		public void Stop() { isPlaying = false; }
+		public void Pause() { isPlaying = false; }
+		public void PlayOneShot(AudioClip c) { }
+	}
+}

@@ -1,0 +1,278 @@
+// Stand-in for UnityEngine.UI, .EventSystems, .Events and .SceneManagement: headless widgets that
+// keep their state (text, toggles, sliders) and fire their events; nothing is drawn.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine.Events;
+
+namespace UnityEngine.Events
+{
+	public delegate void UnityAction();
+	public delegate void UnityAction<T0>(T0 arg0);
+	public delegate void UnityAction<T0, T1>(T0 arg0, T1 arg1);
+
+	public abstract class UnityEventBase
+	{
+		internal abstract UnityEventBase Clone();
+	}
+	public class UnityEvent : UnityEventBase
+	{
+		List<UnityAction> calls = new List<UnityAction>();
+		public void AddListener(UnityAction call) { calls.Add(call); }
+		public void RemoveListener(UnityAction call) { calls.Remove(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke() { foreach (UnityAction c in calls.ToList()) c(); }
+		internal override UnityEventBase Clone() { var e = (UnityEvent)MemberwiseClone(); e.calls = calls.ToList(); return e; }
+	}
+	public class UnityEvent<T0> : UnityEventBase
+	{
+		List<UnityAction<T0>> calls = new List<UnityAction<T0>>();
+		public void AddListener(UnityAction<T0> call) { calls.Add(call); }
+		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
+		public void RemoveAllListeners() { calls.Clear(); }
+		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToList()) c(arg0); }
+		internal override UnityEventBase Clone() { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = calls.ToList(); return e; }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public struct Scene
+	{
+		public string name;
+		public bool isLoaded { get { return true; } }
+	}
+	public enum LoadSceneMode { Single, Additive }
+	public static class SceneManager
+	{
+		/// <summary>Loads at the end of the frame: the old scene's objects are destroyed and the
+		/// builder that the start program registered for the name makes the new one.</summary>
+		public static void LoadScene(string sceneName) { Engine.LoadScene(sceneName, null); }
+		public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
+		public static AsyncOperation LoadSceneAsync(string sceneName)
+		{
+			var op = new AsyncOperation();
+			Engine.LoadScene(sceneName, op);
+			return op;
+		}
+		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
+		public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
+	}
+}
+
+namespace UnityEngine.EventSystems
+{
+	public class UIBehaviour : MonoBehaviour
+	{
+		public virtual bool IsActive() { return isActiveAndEnabled; }
+	}
+	public class BaseEventData { }
+	public enum InputButton { Left, Right, Middle }
+	public class PointerEventData : BaseEventData
+	{
+		public Vector2 position;
+		public Vector2 delta;
+		public GameObject pointerPress;
+		public GameObject pointerDrag;
+		public GameObject pointerEnter;
+		public int clickCount = 1;
+		public PointerEventData(EventSystem eventSystem) { }
+	}
+	public interface IEventSystemHandler { }
+	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
+	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
+	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
+	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
+	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
+	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
+	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
+	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
+
+	/// <summary>The selection that a click sets before its handlers run.</summary>
+	public class EventSystem : UIBehaviour
+	{
+		public static EventSystem current = new EventSystem();
+		public GameObject currentSelectedGameObject { get; private set; }
+		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
+		public bool IsPointerOverGameObject() { return false; }
+	}
+}
+
+namespace UnityEngine.UI
+{
+	using UnityEngine.EventSystems;
+
+	public class Graphic : UIBehaviour
+	{
+		public Color color = Color.white;
+		public bool raycastTarget = true;
+		public Material material;
+		public RectTransform rectTransform { get { return (RectTransform)transform; } }
+		public virtual void SetAllDirty() { }
+		public virtual void SetVerticesDirty() { }
+		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
+	}
+	public class MaskableGraphic : Graphic { }
+
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+	public class Text : MaskableGraphic
+	{
+		string value = "";
+		public virtual string text { get { return value; } set { this.value = value ?? ""; } }
+		public int fontSize = 14;
+		public Font font;
+		public FontStyle fontStyle;
+		public TextAnchor alignment;
+		public bool supportRichText = true;
+		/// <summary>A plain measure: ten units a character at size 20.</summary>
+		public float preferredWidth { get { return value.Length * fontSize * 0.5f; } }
+		public float preferredHeight { get { return fontSize * 1.2f * (value.Count(c => c == '\n') + 1); } }
+	}
+
+	public class Image : MaskableGraphic
+	{
+		public enum Type { Simple, Sliced, Tiled, Filled }
+		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
+		public Sprite sprite;
+		public Sprite overrideSprite;
+		public Type type;
+		public FillMethod fillMethod;
+		public float fillAmount = 1f;
+		public bool fillClockwise = true;
+		public int fillOrigin;
+		public bool preserveAspect;
+		public void SetNativeSize() { }
+	}
+	public class RawImage : MaskableGraphic { public Texture texture; }
+
+	public class Selectable : UIBehaviour
+	{
+		public bool interactable = true;
+		public Graphic targetGraphic;
+		public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
+		public bool IsInteractable() { return interactable; }
+	}
+
+	public class Button : Selectable, IPointerClickHandler
+	{
+		public class ButtonClickedEvent : UnityEvent { }
+		public ButtonClickedEvent onClick = new ButtonClickedEvent();
+		public void OnPointerClick(PointerEventData eventData) { if (IsActive() && interactable) onClick.Invoke(); }
+	}
+
+	public class Toggle : Selectable, IPointerClickHandler
+	{
+		public class ToggleEvent : UnityEvent<bool> { }
+		public ToggleEvent onValueChanged = new ToggleEvent();
+		public ToggleGroup group;
+		bool on = true;
+		public bool isOn
+		{
+			get { return on; }
+			set
+			{
+				if (on == value) return;
+				on = value;
+				if (on && group != null) group.NotifyToggleOn(this);
+				onValueChanged.Invoke(on);
+			}
+		}
+		public void OnPointerClick(PointerEventData eventData) { if (IsActive() && interactable) isOn = !isOn; }
+	}
+	public class ToggleGroup : UIBehaviour
+	{
+		public bool allowSwitchOff;
+		internal void NotifyToggleOn(Toggle t)
+		{
+			foreach (Toggle other in FindObjectsOfType<Toggle>())
+				if (other != t && other.group == this) other.isOn = false;
+		}
+	}
+
+	public class Slider : Selectable
+	{
+		public class SliderEvent : UnityEvent<float> { }
+		public SliderEvent onValueChanged = new SliderEvent();
+		public float minValue = 0f;
+		public float maxValue = 1f;
+		public bool wholeNumbers;
+		float current;
+		public float value
+		{
+			get { return current; }
+			set
+			{
+				float v = Mathf.Clamp(value, minValue, maxValue);
+				if (wholeNumbers) v = Mathf.Round(v);
+				if (v == current) return;
+				current = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+		public float normalizedValue
+		{
+			get { return maxValue == minValue ? 0 : (current - minValue) / (maxValue - minValue); }
+			set { this.value = minValue + (maxValue - minValue) * value; }
+		}
+	}
+
+	public class Scrollbar : Selectable { public float value; public float size; }
+
+	public class InputField : Selectable
+	{
+		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
+		public class OnChangeEvent : UnityEvent<string> { }
+		public class SubmitEvent : UnityEvent<string> { }
+		public OnChangeEvent onValueChanged = new OnChangeEvent();
+		public SubmitEvent onEndEdit = new SubmitEvent();
+		public ContentType contentType;
+		public int characterLimit;
+		public Text textComponent;
+		public Graphic placeholder;
+		string value = "";
+		public string text
+		{
+			get { return value; }
+			set
+			{
+				string v = value ?? "";
+				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
+				if (v == this.value) return;
+				this.value = v;
+				onValueChanged.Invoke(v);
+			}
+		}
+		public bool isFocused { get { return EventSystem.current.currentSelectedGameObject == gameObject; } }
+		public void ActivateInputField() { Select(); }
+		public void DeactivateInputField() { }
+	}
+
+	public class ScrollRect : UIBehaviour
+	{
+		public class ScrollRectEvent : UnityEvent<Vector2> { }
+		public RectTransform content;
+		public RectTransform viewport;
+		public bool horizontal = true, vertical = true;
+		public Vector2 velocity;
+		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
+		public Vector2 normalizedPosition = Vector2.zero;
+		public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
+		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
+		public void StopMovement() { velocity = Vector2.zero; }
+	}
+
+	public class LayoutGroup : UIBehaviour { }
+	public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childForceExpandWidth, childForceExpandHeight; }
+	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
+	public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize; public Vector2 spacing; }
+	public class ContentSizeFitter : UIBehaviour { }
+	public class LayoutElement : UIBehaviour { public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1; }
+	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
+	public static class LayoutRebuilder
+	{
+		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
+		public static void MarkLayoutForRebuild(RectTransform rect) { }
+	}
+}

@@ -1,0 +1,120 @@
+// Test helper: starts the server stand-in in-process, boots the program through the start
+// program's scene builders with PlayerPrefs in a temporary folder, and acts as a person would.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using Example;
+using GameServer;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+[CollectionDefinition("game", DisableParallelization = true)]
+public class GameCollection { }
+
+public sealed class Game : IDisposable
+{
+	public Server Server { get; private set; }
+	readonly string prefs = Path.Combine(Path.GetTempPath(), "prefs-" + Guid.NewGuid().ToString("N"));
+
+	public Game(Action<ServerConfig> configure = null)
+	{
+		PlayerPrefs.Folder = prefs;
+		UnityEngine.Debug.Sink = (type, msg) => { if (Environment.GetEnvironmentVariable("GAME_LOG") != null) System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("GAME_LOG"), type + ": " + msg + "\n"); };
+		StartServer(configure);
+		Start();
+	}
+
+	public void StartServer(Action<ServerConfig> configure = null)
+	{
+		Server = new Server();
+		configure?.Invoke(Server.Config);
+		Server.Start();
+	}
+
+	public void StopServer() { Server.Dispose(); }
+
+	/// <summary>A fresh start of the app: only what PlayerPrefs keeps survives.</summary>
+	public void Start()
+	{
+		Shutdown();
+		Scenes.Register();
+		SceneManager.LoadScene(Scenes.First);
+	}
+
+	void Shutdown()
+	{
+		UDPConnection.getInstance().disconnectServer();
+		typeof(UDPConnection).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
+		Engine.Reset();
+		Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+		BaseGameController.appConfig = AppConfig.LoadAppConfig();
+		BaseGameController.myPlayer = null;
+		BaseGameController.topController = null;
+		BaseGameController.MusicBg = null;
+		BaseGameController.popupLoading = null;
+		GlobalData.ListRespone.Clear();
+		Facebook.Unity.FB.LogOut();
+	}
+
+	/// <summary>Runs frames until the condition holds; frames are game time, replies take real time.</summary>
+	public void Until(Func<bool> condition, double seconds = 10)
+	{
+		var clock = Stopwatch.StartNew();
+		while (!condition())
+		{
+			if (clock.Elapsed.TotalSeconds > seconds) throw new TimeoutException("Timed out; screen:\n" + Terminal.Show());
+			Engine.Step();
+			Thread.Sleep(1);
+		}
+	}
+
+	public void UntilScene(string scene) { Until(() => Engine.ActiveScene == scene && BaseGameController.topController != null); }
+
+	/// <summary>Waits this many seconds of game time.</summary>
+	public void Wait(float seconds)
+	{
+		float end = UnityEngine.Time.time + seconds;
+		while (UnityEngine.Time.time < end)
+		{
+			Engine.Step();
+			Thread.Sleep(1);
+		}
+	}
+
+	public string Screen { get { return Terminal.Show(); } }
+	public void Type(string path, string text) { Terminal.Type(path, text); }
+	public void Click(string path) { Terminal.Click(path); }
+	public void Call(string path, string component, string method, params string[] args) { Terminal.Call(path, component, method, args); }
+	public string Text(string path) { return Terminal.Find(path).GetComponent<Text>().text; }
+
+	/// <summary>The text of the newest notification popup on the screen.</summary>
+	public string Notification()
+	{
+		GameObject popup = Engine.Roots().LastOrDefault(r => r.name == "NotificationOutGame(Clone)" && r.activeInHierarchy);
+		return popup == null ? null : popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().contentText.text;
+	}
+
+	public void UntilNotification(string text) { Until(() => Notification() == text); }
+
+	/// <summary>Logs in with the login form, as a person types and presses the button.</summary>
+	public void Login(string user, string pass)
+	{
+		UntilScene("LoginScene");
+		Type("LoginScene/TxtUserName", user);
+		Type("LoginScene/TxtPass", pass);
+		Call("LoginScene", "LoginController", "LoginAction");
+		UntilScene("HomeScene");
+	}
+
+	public void Dispose()
+	{
+		Shutdown();
+		Server.Dispose();
+		try { Directory.Delete(prefs, true); } catch (IOException) { }
+	}
+}
