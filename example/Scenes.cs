@@ -1,6 +1,9 @@
 // The scenes that Unity would load from the build: each builder makes the scene's root object with
 // its controller, and only the objects that the code needs and that nothing else creates.
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
+using UnityEngine.Events;
 using UnityEngine.UI;
 
 namespace Example
@@ -15,6 +18,27 @@ namespace Example
 			Engine.RegisterScene("LoginScene", () => Root<LoginController>("LoginScene"));
 			Engine.RegisterScene("SelectCard", SelectCard);
 			Engine.RegisterScene("HomeScene", Home);
+			Engine.RegisterScene("RoomScene", Room);
+			Engine.RegisterScene("Profile", () => Root<ProfileControll>("Profile"));
+			Engine.RegisterScene("TopScene", Top);
+			Engine.RegisterScene("LuckySpinScene", LuckySpin);
+			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
+			foreach (int seats in new[] { 4, 6, 8 })
+				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
+		}
+
+		/// <summary>Sets a serialized field, as the scene file does.</summary>
+		static void Set(Component component, string field, object value)
+		{
+			component.GetType().GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(component, value);
+		}
+
+		static GameObject Button(GameObject parent, string name, UnityAction onClick)
+		{
+			GameObject button = Child(parent, name);
+			button.AddComponent<Image>();
+			button.AddComponent<Button>().onClick.AddListener(onClick);
+			return button;
 		}
 
 		static GameObject Root<T>(string name) where T : Component
@@ -57,19 +81,75 @@ namespace Example
 			}
 		}
 
-		/// <summary>The home screen with its hidden unread badge and its settings panel, whose
-		/// toggles report to SettingController.OnToggleChange.</summary>
+		/// <summary>The home screen with its hidden unread badge, the game buttons (SelectGame by
+		/// name), the lucky spin button and the settings panel, whose toggles report to
+		/// SettingController.OnToggleChange.</summary>
 		static void Home()
 		{
 			GameObject root = new GameObject("HomeScene");
 			Child(root, "UnReadMsg").SetActive(false);
-			root.AddComponent<HomeController>();
+			var home = root.AddComponent<HomeController>();
+			GameObject games = Child(root, "Games");
+			foreach (string name in new[] { "TLMN", "TLMNDL", "SAM", "XITO", "XOCDIA", "LIENG", "BAUCUA", "3CAY", "POKER", "PHOM" })
+				Button(games, name, home.SelectGame);
+			Child(root, "vongquay").AddComponent<ButtonController>();
 			GameObject setting = Child(root, "Setting");
 			var toggles = new[] { "_swBgMusic", "_swSound", "_swVibrate", "_swInvited" };
 			foreach (string name in toggles) Child(setting, name).AddComponent<Toggle>();
 			var controller = setting.AddComponent<SettingController>();
 			foreach (Toggle toggle in setting.GetComponentsInChildren<Toggle>())
 				toggle.onValueChanged.AddListener(on => controller.OnToggleChange(toggle));
+		}
+	
+
+		/// <summary>The table list with its three stake tabs.</summary>
+		static void Room()
+		{
+			var root = new GameObject("RoomScene");
+			var room = root.AddComponent<RoomController>();
+			Set(room, "BtnTypes", new[] { "BtnTapSu", "BtnDaiGia", "BtnVip" }.Select(name => Button(root, name, room.SelectType)).ToArray());
+		}
+
+		/// <summary>A table row with one dot a seat.</summary>
+		static void TableCell(GameObject cell, int seats)
+		{
+			cell.AddComponent<Button>();
+			Image[] dots = Enumerable.Range(1, seats).Select(i =>
+			{
+				GameObject dot = Child(cell, "Seat" + i);
+				dot.SetActive(false);
+				return dot.AddComponent<Image>();
+			}).ToArray();
+			Set(cell.AddComponent<TableCellItemController>(), "ListImgPlayer", dots);
+		}
+
+		/// <summary>The ranking with its money and level tabs.</summary>
+		static void Top()
+		{
+			var root = new GameObject("TopScene");
+			var top = root.AddComponent<TopController>();
+			Set(top, "BtnTypes", new[] { "TopDaiGia", "TopLevel" }.Select(name => Button(root, name, top.SelectType)).ToArray());
+		}
+
+		/// <summary>The lucky spin: the controller's object is tagged "BG", the wheel turns for three
+		/// seconds, and btnspin spins it.</summary>
+		static void LuckySpin()
+		{
+			var root = new GameObject("LuckySpinScene") { tag = "BG" };
+			GameObject spin = Child(root, "Spin");
+			spin.AddComponent<AudioSource>();
+			spin.AddComponent<LuckySpinWheel>().duration = 3;
+			Child(root, "btnspin").AddComponent<ButtonController>();
+			root.AddComponent<LuckySpinController>();
+		}
+
+		/// <summary>The shop popup: its tabs in the order the controller indexes them (in-app, SMS,
+		/// scratch card) and the in-app purchase component beside the controller.</summary>
+		static void Shop(GameObject root)
+		{
+			var shop = root.AddComponent<ShopController>();
+			root.AddComponent<AssemblyCSharp.PurchaserIAP>();
+			Set(shop, "BtnTypes", new[] { "IAP", "SMS", "TheCao" }.Select(name => Button(root, name, shop.SelectType)).ToArray());
 		}
 	}
 }

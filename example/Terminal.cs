@@ -13,18 +13,24 @@ namespace Example
 {
 	public static class Terminal
 	{
-		/// <summary>An active object by its path of names from a root, e.g. "LoginScene/TxtUserName".</summary>
+		/// <summary>An active object by its path of names from a root, e.g. "LoginScene/TxtUserName";
+		/// "Name[2]" is the third active child of that name.</summary>
 		public static GameObject Find(string path)
 		{
 			string[] parts = path.Split('/');
-			GameObject found = Engine.Roots().FirstOrDefault(r => r.name == parts[0] && r.activeInHierarchy);
+			GameObject found = Named(Engine.Roots(), parts[0]);
 			for (int i = 1; found != null && i < parts.Length; i++)
-			{
-				Transform child = found.transform.Cast<Transform>().FirstOrDefault(c => c.gameObject.name == parts[i] && c.gameObject.activeInHierarchy);
-				found = child?.gameObject;
-			}
+				found = Named(found.transform.Cast<Transform>().Select(c => c.gameObject), parts[i]);
 			if (found == null) throw new ArgumentException("No active object at " + path);
 			return found;
+		}
+
+		static GameObject Named(System.Collections.Generic.IEnumerable<GameObject> objects, string part)
+		{
+			int index = 0, open = part.LastIndexOf('[');
+			if (open > 0 && part.EndsWith("]") && int.TryParse(part.Substring(open + 1, part.Length - open - 2), out index))
+				part = part.Substring(0, open);
+			return objects.Where(g => g.name == part && g.activeInHierarchy).Skip(index).FirstOrDefault();
 		}
 
 		static T Own<T>(GameObject go) { return go.GetComponents<T>().FirstOrDefault(); }
@@ -38,12 +44,15 @@ namespace Example
 			field.onEndEdit.Invoke(text);
 		}
 
+		/// <summary>Clicks a button or toggle; on anything else, sends OnMouseDown as a click on a
+		/// collider does.</summary>
 		public static void Click(string path)
 		{
 			GameObject go = Find(path);
-			var handler = Own<IPointerClickHandler>(go) ?? throw new ArgumentException(path + " has nothing to click");
 			EventSystem.current.SetSelectedGameObject(go);
-			handler.OnPointerClick(new PointerEventData(EventSystem.current));
+			var handler = Own<IPointerClickHandler>(go);
+			if (handler != null) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+			else go.SendMessage("OnMouseDown");
 		}
 
 		/// <summary>Calls a public method of a component on the object, with its arguments given as text.</summary>
@@ -80,6 +89,7 @@ namespace Example
 				switch (c)
 				{
 					case Text t when t.text.Length > 0: sb.Append(" \"" + t.text + "\""); break;
+					case TextMesh t when t.text.Length > 0: sb.Append(" \"" + t.text + "\""); break;
 					case InputField f: sb.Append(" [input \"" + f.text + "\"]"); break;
 					case Toggle t: sb.Append(t.isOn ? " [on]" : " [off]"); break;
 					case Slider s: sb.Append(" [slider " + s.value + "/" + s.maxValue + "]"); break;

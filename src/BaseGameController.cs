@@ -3,8 +3,9 @@
  * player, the screen that receives server replies, the shop list, the background music and the
  * loading popup), becomes the top controller when it starts, pings the server while a player is
  * logged in and turns the Escape key into BackAction. The replies that every screen answers alike
- * are handled here: a refusal (code 0) hides the loading and shows its message; a login (1000)
- * fills myPlayer and opens the home screen.
+ * are handled here: every reply hides the loading, a refusal (code 0) shows its message, a login
+ * (1000) fills myPlayer, asks for the shop list and opens the home screen, and the shop list (1001)
+ * fills ListShop and the event texts.
  */
 using System;
 using System.Collections;
@@ -25,6 +26,7 @@ public class BaseGameController : MonoBehaviour
     private const float PING_TIME = 20f;
 
     [SerializeField] public GameObject PlayerUI;
+    protected AsyncOperation loadSceneAsync;
     private float pingTime;
 
     protected virtual void Start()
@@ -75,17 +77,40 @@ public class BaseGameController : MonoBehaviour
             });
             return;
         }
-        if (mid == 1000)
+        UnityMainThreadDispatcher.Instance().Enqueue(hideProgressLoading);
+        switch (mid)
         {
-            UserModel player = new UserModel();
-            player.PasterData(response);
-            UnityMainThreadDispatcher.Instance().Enqueue(() =>
-            {
-                myPlayer = player;
-                UDPConnection.getInstance().setLogged(true);
-                SceneManager.LoadScene("HomeScene");
-            });
+            case 1000:
+                UserModel player = new UserModel();
+                player.PasterData(response);
+                UnityMainThreadDispatcher.Instance().Enqueue(() =>
+                {
+                    myPlayer = player;
+                    UDPConnection.getInstance().setLogged(true);
+                    UDPConnection.getInstance().sendRequest(RequestDataModel.GetShopList());
+                    SceneManager.LoadScene("HomeScene");
+                });
+                break;
+            case 1001:
+                ListShop.Clear();
+                foreach (IDictionary group in (IList)response["list"])
+                {
+                    ShopGroupModel shop = new ShopGroupModel();
+                    shop.PasterData(group);
+                    ListShop.Add(shop);
+                }
+                appConfig.gameConFig.msgEventSafe = Convert.ToString(response["msgEventSafe"]);
+                appConfig.gameConFig.percentSafe = Convert.ToString(response["percentSafe"]);
+                break;
         }
+    }
+
+    /// <summary>
+    /// Opens the shop.
+    /// </summary>
+    public void MoneyPopupAction()
+    {
+        Instantiate(GameUIInstance.GetPopupShop());
     }
 
     public void showProgressLoading(string msg)

@@ -1,5 +1,6 @@
 /*
- * The popup prefabs that the screens share, loaded from Resources the first time each is asked for.
+ * The popup prefabs that the screens share, loaded from Resources the first time each is asked for
+ * (InitInstance loads them all at once).
  */
 using UnityEngine;
 
@@ -8,31 +9,39 @@ public class GameUIInstance
     private static GameObject popup;
     private static GameObject notificationOutGame;
     private static GameObject loading;
+    private static GameObject popupChangePassword;
+    private static GameObject popupEditProfile;
+    private static GameObject popupUserProfile;
+    private static GameObject popUpCard;
+    private static GameObject popupShop;
 
-    public static GameObject GetPopup()
+    private static GameObject Load(ref GameObject prefab, string path)
     {
-        if (popup == null)
+        if (prefab == null)
         {
-            popup = Resources.Load<GameObject>("Prefabs/Popup");
+            prefab = Resources.Load<GameObject>(path);
         }
-        return popup;
+        return prefab;
     }
 
-    public static GameObject GetNotificationOutGame()
+    public static void InitInstance()
     {
-        if (notificationOutGame == null)
-        {
-            notificationOutGame = Resources.Load<GameObject>("Prefabs/NotificationOutGame");
-        }
-        return notificationOutGame;
+        GetPopup();
+        GetNotificationOutGame();
+        GetLoading();
+        GetPopupChangePassword();
+        GetPopupEditProfile();
+        GetPopupUserProfile();
+        GetPopUpCard();
+        GetPopupShop();
     }
 
-    public static GameObject GetLoading()
-    {
-        if (loading == null)
-        {
-            loading = Resources.Load<GameObject>("Prefabs/PopupLoading");
-        }
-        return loading;
-    }
+    public static GameObject GetPopup() { return Load(ref popup, "Prefabs/Popup"); }
+    public static GameObject GetNotificationOutGame() { return Load(ref notificationOutGame, "Prefabs/NotificationOutGame"); }
+    public static GameObject GetLoading() { return Load(ref loading, "Prefabs/PopupLoading"); }
+    public static GameObject GetPopupChangePassword() { return Load(ref popupChangePassword, "Prefabs/PopupChangePassword"); }
+    public static GameObject GetPopupEditProfile() { return Load(ref popupEditProfile, "Prefabs/PopupEditProfile"); }
+    public static GameObject GetPopupUserProfile() { return Load(ref popupUserProfile, "Prefabs/PopupUserProfile"); }
+    public static GameObject GetPopUpCard() { return Load(ref popUpCard, "Prefabs/PopupCard"); }
+    public static GameObject GetPopupShop() { return Load(ref popupShop, "Prefabs/PopupShop"); }
 }

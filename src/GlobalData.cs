@@ -1,11 +1,14 @@
 /*
  * Data shared between screens. ListRespone holds the server replies that the socket thread
- * queues until the main thread hands them to the top controller.
+ * queues until the main thread hands them to the top controller; TopCell is the ranking row whose
+ * profile is open.
  */
 using System.Collections;
 using System.Collections.Concurrent;
+using UnityEngine;
 
 public class GlobalData
 {
     public static ConcurrentQueue<IDictionary> ListRespone = new ConcurrentQueue<IDictionary>();
+    public static GameObject TopCell;
 }

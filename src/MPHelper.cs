@@ -1,6 +1,8 @@
 /*
- * Small helpers shared by the screens: logging, money text, avatar addresses and the dialog scale.
+ * Small helpers shared by the screens: logging, money text, scene names, avatar addresses and the
+ * dialog scale.
  */
+using System;
 using System.Globalization;
 using UnityEngine;
 
@@ -19,6 +21,48 @@ public class MPHelper
     public static string FormatMoney(double money)
     {
         return ((long)money).ToString("#,0", CultureInfo.InvariantCulture).Replace(",", ".");
+    }
+
+    /// <summary>
+    /// Short money: 1500000 gives "1.5M", 25000 gives "25K", 950 gives "950".
+    /// </summary>
+    public static string FormatGameMoney(double money)
+    {
+        double size = Math.Abs(money);
+        if (size >= 1000000000)
+        {
+            return (money / 1000000000).ToString("0.##", CultureInfo.InvariantCulture) + "B";
+        }
+        if (size >= 1000000)
+        {
+            return (money / 1000000).ToString("0.##", CultureInfo.InvariantCulture) + "M";
+        }
+        if (size >= 1000)
+        {
+            return (money / 1000).ToString("0.##", CultureInfo.InvariantCulture) + "K";
+        }
+        return ((long)money).ToString(CultureInfo.InvariantCulture);
+    }
+
+    /// <summary>
+    /// The scene that plays a game id.
+    /// </summary>
+    public static string getNameScenePlay(int gameID)
+    {
+        switch (gameID)
+        {
+            case 1: return "BaCay";
+            case 2: return "XiTo";
+            case 3: return "Poker";
+            case 4: return "Phom";
+            case 7:
+            case 8: return "TienLen";
+            case 10: return "BauCua";
+            case 12: return "SamLoc";
+            case 13: return "Lieng";
+            case 17: return "XocDia";
+            default: return "RoomScene";
+        }
     }
 
     public static string GetAvatarUrl(string avatar)

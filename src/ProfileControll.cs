@@ -106,6 +106,7 @@ public class ProfileControll : BaseGameController
 		request.AddField("uid", myPlayer.Uid);
 		request.AddField("email",email);
 		request.AddField("mobile",phone);
+		request.AddField("birthday",birth);
 		request.AddField("sex",sex);
 		return request;
 	}
@@ -127,7 +128,7 @@ public class ProfileControll : BaseGameController
 	public void SubmitPhone(GameObject popupEditPhone)
 	{
 		string Phone=popupEditPhone.GetComponent<CanvasManager>().Dialog.GetComponent<EditProfileController>().Input.text;
-		UDPConnection.getInstance ().sendRequest (GetChangeInfo(myPlayer.UserName,myPlayer.EmailAdress,Phone,myPlayer.PhoneNumber,myPlayer.Sex));
+		UDPConnection.getInstance ().sendRequest (GetChangeInfo(myPlayer.UserName,myPlayer.EmailAdress,Phone,myPlayer.Birthday,myPlayer.Sex));
 	}
 
 	public void SelectEditEmail()

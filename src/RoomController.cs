@@ -5,7 +5,6 @@ using UnityEngine.SceneManagement;
 using System.Collections.Generic;
 using System.Linq;
 using System;
-using com.shephertz.app42.paas.sdk.csharp.scoreBoard;
 using UnityEngine.UI;
 
 public class RoomController : BaseGameController

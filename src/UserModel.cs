@@ -15,6 +15,12 @@ public class UserModel
     public int UnreadMsg;
     public int MatchReJoined = -1;
     public int channel;
+    public bool IsOutGame;
+    public int Experience;
+    public string Sex = string.Empty;
+    public string PhoneNumber = string.Empty;
+    public string EmailAdress = string.Empty;
+    public string Birthday = string.Empty;
 
     public void PasterData(IDictionary response)
     {
@@ -26,5 +32,10 @@ public class UserModel
         UnreadMsg = Convert.ToInt32(response["unread"]);
         MatchReJoined = Convert.ToInt32(response["match_id"]);
         channel = Convert.ToInt32(response["zone_id"]);
+        Experience = Convert.ToInt32(response["exp"]);
+        Sex = Convert.ToString(response["sex"]);
+        PhoneNumber = Convert.ToString(response["mobile"]);
+        EmailAdress = Convert.ToString(response["email"]);
+        Birthday = Convert.ToString(response["birthday"]);
     }
 }

@@ -18,6 +18,14 @@ namespace GameServer
 		public int Level = 1;
 		public string Avatar = "1";
 		public int Unread;
+		public int Exp;
+		public int Sex = 1;
+		public string Mobile = "";
+		public string Email = "";
+		public string Birthday = "";
+		public int Win, Lose;
+		public int Spins = 3;
+		public readonly HashSet<int> Friends = new HashSet<int>();
 	}
 
 	/// <summary>What the app config (1506) and the ping (97) tell the client.</summary>
@@ -46,7 +54,7 @@ namespace GameServer
 
 		public Account FindAccount(string key) { lock (this) return Accounts.FirstOrDefault(a => a.Key == key); }
 
-		Account CreateAccount(string key, string userName, string password)
+		public Account CreateAccount(string key, string userName, string password)
 		{
 			var account = new Account { Uid = 1001 + Accounts.Count, Key = key, UserName = userName, Password = password, Money = NewAccountMoney };
 			if (account.UserName == null) account.UserName = "Guest" + account.Uid;
@@ -75,6 +83,19 @@ namespace GameServer
 				case 1505:
 					s.Account = null;
 					return One(Reply(1505));
+				case 1201: return One(TableList(req));
+				case 1207: return One(Ranking(req));
+			}
+			if (s.Account == null) return One(Refuse(mid, "Bạn chưa đăng nhập."));
+			switch (mid)
+			{
+				case 1210: return One(Profile(s, req));
+				case 1123: return One(ChangeInfo(s, req));
+				case 1204: return One(Friend(s, req));
+				case 1001: return One(ShopList());
+				case 1002: return One(Refuse(1002, "Nạp thẻ không thành công: thẻ chưa được thanh toán."));
+				case 1811: return One(Reply(1811).With("round", s.Account.Spins));
+				case 1810: return One(SpinPrize(s, req));
 				default:
 					return One(Refuse(mid, "Chức năng chưa được hỗ trợ."));
 			}
@@ -132,7 +153,8 @@ namespace GameServer
 		{
 			s.Account = a;
 			return Reply(1000).With("uid", a.Uid).With("username", a.UserName).With("money", a.Money).With("level", a.Level)
-				.With("avatar", a.Avatar).With("unread", a.Unread).With("match_id", -1).With("zone_id", 0);
+				.With("avatar", a.Avatar).With("unread", a.Unread).With("match_id", -1).With("zone_id", 0)
+				.With("exp", a.Exp).With("sex", a.Sex).With("mobile", a.Mobile).With("email", a.Email).With("birthday", a.Birthday);
 		}
 	}
 

@@ -33,6 +33,7 @@ public abstract class UITweener : MonoBehaviour
 	public float delay;
 	public float duration = 1f;
 	public bool ignoreTimeScale = true;
+	public AnimationCurve animationCurve = new AnimationCurve();
 	public List<EventDelegate> onFinished = new List<EventDelegate>();
 	float elapsed;
 	float factor;

@@ -18,10 +18,12 @@ namespace UnityEngine
 		static readonly List<Invocation> invokes = new List<Invocation>();
 		static readonly List<KeyValuePair<Object, float>> toDestroy = new List<KeyValuePair<Object, float>>();
 		static readonly Dictionary<string, Action> builders = new Dictionary<string, Action>();
-		static readonly List<AsyncOperation> pendingLoads = new List<AsyncOperation>();
 		static readonly Dictionary<string, MethodInfo> methods = new Dictionary<string, MethodInfo>();
 		static readonly HashSet<Type> wiring = new HashSet<Type>();
 		static string pendingScene;
+		static AsyncOperation pendingOp;
+		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+		static System.Threading.Thread mainThread = System.Threading.Thread.CurrentThread;
 
 		/// <summary>Seconds of game time that one frame adds.</summary>
 		public static float FrameStep = 1f / 30f;
@@ -33,6 +35,22 @@ namespace UnityEngine
 		class Invocation { public MonoBehaviour owner; public string name; public float time; public float repeat; }
 
 		public static void RegisterScene(string name, Action build) { builders[name] = build; }
+		/// <summary>A prefab that Resources.Load builds instead of a blank placeholder: the builder
+		/// fills the prefab's root (parent children first, then add their components).</summary>
+		public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; }
+		internal static bool TryBuildPrefab(string path, out GameObject prefab)
+		{
+			prefab = null;
+			if (!prefabs.TryGetValue(path, out Action<GameObject> build)) return false;
+			prefab = new GameObject(path.Substring(path.LastIndexOf('/') + 1), true);
+			build(prefab);
+			return true;
+		}
+		internal static void CheckMainThread(string api)
+		{
+			if (System.Threading.Thread.CurrentThread != mainThread)
+				throw new UnityException(api + " can only be called from the main thread.");
+		}
 		public static bool HasScene(string name) { return builders.ContainsKey(name); }
 		public static IEnumerable<GameObject> Roots() { return sceneRoots.Concat(keptRoots).Where(g => !g.destroyed).ToList(); }
 		public static IEnumerable<GameObject> AllObjects() { return Roots().SelectMany(Subtree).ToList(); }
@@ -48,7 +66,8 @@ namespace UnityEngine
 		{
 			foreach (GameObject g in Roots()) DestroyNow(g);
 			sceneRoots.Clear(); keptRoots.Clear(); behaviours.Clear(); running.Clear(); invokes.Clear();
-			toDestroy.Clear(); pendingLoads.Clear(); pendingScene = null; ActiveScene = "";
+			toDestroy.Clear(); pendingScene = null; pendingOp = null; ActiveScene = "";
+			mainThread = System.Threading.Thread.CurrentThread;
 			Exceptions.Clear(); QuitRequested = false;
 			Time.Reset();
 			Input.keysDown.Clear();
@@ -86,19 +105,22 @@ namespace UnityEngine
 				if (!m.destroyed && m.enabledCalled && m.started) Call(m, "LateUpdate");
 			foreach (var d in toDestroy.ToList())
 				if (Time.time >= d.Value) { toDestroy.Remove(d); DestroyNow(d.Key); }
-			if (pendingScene != null) LoadNow();
+			if (pendingScene != null && (pendingOp == null || pendingOp.allowSceneActivation)) LoadNow();
 			Input.keysDown.Clear();
 		}
 
 		internal static void LoadScene(string name, AsyncOperation op)
 		{
+			CheckMainThread(op == null ? "LoadScene" : "LoadSceneAsync");
 			pendingScene = name;
-			if (op != null) pendingLoads.Add(op);
+			pendingOp = op;
 		}
 		static void LoadNow()
 		{
 			string name = pendingScene;
+			AsyncOperation op = pendingOp;
 			pendingScene = null;
+			pendingOp = null;
 			if (!builders.TryGetValue(name, out Action build))
 			{
 				Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
@@ -108,8 +130,7 @@ namespace UnityEngine
 			sceneRoots.Clear();
 			ActiveScene = name;
 			try { build(); } catch (Exception e) { Debug.LogException(e); }
-			foreach (AsyncOperation op in pendingLoads) op.done = true;
-			pendingLoads.Clear();
+			if (op != null) op.done = true;
 		}
 
 		// ---- objects ----
@@ -337,7 +358,8 @@ namespace UnityEngine
 			bool isGo = type == typeof(GameObject);
 			if (isGo || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject found = AllObjects().FirstOrDefault(g => g.name == name && !g.placeholder && g != owner.gameObject);
+				IEnumerable<GameObject> candidates = owner.gameObject.isAsset ? Subtree(owner.transform.root.gameObject) : AllObjects();
+				GameObject found = candidates.FirstOrDefault(g => g.name == name && !g.placeholder && g != owner.gameObject);
 				if (found != null)
 				{
 					if (isGo) return found;
@@ -431,7 +453,7 @@ namespace UnityEngine
 			switch (value)
 			{
 				case Object o: return map.TryGetValue(o, out Object m) ? m : o;
-				case Events.UnityEventBase e: return e.Clone();
+				case Events.UnityEventBase e: return e.Clone(x => x is Object o2 && map.TryGetValue(o2, out Object m2) ? m2 : x);
 				case Array a:
 					var arr = (Array)a.Clone();
 					for (int i = 0; i < arr.Length; i++) arr.SetValue(Remap(arr.GetValue(i), map), i);

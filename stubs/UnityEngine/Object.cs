@@ -94,6 +94,7 @@ namespace UnityEngine
 		}
 		public void SetActive(bool value) { Engine.SetActive(this, value); }
 		public bool CompareTag(string t) { return tag == t; }
+		public void SendMessage(string method, object value = null) { Engine.SendMessage(this, method, value); }
 
 		public Component GetComponent(Type type)
 		{

@@ -191,14 +191,18 @@ namespace UnityEngine
 	{
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 		/// <summary>Missing art and prefabs: a blank placeholder of the asked type, named by the
-		/// last part of its path, the same object for the same path.</summary>
+		/// last part of its path, the same object for the same path; or the prefab that the start
+		/// program registered for the path.</summary>
 		public static Object Load(string path, Type type)
 		{
 			string key = type.FullName + ":" + path;
 			if (cache.TryGetValue(key, out Object found) && found != null) return found;
 			string name = path.Substring(path.LastIndexOf('/') + 1);
+			bool isObject = type == typeof(GameObject) || type == typeof(Object);
 			Object asset;
-			if (type == typeof(GameObject) || type == typeof(Object)) asset = new GameObject(name, true) { placeholder = true };
+			if ((isObject || typeof(Component).IsAssignableFrom(type)) && Engine.TryBuildPrefab(path, out GameObject built))
+				asset = isObject ? (Object)built : built.GetComponent(type);
+			else if (isObject) asset = new GameObject(name, true) { placeholder = true };
 			else if (typeof(Component).IsAssignableFrom(type)) asset = new GameObject(name, true) { placeholder = true }.GetComponent(type);
 			else { asset = (Object)Activator.CreateInstance(type); asset.name = name; }
 			cache[key] = asset;
@@ -209,6 +213,36 @@ namespace UnityEngine
 		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 	}
+
+	public class UnityException : Exception { public UnityException(string message) : base(message) { } }
+
+	public class AnimationCurve
+	{
+		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(); }
+		public float Evaluate(float time) { return time; }
+	}
+
+	public class Renderer : Component
+	{
+		public bool enabled = true;
+		public string sortingLayerName = "Default";
+		public int sortingOrder;
+	}
+	public class MeshRenderer : Renderer { }
+	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+	public class TextMesh : Component { public string text = ""; public Color color = Color.white; }
+
+	/// <summary>Android's Java bridge on a machine that is not Android: objects answer, calls do nothing.</summary>
+	public class AndroidJavaObject : IDisposable
+	{
+		public AndroidJavaObject(string className, params object[] args) { Debug.Log("AndroidJavaObject " + className + ": not on Android"); }
+		public void Call(string methodName, params object[] args) { Debug.Log("AndroidJavaObject." + methodName + ": not on Android, nothing done"); }
+		public T Call<T>(string methodName, params object[] args) { return default(T); }
+		public T CallStatic<T>(string methodName, params object[] args) { return typeof(T) == typeof(AndroidJavaObject) ? (T)(object)new AndroidJavaObject(methodName) : default(T); }
+		public T GetStatic<T>(string fieldName) { return CallStatic<T>(fieldName); }
+		public void Dispose() { }
+	}
+	public class AndroidJavaClass : AndroidJavaObject { public AndroidJavaClass(string className) : base(className) { } }
 
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }

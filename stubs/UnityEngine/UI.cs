@@ -13,7 +13,16 @@ namespace UnityEngine.Events
 
 	public abstract class UnityEventBase
 	{
-		internal abstract UnityEventBase Clone();
+		internal abstract UnityEventBase Clone(Func<object, object> remap);
+		/// <summary>A copied listener calls the copy of its target, as Unity's persistent listeners do.</summary>
+		internal static List<T> Copy<T>(List<T> calls, Func<object, object> remap) where T : Delegate
+		{
+			return calls.Select(c =>
+			{
+				object target = remap(c.Target);
+				return target == c.Target ? c : (T)Delegate.CreateDelegate(typeof(T), target, c.Method);
+			}).ToList();
+		}
 	}
 	public class UnityEvent : UnityEventBase
 	{
@@ -22,7 +31,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke() { foreach (UnityAction c in calls.ToList()) c(); }
-		internal override UnityEventBase Clone() { var e = (UnityEvent)MemberwiseClone(); e.calls = calls.ToList(); return e; }
+		internal override UnityEventBase Clone(Func<object, object> remap) { var e = (UnityEvent)MemberwiseClone(); e.calls = Copy(calls, remap); return e; }
 	}
 	public class UnityEvent<T0> : UnityEventBase
 	{
@@ -31,7 +40,7 @@ namespace UnityEngine.Events
 		public void RemoveListener(UnityAction<T0> call) { calls.Remove(call); }
 		public void RemoveAllListeners() { calls.Clear(); }
 		public void Invoke(T0 arg0) { foreach (UnityAction<T0> c in calls.ToList()) c(arg0); }
-		internal override UnityEventBase Clone() { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = calls.ToList(); return e; }
+		internal override UnityEventBase Clone(Func<object, object> remap) { var e = (UnityEvent<T0>)MemberwiseClone(); e.calls = Copy(calls, remap); return e; }
 	}
 }
 

@@ -1,0 +1,8 @@
+/*
+ * How TabGroupManager slides tab contents: sideways, or up and down.
+ */
+public enum TypeTap
+{
+    RightToLeft,
+    TopToBot
+}
