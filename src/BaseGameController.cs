@@ -27,6 +27,7 @@ public class BaseGameController : MonoBehaviour
 
     [SerializeField] public GameObject PlayerUI;
     protected AsyncOperation loadSceneAsync;
+    protected bool isFinishLoad;
     private float pingTime;
 
     protected virtual void Start()

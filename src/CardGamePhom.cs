@@ -6,7 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 
-using SimpleJSON;
 using BeardedManStudios.Threading;
 
 public class CardGamePhom : CardGame

@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MPGame.slot;
 using UnityEngine;
 
 public class ChipMoveController : MonoBehaviour

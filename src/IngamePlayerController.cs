@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MPGame.slot;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.UI.Extensions;
@@ -330,7 +329,7 @@ public class IngamePlayerController : MonoBehaviour
                 var mItem = GameObject.Instantiate(listRoomItemPrefab);
                 mItem.transform.SetParent(this.gameObject.transform);
                 mItem.transform.localPosition = new Vector3(0f, -20f, 0f);
-                mItem.GetComponent<ChatController>().ShowChatMsg(msg);
+                mItem.GetComponent<ChatBubbleController>().ShowChatMsg(msg);
                 mItem.transform.SetParent(this.gameObject.transform.root);
             }
             else
@@ -339,7 +338,7 @@ public class IngamePlayerController : MonoBehaviour
                 var mItem = GameObject.Instantiate(listRoomItemPrefab);
                 mItem.transform.SetParent(this.gameObject.transform);
                 mItem.transform.localPosition = new Vector3(0f, -20f, 0f);
-                mItem.GetComponent<ChatController>().ShowChatMsg(msg);
+                mItem.GetComponent<ChatBubbleController>().ShowChatMsg(msg);
                 mItem.transform.SetParent(this.gameObject.transform.root);
             }
         }

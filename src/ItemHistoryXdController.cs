@@ -1,4 +1,3 @@
-using MPGame.slot;
 using UnityEngine;
 using UnityEngine.UI;
 

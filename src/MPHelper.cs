@@ -65,6 +65,49 @@ public class MPHelper
         }
     }
 
+    /// <summary>
+    /// A stake on a chip: as FormatGameMoney.
+    /// </summary>
+    public static string FormatPotBet(double money)
+    {
+        return FormatGameMoney(money);
+    }
+
+    /// <summary>
+    /// The table header: game, match number, table and stake, e.g. "Tiến Lên - Ván 3 - Bàn 101 - Cược 1K".
+    /// </summary>
+    public static string getMatchDetailText(int gameID, int matchNumb, string matchID, long minBet)
+    {
+        return GameName(gameID) + " - Ván " + matchNumb + " - Bàn " + matchID + " - Cược " + FormatGameMoney(minBet);
+    }
+
+    public static string GameName(int gameID)
+    {
+        switch (gameID)
+        {
+            case 1: return "Ba Cây";
+            case 2: return "Xì Tố";
+            case 3: return "Poker";
+            case 4: return "Phỏm";
+            case 7:
+            case 8: return "Tiến Lên";
+            case 10: return "Bầu Cua";
+            case 12: return "Sâm Lốc";
+            case 13: return "Liêng";
+            case 17: return "Xóc Đĩa";
+            case 18: return "Tài Xỉu";
+            default: return string.Empty;
+        }
+    }
+
+    /// <summary>
+    /// A chat message that is one emoji code, such as "[1]" (Resources Image/Emotion/1).
+    /// </summary>
+    public static bool checkEmojiChat(string msg)
+    {
+        return msg.Length > 2 && msg.StartsWith("[") && msg.EndsWith("]") && msg.IndexOf('[', 1) < 0;
+    }
+
     public static string GetAvatarUrl(string avatar)
     {
         if (avatar.StartsWith("http"))

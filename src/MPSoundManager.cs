@@ -31,4 +31,20 @@ public class MPSoundManager
         }
         source.PlayOneShot(Resources.Load<AudioClip>("Sound/" + name));
     }
+
+    /// <summary>
+    /// Plays the sound repeat times, interval seconds apart.
+    /// </summary>
+    public void PlaySound(string name, int repeat, float interval)
+    {
+        for (int i = 0; i < repeat; i++)
+        {
+            BeardedManStudios.Threading.Task.Run(() => PlaySoundOnMainThread(name), (int)(i * interval * 1000));
+        }
+    }
+
+    private void PlaySoundOnMainThread(string name)
+    {
+        UnityMainThreadDispatcher.Instance().Enqueue(() => PlaySound(name));
+    }
 }

@@ -2,10 +2,8 @@ using System;
 using UnityEngine;
 using System.Collections;
 using UnityEngine.UI;
-using BeardedManStudios.Forge.Networking.Unity;
 using BeardedManStudios.Threading;
 using System.Collections.Generic;
-using BeardedManStudios.Forge.Networking;
 
 //Main game controller, extends BaseGamePlayController which handles the general Ingame events
 public class PlayLiengController : BaseGamePlayController<IngamePlayerController>

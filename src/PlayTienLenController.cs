@@ -1,5 +1,3 @@
-using BeardedManStudios.Forge.Networking;
-using BeardedManStudios.Forge.Networking.Unity;
 using BeardedManStudios.Threading;
 using System.Collections;
 using System.Collections.Generic;

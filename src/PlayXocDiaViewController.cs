@@ -4,9 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using BeardedManStudios.Forge.Networking.Unity;
-using BeardedManStudios.Forge.Networking.Frame;
-using Stores;
 
 public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerController>
 {

@@ -30,12 +30,12 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
     {
         // process bar loading
         showProgressLoadingIngame("Xem bài...");
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MinBet, (int)_MatchManager.Match_id, false));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MinBet, _MatchManager.Match_id, false));
     }
 
     public void UpboAction()
     {
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MinBet, (int)_MatchManager.Match_id, true));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MinBet, _MatchManager.Match_id, true));
     }
 
     public void ToAction()
@@ -50,7 +50,7 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
         showProgressLoadingIngame("Tố");
         BetCallController bet = ToPopUp.GetComponent<BetCallController>();
         ToPopUp.SetActive(false);
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(bet.Curbet, (int)_MatchManager.Match_id, false));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(bet.Curbet, _MatchManager.Match_id, false));
     }
 
     public void CallAllInPopupAction()
@@ -59,7 +59,7 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
 
         showProgressLoadingIngame("Tất Tay...");
         ToPopUp.SetActive(false);
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MaxBet, (int)_MatchManager.Match_id, false));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MaxBet, _MatchManager.Match_id, false));
     }
 
     public void ALlInAction() {
@@ -72,7 +72,7 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
         }
         
 
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MaxBet, (int)_MatchManager.Match_id, false));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(MaxBet, _MatchManager.Match_id, false));
     }
 
     public override void pasterDataResponse(IDictionary response)

@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using BaseCore;
-using CS_ReversiCore;
 
 public class SamLocController : BaseGamePlayController<IngamePlayerController>
 {

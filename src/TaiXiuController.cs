@@ -5,7 +5,6 @@ using BeardedManStudios;
 using UnityEngine;
 using UnityEngine.UI;
 using System.Linq;
-using UnityEngine.Advertisements;
 
 
 public class TaiXiuController : BaseGameController

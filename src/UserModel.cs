@@ -1,9 +1,11 @@
 /*
  * A player: the logged-in account (myPlayer, filled from the 1000 login reply) or a player at a
- * table.
+ * table, with its seat (PlayerUI), its state in the match and each game's cards.
  */
 using System;
 using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
 
 public class UserModel
 {
@@ -22,6 +24,21 @@ public class UserModel
     public string EmailAdress = string.Empty;
     public string Birthday = string.Empty;
 
+    public GameObject PlayerUI;
+    public bool Owner;
+    public bool Ready;
+    public bool IsObserve;
+    public long MoneyBet;
+    public bool IsFold;
+    public string Cards = string.Empty;
+    public int CardType;
+    public string ForcusCard = string.Empty;
+    public bool SamAlert;
+    public bool isHuySam;
+    public string EatCard = string.Empty;
+    public string PlayCard = string.Empty;
+    public List<HaPhomModel> listHaPhomModel = new List<HaPhomModel>();
+
     public void PasterData(IDictionary response)
     {
         Uid = Convert.ToInt32(response["uid"]);
@@ -37,5 +54,21 @@ public class UserModel
         PhoneNumber = Convert.ToString(response["mobile"]);
         EmailAdress = Convert.ToString(response["email"]);
         Birthday = Convert.ToString(response["birthday"]);
+    }
+
+    /// <summary>
+    /// A player at a table (1106, and each player of a join reply).
+    /// </summary>
+    public void PasterDataJoined(IDictionary response)
+    {
+        Uid = Convert.ToInt32(response["uid"]);
+        UserName = Convert.ToString(response["username"]);
+        Money = Convert.ToInt64(response["money"]);
+        Level = Convert.ToInt32(response["level"]);
+        Avatar = Convert.ToString(response["avatar"]);
+        Owner = Convert.ToBoolean(response["owner"]);
+        Ready = Convert.ToBoolean(response["ready"]);
+        IsObserve = Convert.ToBoolean(response["observe"]);
+        Cards = Convert.ToString(response["cards"]);
     }
 }

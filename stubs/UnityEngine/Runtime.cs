@@ -173,9 +173,21 @@ namespace UnityEngine
 	public class Texture : Object { public int width, height; }
 	public class Texture2D : Texture
 	{
+		Color[] pixels = new Color[0];
 		public Texture2D() { }
-		public Texture2D(int width, int height) { this.width = width; this.height = height; }
+		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
 		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
+		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
+		{
+			var block = new Color[blockWidth * blockHeight];
+			for (int j = 0; j < blockHeight; j++)
+				for (int i = 0; i < blockWidth; i++)
+					block[j * blockWidth + i] = GetPixel(x + i, y + j);
+			return block;
+		}
+		public Color GetPixel(int x, int y) { return x < width && y < height && x >= 0 && y >= 0 ? pixels[y * width + x] : Color.clear; }
+		public void SetPixel(int x, int y, Color color) { if (x < width && y < height && x >= 0 && y >= 0) pixels[y * width + x] = color; }
+		public void Apply() { }
 	}
 	public class Sprite : Object
 	{
@@ -230,6 +242,31 @@ namespace UnityEngine
 	}
 	public class MeshRenderer : Renderer { }
 	public class SpriteRenderer : Renderer { public Sprite sprite; public Color color = Color.white; }
+	public class Camera : Behaviour { public static Camera main; }
+
+	/// <summary>Keeps the parameters that scripts set; no animation is played.</summary>
+	public class Animator : Behaviour
+	{
+		readonly System.Collections.Generic.Dictionary<string, object> parameters = new System.Collections.Generic.Dictionary<string, object>();
+		public void SetTrigger(string name) { parameters[name] = true; }
+		public void ResetTrigger(string name) { parameters.Remove(name); }
+		public void SetBool(string name, bool value) { parameters[name] = value; }
+		public void SetInteger(string name, int value) { parameters[name] = value; }
+		public void SetFloat(string name, float value) { parameters[name] = value; }
+		public bool GetBool(string name) { return parameters.TryGetValue(name, out object v) && v is bool b && b; }
+		public int GetInteger(string name) { return parameters.TryGetValue(name, out object v) && v is int i ? i : 0; }
+		public void Play(string stateName) { }
+	}
+
+	public static class RectTransformUtility
+	{
+		public static bool ScreenPointToLocalPointInRectangle(RectTransform rect, Vector2 screenPoint, Camera cam, out Vector2 localPoint)
+		{
+			localPoint = rect.InverseTransformPoint(screenPoint);
+			return true;
+		}
+	}
+
 	public class TextMesh : Component { public string text = ""; public Color color = Color.white; }
 
 	/// <summary>Android's Java bridge on a machine that is not Android: objects answer, calls do nothing.</summary>

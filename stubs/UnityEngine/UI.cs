@@ -73,6 +73,11 @@ namespace UnityEngine.EventSystems
 {
 	public class UIBehaviour : MonoBehaviour
 	{
+		protected virtual void Awake() { }
+		protected virtual void OnEnable() { }
+		protected virtual void Start() { }
+		protected virtual void OnDisable() { }
+		protected virtual void OnDestroy() { }
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 	public class BaseEventData { }
@@ -84,6 +89,7 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerPress;
 		public GameObject pointerDrag;
 		public GameObject pointerEnter;
+		public Camera pressEventCamera;
 		public int clickCount = 1;
 		public PointerEventData(EventSystem eventSystem) { }
 	}
@@ -97,6 +103,30 @@ namespace UnityEngine.EventSystems
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
 
+	public enum EventTriggerType { PointerEnter, PointerExit, PointerDown, PointerUp, PointerClick, Drag, Drop, Scroll, UpdateSelected, Select, Deselect, Move, InitializePotentialDrag, BeginDrag, EndDrag, Submit, Cancel }
+
+	/// <summary>Runs the callbacks registered for each pointer event it receives.</summary>
+	public class EventTrigger : MonoBehaviour, IPointerClickHandler, IPointerDownHandler, IPointerUpHandler, IDragHandler, IBeginDragHandler, IEndDragHandler
+	{
+		public class TriggerEvent : UnityEvent<BaseEventData> { }
+		public class Entry
+		{
+			public EventTriggerType eventID = EventTriggerType.PointerClick;
+			public TriggerEvent callback = new TriggerEvent();
+		}
+		public List<Entry> triggers = new List<Entry>();
+		void Execute(EventTriggerType id, BaseEventData data)
+		{
+			foreach (Entry e in triggers.ToList()) if (e.eventID == id) e.callback.Invoke(data);
+		}
+		public void OnPointerClick(PointerEventData eventData) { Execute(EventTriggerType.PointerClick, eventData); }
+		public void OnPointerDown(PointerEventData eventData) { Execute(EventTriggerType.PointerDown, eventData); }
+		public void OnPointerUp(PointerEventData eventData) { Execute(EventTriggerType.PointerUp, eventData); }
+		public void OnDrag(PointerEventData eventData) { Execute(EventTriggerType.Drag, eventData); }
+		public void OnBeginDrag(PointerEventData eventData) { Execute(EventTriggerType.BeginDrag, eventData); }
+		public void OnEndDrag(PointerEventData eventData) { Execute(EventTriggerType.EndDrag, eventData); }
+	}
+
 	/// <summary>The selection that a click sets before its handlers run.</summary>
 	public class EventSystem : UIBehaviour
 	{
@@ -105,6 +135,12 @@ namespace UnityEngine.EventSystems
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 		public bool IsPointerOverGameObject() { return false; }
 	}
+}
+
+namespace UnityEngine
+{
+	/// <summary>A mesh as a plain triangle list of UI vertices.</summary>
+	public class Mesh : Object { public readonly List<UnityEngine.UI.UIVertex> vertices = new List<UnityEngine.UI.UIVertex>(); }
 }
 
 namespace UnityEngine.UI
@@ -134,10 +170,29 @@ namespace UnityEngine.UI
 		public FontStyle fontStyle;
 		public TextAnchor alignment;
 		public bool supportRichText = true;
+		public bool resizeTextForBestFit;
+		public int resizeTextMinSize = 10;
+		public int resizeTextMaxSize = 40;
+		/// <summary>With best fit, the largest size from the range at which the text fits the width.</summary>
+		public TextGenerator cachedTextGenerator
+		{
+			get
+			{
+				int size = fontSize;
+				if (resizeTextForBestFit)
+				{
+					size = resizeTextMaxSize;
+					while (size > resizeTextMinSize && value.Length * size * 0.5f > rectTransform.sizeDelta.x) size--;
+				}
+				return new TextGenerator { fontSizeUsedForBestFit = size };
+			}
+		}
 		/// <summary>A plain measure: ten units a character at size 20.</summary>
 		public float preferredWidth { get { return value.Length * fontSize * 0.5f; } }
 		public float preferredHeight { get { return fontSize * 1.2f * (value.Count(c => c == '\n') + 1); } }
 	}
+
+	public class TextGenerator { public int fontSizeUsedForBestFit; }
 
 	public class Image : MaskableGraphic
 	{
@@ -270,6 +325,74 @@ namespace UnityEngine.UI
 		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
 		public void StopMovement() { velocity = Vector2.zero; }
 	}
+
+	public struct UIVertex
+	{
+		public Vector3 position;
+		public Vector3 normal;
+		public Color32 color;
+		public Vector2 uv0;
+		public static UIVertex simpleVert { get { return new UIVertex { color = Color.white }; } }
+	}
+
+
+	/// <summary>Builds a graphic's mesh as a triangle stream: every three vertices make one triangle.</summary>
+	public class VertexHelper : IDisposable
+	{
+		readonly List<UIVertex> stream = new List<UIVertex>();
+		public VertexHelper() { }
+		public VertexHelper(Mesh mesh) { stream.AddRange(mesh.vertices); }
+		public int currentVertCount { get { return stream.Count; } }
+		public void GetUIVertexStream(List<UIVertex> output) { output.Clear(); output.AddRange(stream); }
+		public void AddUIVertexTriangleStream(List<UIVertex> verts) { stream.Clear(); stream.AddRange(verts); }
+		public void Clear() { stream.Clear(); }
+		public void FillMesh(Mesh mesh) { mesh.vertices.Clear(); mesh.vertices.AddRange(stream); }
+		public void Dispose() { }
+	}
+
+	/// <summary>An effect that changes the mesh of the graphic on its object.</summary>
+	public abstract class BaseMeshEffect : UIBehaviour
+	{
+		public Graphic graphic { get { return GetComponent<Graphic>(); } }
+		public virtual void ModifyMesh(Mesh mesh)
+		{
+			using (var vh = new VertexHelper(mesh))
+			{
+				ModifyMesh(vh);
+				vh.FillMesh(mesh);
+			}
+		}
+		public abstract void ModifyMesh(VertexHelper vh);
+	}
+	public class Shadow : BaseMeshEffect
+	{
+		public Color effectColor = new Color(0f, 0f, 0f, 0.5f);
+		public Vector2 effectDistance = new Vector2(1f, -1f);
+		public bool useGraphicAlpha = true;
+		public override void ModifyMesh(VertexHelper vh)
+		{
+			var verts = new List<UIVertex>();
+			vh.GetUIVertexStream(verts);
+			ApplyShadowZeroAlloc(verts, effectColor, 0, verts.Count, effectDistance.x, effectDistance.y);
+			vh.AddUIVertexTriangleStream(verts);
+		}
+		/// <summary>Keeps a copy of each vertex of [start, end) at the end of the list, on top, and
+		/// turns the vertex itself into its shadow: moved by (x, y) and in the shadow colour.</summary>
+		protected void ApplyShadowZeroAlloc(List<UIVertex> verts, Color32 color, int start, int end, float x, float y)
+		{
+			for (int i = start; i < end; i++)
+			{
+				UIVertex v = verts[i];
+				verts.Add(v);
+				Color32 c = color;
+				if (useGraphicAlpha) c.a = (byte)(c.a * v.color.a / 255);
+				v.position += new Vector3(x, y, 0);
+				v.color = c;
+				verts[i] = v;
+			}
+		}
+	}
+	public class Outline : Shadow { }
 
 	public class LayoutGroup : UIBehaviour { }
 	public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childForceExpandWidth, childForceExpandHeight; }

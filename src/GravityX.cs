@@ -1,0 +1,9 @@
+/*
+ * Where CardLayout lines its cards up across.
+ */
+public enum GravityX
+{
+    Left,
+    Center,
+    Right
+}

@@ -1,0 +1,9 @@
+/*
+ * Where CardLayout lines its cards up and down.
+ */
+public enum GravityY
+{
+    Top,
+    Mid,
+    Bot
+}

@@ -1,0 +1,120 @@
+/*
+ * One table's match: its game, id, number, seats and stake, the owner, whose turn it is, whether a
+ * hand is being played, the players in seat order (me first), and each game's own state.
+ */
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+
+public class MatchManager
+{
+    public int GameId;
+    public string Match_id = string.Empty;
+    public int MatchNumb;
+    public int Capacity;
+    public long MinBet;
+    public int OwnerID;
+    public int curTurnId;
+    public bool IsPlaying;
+    public long minOnBet;
+    public long maxOnbet;
+    public string onHandCard = string.Empty;
+    public List<UserModel> ListPlayer = new List<UserModel>();
+    public TienLenComponent TienLenComponent;
+    public XiToComponent XitoComponent;
+    public XocDiaComponent XocdiaComponent;
+    public PokerComponent pokerComponent;
+    public PhomComponent phomComponent;
+
+    /// <summary>
+    /// A table joined with its players (join reply 1105 / 96): the players come in seat order.
+    /// </summary>
+    public void PasterDataJoinGame(IDictionary response)
+    {
+        GameId = Convert.ToInt32(response["zone_id"]);
+        Match_id = Convert.ToString(response["match_id"]);
+        MatchNumb = Convert.ToInt32(response["matchNum"]);
+        Capacity = Convert.ToInt32(response["capacity"]);
+        MinBet = Convert.ToInt64(response["minBet"]);
+        OwnerID = Convert.ToInt32(response["ownerId"]);
+        curTurnId = Convert.ToInt32(response["curTurnId"]);
+        IsPlaying = Convert.ToBoolean(response["isPlaying"]);
+        foreach (IDictionary data in (IList)response["players"])
+        {
+            UserModel player = new UserModel();
+            player.PasterDataJoined(data);
+            ListPlayer.Add(player);
+        }
+        ResortPlayerWithOrder(ListPlayer.Select(p => (object)p.Uid).ToList());
+    }
+
+    public UserModel GetPlayerByUid(int uid)
+    {
+        lock (ListPlayer)
+        {
+            return ListPlayer.FirstOrDefault(p => p.Uid == uid);
+        }
+    }
+
+    public UserModel GetPlayerByName(string userName)
+    {
+        lock (ListPlayer)
+        {
+            return ListPlayer.FirstOrDefault(p => p.UserName == userName);
+        }
+    }
+
+    public void RemovePlayerOut(UserModel player)
+    {
+        lock (ListPlayer)
+        {
+            ListPlayer.Remove(player);
+        }
+    }
+
+    /// <summary>
+    /// Puts the players in the server's seat order (a list of uids), turned so that the logged-in
+    /// player comes first, as the table's seats start from the player's own.
+    /// </summary>
+    public void ResortPlayerWithOrder(IList order)
+    {
+        lock (ListPlayer)
+        {
+            List<UserModel> sorted = new List<UserModel>();
+            foreach (object uid in order)
+            {
+                UserModel player = ListPlayer.FirstOrDefault(p => p.Uid == Convert.ToInt32(uid));
+                if (player != null)
+                {
+                    sorted.Add(player);
+                }
+            }
+            sorted.AddRange(ListPlayer.Where(p => !sorted.Contains(p)));
+            int me = sorted.FindIndex(p => p.Uid == BaseGameController.myPlayer.Uid);
+            if (me > 0)
+            {
+                sorted = sorted.Skip(me).Concat(sorted.Take(me)).ToList();
+            }
+            ListPlayer.Clear();
+            ListPlayer.AddRange(sorted);
+        }
+    }
+
+    /// <summary>
+    /// The sound of cards put on the table: louder as a round goes on.
+    /// </summary>
+    public void CheckCardPlaySound(string cards, int turnCount)
+    {
+        MPSoundManager.getInstance().PlaySound(turnCount > 0 ? "cardPlace1" : "cardPlace2");
+    }
+
+    public void updateDataPoker(IDictionary response)
+    {
+        if (pokerComponent == null)
+        {
+            pokerComponent = new PokerComponent();
+        }
+        pokerComponent.pasterDataMatch(response);
+    }
+}

@@ -1,0 +1,32 @@
+/*
+ * Melds laid (91): who laid them, the melds, and the card that may be sent after.
+ */
+using System;
+using System.Collections;
+using System.Linq;
+
+public class PhomHaBaiModel
+{
+    public int curUId;
+    public string cardGui = string.Empty;
+    public System.Collections.Generic.List<string> listPhom = new System.Collections.Generic.List<string>();
+
+    public void PasterDataModel(IDictionary data)
+    {
+        curUId = Convert.ToInt32(data["curUId"]);
+        cardGui = Convert.ToString(data["cardGui"]);
+        listPhom = ((IList)data["listPhom"] ?? new ArrayList()).Cast<object>().Select(Convert.ToString).ToList();
+    }
+
+    private static System.Collections.Generic.List<T> PasterList<T>(object list, Action<T, IDictionary> paster) where T : new()
+    {
+        var result = new System.Collections.Generic.List<T>();
+        foreach (IDictionary data in (IList)list ?? new ArrayList())
+        {
+            T item = new T();
+            paster(item, data);
+            result.Add(item);
+        }
+        return result;
+    }
+}

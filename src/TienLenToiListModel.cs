@@ -1,0 +1,32 @@
+/*
+ * A player who has finished the hand, with the rank reached (1 first).
+ */
+using System;
+using System.Collections;
+
+public class TienLenToiListModel
+{
+    public int uid;
+    public int rank;
+
+    public void PasterData(IDictionary data)
+    {
+        uid = Convert.ToInt32(data["uid"]);
+        rank = Convert.ToInt32(data["rank"]);
+    }
+
+    public static System.Collections.Generic.List<TienLenToiListModel> PasterList(object list)
+    {
+        var result = new System.Collections.Generic.List<TienLenToiListModel>();
+        if (list != null)
+        {
+            foreach (IDictionary data in (IList)list)
+            {
+                TienLenToiListModel model = new TienLenToiListModel();
+                model.PasterData(data);
+                result.Add(model);
+            }
+        }
+        return result;
+    }
+}
