@@ -22,6 +22,8 @@ namespace Example
 			Engine.RegisterScene("Profile", () => Root<ProfileControll>("Profile"));
 			Engine.RegisterScene("TopScene", Top);
 			Engine.RegisterScene("LuckySpinScene", LuckySpin);
+			Engine.RegisterScene("TienLen", () => Table<PlayTienLenController>("TienLen", 4));
+			Engine.RegisterScene("SamLoc", () => Table<SamLocController>("SamLoc", 4));
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -150,6 +152,20 @@ namespace Example
 			var shop = root.AddComponent<ShopController>();
 			root.AddComponent<AssemblyCSharp.PurchaserIAP>();
 			Set(shop, "BtnTypes", new[] { "IAP", "SMS", "TheCao" }.Select(name => Button(root, name, shop.SelectType)).ToArray());
+		}
+	
+
+		/// <summary>A card table: its controller and its seats (ListPlayerUI), mine first.</summary>
+		static void Table<T>(string name, int seats) where T : BaseGamePlayController<IngamePlayerController>
+		{
+			var root = new GameObject(name);
+			var table = root.AddComponent<T>();
+			table.ListPlayerUI = Enumerable.Range(1, seats).Select(i =>
+			{
+				GameObject seat = Child(root, "Seat" + i);
+				seat.AddComponent<IngamePlayerController>();
+				return seat;
+			}).ToArray();
 		}
 	}
 }

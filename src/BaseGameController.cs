@@ -4,8 +4,10 @@
  * loading popup), becomes the top controller when it starts, pings the server while a player is
  * logged in and turns the Escape key into BackAction. The replies that every screen answers alike
  * are handled here: every reply hides the loading, a refusal (code 0) shows its message, a login
- * (1000) fills myPlayer, asks for the shop list and opens the home screen, and the shop list (1001)
- * fills ListShop and the event texts.
+ * (1000) fills myPlayer, asks for the shop list and opens the home screen, the shop list (1001)
+ * fills ListShop and the event texts, and a table joined (1105, 96 for Phom) goes into
+ * GlobalData.newGame (a table opened as its owner) or GlobalData.matchManager and opens the game's
+ * scene.
  */
 using System;
 using System.Collections;
@@ -90,6 +92,35 @@ public class BaseGameController : MonoBehaviour
                     UDPConnection.getInstance().setLogged(true);
                     UDPConnection.getInstance().sendRequest(RequestDataModel.GetShopList());
                     SceneManager.LoadScene("HomeScene");
+                });
+                break;
+            case 1105:
+            case 96:
+                if (Convert.ToBoolean(response["newGame"]))
+                {
+                    NewGameModel newGame = new NewGameModel();
+                    newGame.Match_id = Convert.ToString(response["match_id"]);
+                    newGame.Capacity = Convert.ToInt32(response["capacity"]);
+                    newGame.MinBet = Convert.ToInt64(response["minBet"]);
+                    newGame.OwnerCash = Convert.ToInt64(response["cash"]);
+                    GlobalData.newGame = newGame;
+                }
+                else
+                {
+                    MatchManager matchManager = new MatchManager();
+                    matchManager.PasterDataJoinGame(response);
+                    GlobalData.matchManager = matchManager;
+                }
+                UnityMainThreadDispatcher.Instance().Enqueue(() =>
+                {
+                    if (loadSceneAsync != null)
+                    {
+                        loadSceneAsync.allowSceneActivation = true;
+                    }
+                    else
+                    {
+                        SceneManager.LoadScene(MPHelper.getNameScenePlay(appConfig.gameID));
+                    }
                 });
                 break;
             case 1001:

@@ -96,11 +96,18 @@ namespace GameServer
 				case 1002: return One(Refuse(1002, "Nạp thẻ không thành công: thẻ chưa được thanh toán."));
 				case 1811: return One(Reply(1811).With("round", s.Account.Spins));
 				case 1810: return One(SpinPrize(s, req));
+				case 1105: case 96: return One(Join(s, req, mid));
+				case 1110: return One(Ready(s, req));
+				case 1108: return One(Start(s, req));
+				case 1104: return One(PlayTurn(s, req));
+				case 1103: return One(Quit(s, req));
+				case 1117: return One(Kick(s, req));
+				case 1300: return One(Chat(s, req));
 				default:
 					return One(Refuse(mid, "Chức năng chưa được hỗ trợ."));
 			}
 		}
-		static List<JsonObject> One(JsonObject reply) { return new List<JsonObject> { reply }; }
+		static List<JsonObject> One(JsonObject reply) { return reply == null ? new List<JsonObject>() : new List<JsonObject> { reply }; }
 
 		JsonObject AppConfig()
 		{

@@ -7,16 +7,6 @@ using System.Text.Json.Nodes;
 
 namespace GameServer
 {
-	public class Table
-	{
-		public int Id;
-		public int Zone;
-		public int Level;
-		public long MinBet;
-		public int Capacity;
-		public int Players;
-		public bool Playing;
-	}
 
 	public partial class Server
 	{
@@ -44,9 +34,8 @@ namespace GameServer
 			long tier = TierBet[Math.Max(1, Math.Min(3, level)) - 1];
 			foreach (int times in new[] { 1, 2, 5, 10, 20, 50 })
 			{
-				var table = new Table { Id = 100 + Tables.Count, Zone = zone, Level = level, MinBet = tier * times, Capacity = Capacity(zone) };
+				var table = new Table(this) { Id = 100 + Tables.Count, Zone = zone, Level = level, MinBet = tier * times, Capacity = Capacity(zone) };
 				table.Players = random.Next(0, table.Capacity);
-				table.Playing = table.Players >= 2 && random.Next(2) == 1;
 				Tables.Add(table);
 				list.Add(table);
 			}

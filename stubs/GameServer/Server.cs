@@ -44,7 +44,7 @@ namespace GameServer
 	{
 		public const int DefaultPort = 6668;
 		/// <summary>The pause between two writes to one client, so that each lands in its own read.</summary>
-		public static int WritePauseMs = 40;
+		public static int WritePauseMs = 100;
 		public readonly int Port;
 		readonly TcpListener listener;
 		readonly List<Session> sessions = new List<Session>();
@@ -148,7 +148,11 @@ namespace GameServer
 			finally
 			{
 				lock (sessions) sessions.Remove(s);
-				lock (this) s.Account = null;
+				lock (this)
+				{
+					if (s.Account != null && TableOf(s) != null) Quit(s, new JsonObject());
+					s.Account = null;
+				}
 				Close(s);
 			}
 		}

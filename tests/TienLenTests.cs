@@ -1,0 +1,190 @@
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("game")]
+public class TienLenTests
+{
+	static Table EnterTable(Game game, int zone, int botsAlready)
+	{
+		Table table = game.Server.TablesOf(zone, 1)[0];
+		table.Players = botsAlready;
+		game.Login("demo", "123456");
+		game.Call("HomeScene", "HomeController", "SelectGameID", zone.ToString());
+		game.UntilScene("RoomScene");
+		game.Until(() => Terminal.Find("RoomScene/ListMatchUI").transform.childCount > 0);
+		game.Click("RoomScene/ListMatchUI/" + table.Id);
+		string scene = zone == 12 ? "SamLoc" : "TienLen";
+		game.UntilScene(scene);
+		game.Until(() => game.Screen.Contains(scene + "/Seat4/UserName \"Bot"));
+		return table;
+	}
+
+	static string Root() { return Engine.ActiveScene; }
+	static OnhandCardController MyHand() { return Terminal.Find(Root() + "/Seat1/OnHandCardView").GetComponent<OnhandCardController>(); }
+	static BaseGamePlayController<IngamePlayerController> Screen() { return Object.FindObjectOfType<BaseGamePlayController<IngamePlayerController>>(); }
+
+	static void StartAsOwner(Game game, Table table)
+	{
+		game.Call(Root(), Screen().GetType().Name, "StartAction");
+		int size = table.Zone == 12 ? 10 : 13;
+		game.Until(() => MyHand().ListCard.Count == size && Hand(table).Count == size && !OnhandCardController.IsChiaBai);
+	}
+
+	[Fact]
+	public void JoinFromTheListShowsSeatsOwnerAndTableThenQuickPlayJoinsToo()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 7, 2);
+			string screen = game.Screen;
+			Assert.Contains("TienLen/Seat1/UserName \"demo\"", screen);
+			Assert.Contains("TienLen/Seat1/Money \"100K\"", screen);
+			Seat owner = table.SeatOf(table.OwnerUid);
+			int ownerSeat = Enumerable.Range(1, 4).First(i => screen.Contains("TienLen/Seat" + i + "/UserName \"" + owner.Account.UserName + "\""));
+			Assert.Contains("TienLen/Seat" + ownerSeat + "/ImgCrown", screen);
+			Assert.DoesNotContain("TienLen/Seat1/ImgCrown", screen);
+			Assert.Contains("TienLen/TxtMatchDetail \"Tiến Lên - Ván 0 - Bàn " + table.Id + " - Cược 100\"", screen);
+
+			game.Call("TienLen", "PlayTienLenController", "goToScecen", "RoomScene");
+			game.UntilScene("RoomScene");
+			game.Call("RoomScene", "RoomController", "QuickPlayAction");
+			game.UntilScene("TienLen");
+			game.Until(() => game.Screen.Contains("TienLen/Seat1/UserName \"demo\""));
+		}
+	}
+
+	[Fact]
+	public void ReadyMarksMeAndTheOwnersStartDealsMyCardsFaceUpAndTheOthersFaceDown()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 7, 1);
+			Assert.NotEqual(BaseGameController.myPlayer.Uid, table.OwnerUid);
+			game.Call("TienLen", "PlayTienLenController", "ReadyAction");
+			game.Until(() => game.Screen.Contains("TienLen/Seat1/ImageReady"));
+			game.Until(() => table.Playing && MyHand().ListCard.Count == 13 && !OnhandCardController.IsChiaBai);
+			var mine = table.SeatOf(BaseGameController.myPlayer.Uid).Hand.Select(c => "c" + c).OrderBy(x => x);
+			Assert.Equal(mine, MyHand().ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
+			game.Until(() => Terminal.Find("TienLen/Seat2/OnHandCardView").GetComponent<OnhandCardController>().ListCard.Count > 0);
+			Assert.All(Terminal.Find("TienLen/Seat2/OnHandCardView").GetComponent<OnhandCardController>().ListCard,
+				c => Assert.Equal("back", c.GetComponent<Image>().sprite.name));
+			Assert.Contains("TienLen/Seat" + SeatIndex(table, table.BeginUid) + "/CycleProress/circularSilder", game.Screen);
+		}
+	}
+
+	static int SeatIndex(Table table, int uid)
+	{
+		UserModel player = Screen()._MatchManager.GetPlayerByUid(uid);
+		return System.Array.IndexOf(Screen().ListPlayerUI, player.PlayerUI) + 1;
+	}
+
+	static List<int> Hand(Table table) { return table.SeatOf(BaseGameController.myPlayer.Uid).Hand; }
+	static GameObject Card(int value) { return MyHand().ListCard.First(c => c.GetComponent<CardController>()._cardValue == value); }
+
+	[Fact]
+	public void PlayAndPassMoveCardsToTheTableAndSortAndDeselectWorkOnTheHand()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 8, 0);
+			Assert.Equal(BaseGameController.myPlayer.Uid, table.OwnerUid);
+			StartAsOwner(game, table);
+
+			game.Call("TienLen", "PlayTienLenController", "DanhAction");
+			game.Wait(0.5f);
+			Assert.Equal(13, Hand(table).Count);
+			SetBotHands(table, new[] { 52, 41 }, new[] { 40, 3 }, new[] { 29 });
+
+			int lowest = Hand(table).OrderBy(c => Server.Rank(c) * 4 + ((c - 1) / 13 == 0 ? 1 : (c - 1) / 13 == 1 ? 0 : (c - 1) / 13)).First();
+			game.Click(Terminal.Find("TienLen/Seat1/OnHandCardView").transform.Cast<Transform>().ToList().IndexOf(Card(lowest).transform) is int i
+				? "TienLen/Seat1/OnHandCardView/CenterCard(Clone)[" + i + "]" : null);
+			Assert.True(Card(lowest).GetComponent<CardController>().IsSelect);
+			game.Call("TienLen", "PlayTienLenController", "DanhAction");
+			game.Until(() => MyHand().ListCard.Count == 12);
+			Assert.DoesNotContain(lowest, Hand(table));
+			Assert.Contains("[image c" + lowest + "]", game.Screen.Split('\n').Where(l => l.StartsWith("TienLen/CenterPlayingCard")).Aggregate("", (a, b) => a + b));
+
+			game.Call("TienLen", "PlayTienLenController", "ResortCardAction");
+			var byType = MyHand().ListCard.Select(c => c.GetComponent<CardController>().GetCardByType()).ToList();
+			Assert.Equal(byType.OrderBy(x => x), byType);
+			game.Call("TienLen", "PlayTienLenController", "ResortCardAction");
+			var byValue = MyHand().ListCard.Select(c => c.GetComponent<CardController>().GetCardByValue()).ToList();
+			Assert.Equal(byValue.OrderBy(x => x), byValue);
+
+			MyHand().ListCard[0].GetComponent<CardController>().selectCard();
+			game.Call("TienLen", "PlayTienLenController", "BoChonAction");
+			Assert.Equal("", MyHand().GetListCardSelect());
+
+			PassWhenBeaten(game, table);
+			Assert.Equal(5, Terminal.Find("TienLen/Seat1").GetComponent<IngamePlayerController>().mBetType);
+		}
+	}
+
+	/// <summary>Gives the server's own players these hands (the second seat on).</summary>
+	static void SetBotHands(Table table, params int[][] hands)
+	{
+		var bots = table.Seats.Where(x => x.Bot).ToList();
+		for (int i = 0; i < hands.Length; i++) bots[i].Hand = hands[i].ToList();
+	}
+
+	static void PlayLowest(Game game, Table table)
+	{
+		int lowest = Hand(table).OrderBy(c => Server.Rank(c)).First();
+		Card(lowest).GetComponent<CardController>().OnPointerClick(null);
+		game.Call(Root(), Screen().GetType().Name, "DanhAction");
+		game.Until(() => !Hand(table).Contains(lowest));
+	}
+
+	/// <summary>After the bots beat my card (K, then A of hearts) the turn is mine: I pass.</summary>
+	static void PassWhenBeaten(Game game, Table table)
+	{
+		game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && table.LastPlay.Contains(40));
+		game.Wait(0.5f);
+		game.Call(Root(), Screen().GetType().Name, "BoLuotAction");
+		game.Until(() => game.Screen.Contains(Root() + "/Seat1/ImgBetType(Clone)"));
+	}
+
+	[Fact]
+	public void ATurnWithAnotherHandCountAsksForMyHandAgain()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 8, 0);
+			StartAsOwner(game, table);
+			SetBotHands(table, new[] { 52, 41 }, new[] { 40, 3 }, new[] { 29 });
+			PlayLowest(game, table);
+			Hand(table).RemoveRange(0, 2);
+			game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid);
+			game.Until(() => MyHand().ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
+			Assert.Equal(Hand(table).Select(c => "c" + c).OrderBy(x => x), MyHand().ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
+		}
+	}
+
+	[Fact]
+	public void MatchEndShowsRanksAndMoneyPassesOwnershipAndResetsTheTable()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 8, 0);
+			StartAsOwner(game, table);
+			var bots = table.Seats.Where(x => x.Bot).ToList();
+			SetBotHands(table, new[] { 15 }, new[] { 2 }, new[] { 28 });
+			PlayLowest(game, table);
+			game.Until(() => !table.Playing);
+			game.Until(() => BaseGameController.myPlayer.Money == 100000 - 3 * 100);
+			string screen = game.Screen;
+			Assert.Contains("TienLen/Seat1/TxtWinMoney(Clone) \"-300\"", screen);
+			Assert.Contains("TienLen/Seat1/Cong(Clone)", screen);
+			Assert.Equal(bots[0].Account.Uid, Screen()._MatchManager.OwnerID);
+			Assert.False(BaseGameController.myPlayer.Owner);
+			game.Until(() => game.Screen.Contains("TienLen/BtnReady"));
+			game.Wait(6);
+			Assert.Empty(MyHand().ListCard);
+		}
+	}
+}
