@@ -180,11 +180,87 @@ public class TienLenTests
 			string screen = game.Screen;
 			Assert.Contains("TienLen/Seat1/TxtWinMoney(Clone) \"-300\"", screen);
 			Assert.Contains("TienLen/Seat1/Cong(Clone)", screen);
-			Assert.Equal(bots[0].Account.Uid, Screen()._MatchManager.OwnerID);
-			Assert.False(BaseGameController.myPlayer.Owner);
-			game.Until(() => game.Screen.Contains("TienLen/BtnReady"));
+			game.Until(() => Screen()._MatchManager.OwnerID == bots[0].Account.Uid && !BaseGameController.myPlayer.Owner);
 			game.Wait(6);
 			Assert.Empty(MyHand().ListCard);
+		}
+	}
+
+	[Fact]
+	public void SamCallShowsWhoCalledAndARefusalByAllStartsThePlay()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 12, 0);
+			StartAsOwner(game, table);
+			game.Call("SamLoc", "SamLocController", "BaoSamAction");
+			game.Until(() => game.Text("SamLoc/TxtBaoSam") == "Người chơi demo đã báo sâm");
+			Assert.Equal(BaseGameController.myPlayer.Uid, table.SamCallUid);
+		}
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 12, 0);
+			StartAsOwner(game, table);
+			game.Call("SamLoc", "SamLocController", "HuySamAction");
+			game.Until(() => !table.SamPhase);
+			game.Until(() => game.Screen.Contains("\"Hủy sâm\""));
+			Assert.Equal(0, table.SamCallUid);
+			Assert.Equal(BaseGameController.myPlayer.Uid, table.TurnUid);
+		}
+	}
+
+	[Fact]
+	public void ChatMessagesQuickPhrasesAndEmojisComeBackAsRowsAndBubbles()
+	{
+		using (var game = new Game())
+		{
+			EnterTable(game, 7, 3);
+			game.Type("TienLen/PopupChatInGame/_txtChat", "xin chào");
+			game.Call("TienLen/PopupChatInGame", "ChatInGameController", "SendChatAction");
+			game.Until(() => game.Screen.Contains("/ChatText \"xin chào\""));
+			Assert.Contains("TienLen/PopupChatInGame/ListChat/RoomChatItem(Clone)/MsgChat \"xin chào\"", game.Screen);
+			Assert.Contains("TienLen/PopupChatInGame/ListChat/RoomChatItem(Clone)/UserName \"demo: \"", game.Screen);
+
+			var phrase = new GameObject("Phrase").AddComponent<Text>();
+			phrase.text = "Nhanh lên nào";
+			UnityEngine.EventSystems.EventSystem.current.SetSelectedGameObject(phrase.gameObject);
+			Terminal.Find("TienLen/PopupChatInGame").GetComponent<ChatInGameController>().ChatNhanh();
+			game.Until(() => game.Screen.Contains("/ChatText \"Nhanh lên nào\""));
+
+			game.Call("TienLen/PopupChatInGame", "ChatInGameController", "ChatEmojiAction", "3");
+			game.Until(() => game.Screen.Contains("ChatEmojiItem(Clone) [image emoticon3]"));
+		}
+	}
+
+	[Fact]
+	public void TappingASeatOpensItsProfileAndTheOwnerKicksThePlayerOut()
+	{
+		using (var game = new Game())
+		{
+			Table table = EnterTable(game, 8, 0);
+			Seat bot = table.Seats.First(x => x.Bot);
+			game.Until(() => table.Seats.Count == 4);
+			game.Call("TienLen/Seat2", "IngamePlayerController", "SelectPlayer");
+			game.Until(() => game.Screen.Contains("PopupUserProfile(Clone)/Dialog/UserName \"" + bot.Account.UserName + "\""));
+			Assert.Contains("PopupUserProfile(Clone)/Dialog/btnKick", game.Screen);
+			game.Call("PopupUserProfile(Clone)/Dialog", "ProfileCompoment", "KickPlayer");
+			game.Until(() => Screen()._MatchManager.GetPlayerByUid(bot.Account.Uid) == null);
+			Assert.Null(table.SeatOf(bot.Account.Uid));
+		}
+	}
+
+	[Fact]
+	public void LeavingTheTableReturnsToTheListWithTheMoneyFromTheReply()
+	{
+		using (var game = new Game())
+		{
+			EnterTable(game, 7, 3);
+			game.Server.FindAccount("user:demo").Money = 123400;
+			game.Call("TienLen", "PlayTienLenController", "BackAction");
+			game.Click("Popup(Clone)/Dialog/btn1");
+			game.UntilScene("RoomScene");
+			Assert.Equal(123400, BaseGameController.myPlayer.Money);
+			Assert.Contains("RoomScene/PlayerUI/Money \"123.400\"", game.Screen);
 		}
 	}
 }
