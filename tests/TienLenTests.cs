@@ -250,12 +250,15 @@ public class TienLenTests
 	}
 
 	[Fact]
-	public void LeavingTheTableReturnsToTheListWithTheMoneyFromTheReply()
+	public void ATopUpIsShownAndLeavingTheTableReturnsToTheListWithTheMoneyFromTheReply()
 	{
 		using (var game = new Game())
 		{
 			EnterTable(game, 7, 3);
-			game.Server.FindAccount("user:demo").Money = 123400;
+			Account demo = game.Server.FindAccount("user:demo");
+			game.Server.PushTopUp(demo, 23400);
+			game.UntilNotification("Bạn đã nạp 23.4KXu thành công. Số dư hiện tại là 123.4KXu");
+			Assert.Equal(123400, BaseGameController.myPlayer.Money);
 			game.Call("TienLen", "PlayTienLenController", "BackAction");
 			game.Click("Popup(Clone)/Dialog/btn1");
 			game.UntilScene("RoomScene");
