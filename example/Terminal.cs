@@ -45,9 +45,14 @@ namespace Example
 		}
 
 		/// <summary>Clicks a button or toggle; on anything else, sends OnMouseDown as a click on a
-		/// collider does.</summary>
+		/// collider does. A label that OnGUI drew as a button presses that button.</summary>
 		public static void Click(string path)
 		{
+			if (GUI.Drawn.Contains("[" + path + "]"))
+			{
+				GUI.Press(path);
+				return;
+			}
 			GameObject go = Find(path);
 			EventSystem.current.SetSelectedGameObject(go);
 			var handler = Own<IPointerClickHandler>(go);
@@ -77,6 +82,8 @@ namespace Example
 			sb.AppendLine("Scene: " + Engine.ActiveScene);
 			foreach (GameObject root in Engine.Roots())
 				Show(root, root.name, sb);
+			foreach (string drawn in GUI.Drawn)
+				sb.AppendLine("GUI " + drawn);
 			return sb.ToString();
 		}
 
@@ -110,7 +117,7 @@ namespace Example
 			switch (words[0])
 			{
 				case "type": Type(words[1], string.Join(" ", words.Skip(2))); return "";
-				case "click": Click(words[1]); return "";
+				case "click": Click(string.Join(" ", words.Skip(1))); return "";
 				case "call":
 					object result = Call(words[1], words[2], words[3], words.Skip(4).ToArray());
 					return result == null ? "" : result + "\n";

@@ -73,9 +73,12 @@ namespace UnityEngine
 			Input.keysDown.Clear();
 			UnityEngine.EventSystems.EventSystem.current = new UnityEngine.EventSystems.EventSystem();
 			Resources.cache.Clear();
+			MasterServer.Reset();
+			Network.Disconnect();
 		}
 
-		/// <summary>Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, Destroy, scene load.</summary>
+		/// <summary>Runs one frame: Start, Update, coroutines, Invoke, LateUpdate, OnGUI, Destroy,
+		/// scene load.</summary>
 		public static void Step()
 		{
 			Time.Advance(FrameStep);
@@ -103,6 +106,10 @@ namespace UnityEngine
 			}
 			foreach (MonoBehaviour m in behaviours.ToList())
 				if (!m.destroyed && m.enabledCalled && m.started) Call(m, "LateUpdate");
+			GUI.BeginFrame();
+			foreach (MonoBehaviour m in behaviours.ToList())
+				if (!m.destroyed && m.enabledCalled && m.started) Call(m, "OnGUI");
+			GUI.EndFrame();
 			foreach (var d in toDestroy.ToList())
 				if (Time.time >= d.Value) { toDestroy.Remove(d); DestroyNow(d.Key); }
 			if (pendingScene != null && (pendingOp == null || pendingOp.allowSceneActivation)) LoadNow();

@@ -139,6 +139,8 @@ namespace UnityEngine.EventSystems
 
 namespace UnityEngine
 {
+	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
 	/// <summary>A mesh as a plain triangle list of UI vertices.</summary>
 	public class Mesh : Object { public readonly List<UnityEngine.UI.UIVertex> vertices = new List<UnityEngine.UI.UIVertex>(); }
 }
@@ -159,7 +161,6 @@ namespace UnityEngine.UI
 	}
 	public class MaskableGraphic : Graphic { }
 
-	public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
 	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public class Text : MaskableGraphic
 	{
