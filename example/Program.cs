@@ -15,6 +15,8 @@ namespace Example
 		public static int Main(string[] args)
 		{
 			bool verbose = Array.IndexOf(args, "--verbose") >= 0;
+			// Socket reads complete on the thread pool: enough threads keep each reply in its own read.
+			ThreadPool.SetMinThreads(32, 32);
 			UnityEngine.Debug.Sink = (type, msg) =>
 			{
 				if (verbose || type == LogType.Error || type == LogType.Exception) Console.Error.WriteLine(type + ": " + msg);

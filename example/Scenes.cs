@@ -24,6 +24,7 @@ namespace Example
 			Engine.RegisterScene("LuckySpinScene", LuckySpin);
 			Engine.RegisterScene("TienLen", () => Table<PlayTienLenController>("TienLen", 4));
 			Engine.RegisterScene("SamLoc", () => Table<SamLocController>("SamLoc", 4));
+			Engine.RegisterScene("Phom", Phom);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -156,16 +157,33 @@ namespace Example
 	
 
 		/// <summary>A card table: its controller and its seats (ListPlayerUI), mine first.</summary>
-		static void Table<T>(string name, int seats) where T : BaseGamePlayController<IngamePlayerController>
+		static GameObject Table<T>(string name, int seats, System.Type seat = null, GameObject root = null) where T : BaseGamePlayController<IngamePlayerController>
 		{
-			var root = new GameObject(name);
+			root = root ?? new GameObject(name);
 			var table = root.AddComponent<T>();
 			table.ListPlayerUI = Enumerable.Range(1, seats).Select(i =>
 			{
-				GameObject seat = Child(root, "Seat" + i);
-				seat.AddComponent<IngamePlayerController>();
-				return seat;
+				GameObject child = Child(root, "Seat" + i);
+				child.AddComponent(seat ?? typeof(IngamePlayerController));
+				return child;
 			}).ToArray();
+			return root;
+		}
+
+		/// <summary>The Phom table: its card template carries the draggable Phom card with its
+		/// borders hidden, and the deck image its count.</summary>
+		static void Phom()
+		{
+			var root = new GameObject("Phom");
+			GameObject card = Child(root, "CenterCard");
+			card.SetActive(false);
+			card.AddComponent<Image>();
+			foreach (string border in new[] { "BoderBlue", "BoderRed", "BoderYellow" }) Child(card, border).SetActive(false);
+			card.AddComponent<UnityEngine.EventSystems.EventTrigger>();
+			card.AddComponent<Outline>();
+			card.AddComponent<PhomCardController>();
+			Child(Child(root, "ImgBoBai"), "Count").AddComponent<Text>();
+			Table<PlayPhomController>("Phom", 4, typeof(PhomPlayerController), root);
 		}
 	}
 }

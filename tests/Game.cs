@@ -23,6 +23,8 @@ public sealed class Game : IDisposable
 
 	public Game(Action<ServerConfig> configure = null)
 	{
+		// Socket reads complete on the thread pool: enough threads keep each reply in its own read.
+		ThreadPool.SetMinThreads(32, 32);
 		PlayerPrefs.Folder = prefs;
 		UnityEngine.Debug.Sink = (type, msg) => { if (Environment.GetEnvironmentVariable("GAME_LOG") != null) System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("GAME_LOG"), type + ": " + msg + "\n"); };
 		StartServer(configure);

@@ -40,6 +40,7 @@ namespace GameServer
 		public int LastPlayUid;
 		public int SamCallUid;
 		public bool SamPhase;
+		public PhomState Phom;
 
 		public Table(Server server) { this.server = server; }
 
@@ -139,7 +140,14 @@ namespace GameServer
 		/// <summary>Runs an action of the server's own after the bots' thinking time.</summary>
 		void Later(Action action)
 		{
-			Task.Delay(BotDelayMs).ContinueWith(_ => { lock (this) { if (!stopped) action(); } });
+			Task.Delay(BotDelayMs).ContinueWith(_ =>
+			{
+				lock (this)
+				{
+					try { if (!stopped) action(); }
+					catch (Exception e) { Console.Error.WriteLine("Game server stand-in: " + e); }
+				}
+			});
 		}
 
 		JsonObject Ready(Session s, JsonObject req)
@@ -174,6 +182,7 @@ namespace GameServer
 		void StartMatch(Table t)
 		{
 			if (IsShedding(t.Zone)) DealShedding(t);
+			else if (t.Zone == 4) DealPhom(t);
 		}
 
 		/// <summary>Takes a seat out of the table; when the owner leaves, the next seat owns it.</summary>

@@ -1,0 +1,107 @@
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("game")]
+public class PhomTests
+{
+	static readonly int[] Mine = { 1, 14, 27, 5, 18, 9, 22, 35, 11, 50 };
+
+	static OnhandCardController Hand(int seat) { return Terminal.Find("Phom/Seat" + seat + "/OnHandCardView").GetComponent<OnhandCardController>(); }
+	static PhomCardController Card(int value) { return Hand(1).ListCard.Select(c => c.GetComponent<PhomCardController>()).First(c => c._cardValue == value); }
+	/// <summary>Whether an object under this path shows the card.</summary>
+	static bool Shows(Game game, string path, int card)
+	{
+		return game.Screen.Split('\n').Any(line => line.StartsWith(path) && line.EndsWith("[image c" + card + "]"));
+	}
+
+	static List<int> Server(Table t) { return t.SeatOf(BaseGameController.myPlayer.Uid).Hand; }
+
+	/// <summary>Opens an empty Phom table as its owner and deals from a stacked deck, my ten cards
+	/// first.</summary>
+	static Table DealAsOwner(Game game)
+	{
+		Table table = game.Server.TablesOf(4, 1)[0];
+		table.Players = 0;
+		game.Server.NextDeck = Mine.Concat(Enumerable.Range(1, 52).Except(Mine)).ToList();
+		game.Login("demo", "123456");
+		game.Click("HomeScene/Games/PHOM");
+		game.UntilScene("RoomScene");
+		game.Until(() => Terminal.Find("RoomScene/ListMatchUI").transform.childCount > 0);
+		game.Click("RoomScene/ListMatchUI/" + table.Id);
+		game.UntilScene("Phom");
+		game.Until(() => table.Seats.Count == 4 && game.Screen.Contains("Phom/Seat4/UserName \"Bot"));
+		game.Call("Phom", "PlayPhomController", "StartAction");
+		game.Until(() => Hand(1).ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
+		game.Wait(0.5f);
+		return table;
+	}
+
+	[Fact]
+	public void TheDealShowsMyHandTheOthersBacksTheDeckAndMyMelds()
+	{
+		using (var game = new Game())
+		{
+			Table table = DealAsOwner(game);
+			Assert.Equal(Mine.Select(c => "c" + c).OrderBy(x => x), Hand(1).ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
+			game.Until(() => Hand(2).ListCard.Count > 0);
+			Assert.All(Hand(2).ListCard, c => Assert.Equal("back", c.GetComponent<Image>().sprite.name));
+			Assert.Equal("15", game.Text("Phom/ImgBoBai/Count"));
+			foreach (int meld in new[] { 1, 14, 27, 9, 22, 35 }) Assert.True(Card(meld).BoderRed.activeSelf);
+			foreach (int free in new[] { 5, 18, 11, 50 }) Assert.False(Card(free).BoderRed.activeSelf);
+		}
+	}
+
+	[Fact]
+	public void DiscardLeavesTheHandForMyRowThenDrawAndEatAndSortWork()
+	{
+		using (var game = new Game())
+		{
+			Table table = DealAsOwner(game);
+			var bots = table.Seats.Where(x => x.Bot).ToList();
+			bots[0].Hand = new List<int> { 2 };
+			bots[1].Hand = new List<int> { 3 };
+			bots[2].Hand = new List<int> { 31 };
+			table.Phom.Deck[0] = 12;
+			table.Phom.Deck[1] = 13;
+			table.Phom.Deck[2] = 40;
+
+			Card(50).OnPointerClick(null);
+			Card(11).OnPointerClick(null);
+			Assert.False(Card(50).IsSelect);
+			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
+			game.Until(() => !Server(table).Contains(11));
+			game.Until(() => Hand(1).ListCard.Count == 9);
+			game.Until(() => Shows(game, "Phom/Seat1/PhomPlayCardView/", 11));
+			game.Until(() => game.Screen.Contains("Phom/Seat2/CycleProress/circularSilder"));
+
+			game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && table.Phom.LastDiscard == 31);
+			game.Wait(0.5f);
+			long before = BaseGameController.myPlayer.Money;
+			game.Call("Phom", "PlayPhomController", "GamePhomAction", "1");
+			game.Until(() => Hand(1).ListCard.Any(c => c.GetComponent<PhomCardController>()._cardValue == 31));
+			Assert.True(Card(31).BoderBlue.activeSelf);
+			Assert.False(Shows(game, "Phom/Seat4/PhomPlayCardView/", 31));
+			game.Until(() => game.Text("Phom/Seat1/Money") == MPHelper.FormatGameMoney(before + table.MinBet));
+
+			game.Call("Phom", "PlayPhomController", "ResortCardAction");
+			game.Wait(0.5f);
+			var order = Hand(1).ListCard.Select(c => c.GetComponent<PhomCardController>()).ToList();
+			Assert.Equal(order.OrderByDescending(c => c.IsPhom).Select(c => c._cardValue), order.Select(c => c._cardValue));
+			Assert.True(order.TakeWhile(c => c.IsPhom).Count() >= 6);
+
+			Card(50).OnPointerClick(null);
+			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
+			game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && !table.Phom.Drawn, 20);
+			game.Wait(0.5f);
+			int deck = table.Phom.Deck.Count;
+			game.Call("Phom", "PlayPhomController", "GamePhomAction", "3");
+			game.Until(() => Hand(1).ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
+			Assert.Equal((deck - 1).ToString("00"), game.Text("Phom/ImgBoBai/Count"));
+		}
+	}
+}
