@@ -1,8 +1,10 @@
 /*
- * Small helpers shared by the screens: logging, money text, scene names, avatar addresses and the
- * dialog scale.
+ * Small helpers shared by the screens: logging, money text, scene names, reply lists, avatar
+ * addresses and the dialog scale.
  */
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Globalization;
 using UnityEngine;
 
@@ -106,6 +108,21 @@ public class MPHelper
     public static bool checkEmojiChat(string msg)
     {
         return msg.Length > 2 && msg.StartsWith("[") && msg.EndsWith("]") && msg.IndexOf('[', 1) < 0;
+    }
+
+    /// <summary>
+    /// Reads each entry of a reply's list into a model; a missing list gives an empty one.
+    /// </summary>
+    public static List<T> PasterList<T>(object list, Action<T, IDictionary> paster) where T : new()
+    {
+        List<T> result = new List<T>();
+        foreach (IDictionary data in (IList)list ?? new ArrayList())
+        {
+            T item = new T();
+            paster(item, data);
+            result.Add(item);
+        }
+        return result;
     }
 
     public static string GetAvatarUrl(string avatar)

@@ -21,19 +21,7 @@ public class PhomEndMatchModel
         winUID = Convert.ToInt32(data["winUID"]);
         curTurnUID = Convert.ToInt32(data["curTurnUID"]);
         lastCard = Convert.ToString(data["lastCard"]);
-        listPlayer = PasterList<PhomEndPlayerModel>(data["listPlayer"], (m, d) => m.PasterData(d));
+        listPlayer = MPHelper.PasterList<PhomEndPlayerModel>(data["listPlayer"], (m, d) => m.PasterData(d));
         listPhom = ((IList)data["listPhom"] ?? new ArrayList()).Cast<object>().Select(Convert.ToString).ToList();
-    }
-
-    private static System.Collections.Generic.List<T> PasterList<T>(object list, Action<T, IDictionary> paster) where T : new()
-    {
-        var result = new System.Collections.Generic.List<T>();
-        foreach (IDictionary data in (IList)list ?? new ArrayList())
-        {
-            T item = new T();
-            paster(item, data);
-            result.Add(item);
-        }
-        return result;
     }
 }

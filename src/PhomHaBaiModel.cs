@@ -17,16 +17,4 @@ public class PhomHaBaiModel
         cardGui = Convert.ToString(data["cardGui"]);
         listPhom = ((IList)data["listPhom"] ?? new ArrayList()).Cast<object>().Select(Convert.ToString).ToList();
     }
-
-    private static System.Collections.Generic.List<T> PasterList<T>(object list, Action<T, IDictionary> paster) where T : new()
-    {
-        var result = new System.Collections.Generic.List<T>();
-        foreach (IDictionary data in (IList)list ?? new ArrayList())
-        {
-            T item = new T();
-            paster(item, data);
-            result.Add(item);
-        }
-        return result;
-    }
 }

@@ -22,18 +22,8 @@ public class TienLenMatchEndModel
         uidTurn = Convert.ToInt32(response["uidTurn"]);
         lastCards = Convert.ToString(response["lastCards"]);
         perfectType = response["perfectType"] == null ? -1 : Convert.ToInt32(response["perfectType"]);
-        toiList = TienLenToiListModel.PasterList(response["toiList"]);
-        foreach (IDictionary data in (IList)response["results"] ?? new ArrayList())
-        {
-            EndResultModel result = new EndResultModel();
-            result.PasterData(data);
-            ListPlayerResult.Add(result);
-        }
-        foreach (IDictionary data in (IList)response["players"] ?? new ArrayList())
-        {
-            EndPlayerModel player = new EndPlayerModel();
-            player.PasterData(data);
-            ListEndPlayer.Add(player);
-        }
+        toiList = MPHelper.PasterList<TienLenToiListModel>(response["toiList"], (m, d) => m.PasterData(d));
+        ListPlayerResult = MPHelper.PasterList<EndResultModel>(response["results"], (m, d) => m.PasterData(d));
+        ListEndPlayer = MPHelper.PasterList<EndPlayerModel>(response["players"], (m, d) => m.PasterData(d));
     }
 }

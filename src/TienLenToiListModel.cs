@@ -14,19 +14,4 @@ public class TienLenToiListModel
         uid = Convert.ToInt32(data["uid"]);
         rank = Convert.ToInt32(data["rank"]);
     }
-
-    public static System.Collections.Generic.List<TienLenToiListModel> PasterList(object list)
-    {
-        var result = new System.Collections.Generic.List<TienLenToiListModel>();
-        if (list != null)
-        {
-            foreach (IDictionary data in (IList)list)
-            {
-                TienLenToiListModel model = new TienLenToiListModel();
-                model.PasterData(data);
-                result.Add(model);
-            }
-        }
-        return result;
-    }
 }

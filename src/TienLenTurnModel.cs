@@ -36,7 +36,7 @@ public class TienLenTurnModel
         cards = Convert.ToString(response["cards"]);
         isGiveUp = Convert.ToBoolean(response["isGiveUp"]);
         isNewRound = Convert.ToBoolean(response["isNewRound"]);
-        toiList = TienLenToiListModel.PasterList(response["toiList"]);
+        toiList = MPHelper.PasterList<TienLenToiListModel>(response["toiList"], (m, d) => m.PasterData(d));
         isFight = Convert.ToBoolean(response["isFight"]);
         fighterID = Convert.ToInt32(response["fighterID"]);
         beFightedId = Convert.ToInt32(response["beFightedId"]);
