@@ -38,8 +38,6 @@ public abstract class UITweener : MonoBehaviour
 	float elapsed;
 	float factor;
 
-	public float tweenFactor { get { return factor; } set { factor = Mathf.Clamp01(value); } }
-
 	protected virtual void Update()
 	{
 		elapsed += ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -68,9 +66,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void SetOnFinished(EventDelegate.Callback del) { EventDelegate.Set(onFinished, del); }
-	public void ResetToBeginning() { elapsed = 0f; factor = 0f; Sample(0f, false); }
-	public void PlayForward() { elapsed = 0f; enabled = true; }
-	public void Play(bool forward = true) { PlayForward(); }
 	public virtual void SetStartToCurrentValue() { }
 	public virtual void SetEndToCurrentValue() { }
 	protected abstract void OnUpdate(float factor, bool isFinished);

@@ -10,7 +10,6 @@ public class UnityMainThreadDispatcher : MonoBehaviour
 	static readonly Queue<Action> queue = new Queue<Action>();
 	static UnityMainThreadDispatcher instance;
 
-	public static bool Exists() { return instance != null; }
 	public static UnityMainThreadDispatcher Instance()
 	{
 		if (instance == null)

@@ -51,7 +51,6 @@ namespace UnityEngine
 			if (System.Threading.Thread.CurrentThread != mainThread)
 				throw new UnityException(api + " can only be called from the main thread.");
 		}
-		public static bool HasScene(string name) { return builders.ContainsKey(name); }
 		public static IEnumerable<GameObject> Roots() { return sceneRoots.Concat(keptRoots).Where(g => !g.destroyed).ToList(); }
 		public static IEnumerable<GameObject> AllObjects() { return Roots().SelectMany(Subtree).ToList(); }
 		static IEnumerable<GameObject> Subtree(GameObject g)

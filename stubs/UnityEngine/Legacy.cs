@@ -27,7 +27,6 @@ namespace UnityEngine
 		}
 		public static void RequestHostList(string gameTypeName) { requested = gameTypeName; }
 		public static HostData[] PollHostList() { return hosts.Where(h => h.gameType == requested).ToArray(); }
-		public static void ClearHostList() { requested = null; }
 		internal static void Reset() { hosts.Clear(); requested = null; }
 	}
 

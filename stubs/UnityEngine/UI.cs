@@ -216,7 +216,6 @@ namespace UnityEngine.UI
 		public bool interactable = true;
 		public Graphic targetGraphic;
 		public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
-		public bool IsInteractable() { return interactable; }
 	}
 
 	public class Button : Selectable, IPointerClickHandler
