@@ -113,6 +113,23 @@ public sealed class Game : IDisposable
 		UntilScene("HomeScene");
 	}
 
+	/// <summary>Logs in, opens the game's table list and joins its first table, which has this
+	/// many of the server's own players (none: I open it as owner); waits until all seats are taken.</summary>
+	public Table EnterTable(int zone, int bots)
+	{
+		Table table = Server.TablesOf(zone, 1)[0];
+		table.Players = bots;
+		Login("demo", "123456");
+		Call("HomeScene", "HomeController", "SelectGameID", zone.ToString());
+		UntilScene("RoomScene");
+		Until(() => Terminal.Find("RoomScene/ListMatchUI").transform.childCount > 0);
+		Click("RoomScene/ListMatchUI/" + table.Id);
+		string scene = MPHelper.getNameScenePlay(zone);
+		UntilScene(scene);
+		Until(() => table.Seats.Count == table.Capacity && Screen.Contains(scene + "/Seat4/UserName \"Bot"));
+		return table;
+	}
+
 	public void Dispose()
 	{
 		Shutdown();

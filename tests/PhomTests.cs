@@ -25,16 +25,8 @@ public class PhomTests
 	/// first.</summary>
 	static Table DealAsOwner(Game game)
 	{
-		Table table = game.Server.TablesOf(4, 1)[0];
-		table.Players = 0;
 		game.Server.NextDeck = Mine.Concat(Enumerable.Range(1, 52).Except(Mine)).ToList();
-		game.Login("demo", "123456");
-		game.Click("HomeScene/Games/PHOM");
-		game.UntilScene("RoomScene");
-		game.Until(() => Terminal.Find("RoomScene/ListMatchUI").transform.childCount > 0);
-		game.Click("RoomScene/ListMatchUI/" + table.Id);
-		game.UntilScene("Phom");
-		game.Until(() => table.Seats.Count == 4 && game.Screen.Contains("Phom/Seat4/UserName \"Bot"));
+		Table table = game.EnterTable(4, 0);
 		game.Call("Phom", "PlayPhomController", "StartAction");
 		game.Until(() => Hand(1).ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
 		game.Wait(0.5f);

@@ -9,21 +9,6 @@ using Xunit;
 [Collection("game")]
 public class TienLenTests
 {
-	static Table EnterTable(Game game, int zone, int botsAlready)
-	{
-		Table table = game.Server.TablesOf(zone, 1)[0];
-		table.Players = botsAlready;
-		game.Login("demo", "123456");
-		game.Call("HomeScene", "HomeController", "SelectGameID", zone.ToString());
-		game.UntilScene("RoomScene");
-		game.Until(() => Terminal.Find("RoomScene/ListMatchUI").transform.childCount > 0);
-		game.Click("RoomScene/ListMatchUI/" + table.Id);
-		string scene = zone == 12 ? "SamLoc" : "TienLen";
-		game.UntilScene(scene);
-		game.Until(() => game.Screen.Contains(scene + "/Seat4/UserName \"Bot"));
-		return table;
-	}
-
 	static string Root() { return Engine.ActiveScene; }
 	static OnhandCardController MyHand() { return Terminal.Find(Root() + "/Seat1/OnHandCardView").GetComponent<OnhandCardController>(); }
 	static BaseGamePlayController<IngamePlayerController> Screen() { return Object.FindObjectOfType<BaseGamePlayController<IngamePlayerController>>(); }
@@ -40,7 +25,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 7, 2);
+			Table table = game.EnterTable(7, 2);
 			string screen = game.Screen;
 			Assert.Contains("TienLen/Seat1/UserName \"demo\"", screen);
 			Assert.Contains("TienLen/Seat1/Money \"100K\"", screen);
@@ -63,7 +48,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 7, 1);
+			Table table = game.EnterTable(7, 1);
 			Assert.NotEqual(BaseGameController.myPlayer.Uid, table.OwnerUid);
 			game.Call("TienLen", "PlayTienLenController", "ReadyAction");
 			game.Until(() => game.Screen.Contains("TienLen/Seat1/ImageReady"));
@@ -91,7 +76,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 8, 0);
+			Table table = game.EnterTable(8, 0);
 			Assert.Equal(BaseGameController.myPlayer.Uid, table.OwnerUid);
 			StartAsOwner(game, table);
 
@@ -100,7 +85,7 @@ public class TienLenTests
 			Assert.Equal(13, Hand(table).Count);
 			SetBotHands(table, new[] { 52, 41 }, new[] { 40, 3 }, new[] { 29 });
 
-			int lowest = Hand(table).OrderBy(c => Server.Rank(c) * 4 + ((c - 1) / 13 == 0 ? 1 : (c - 1) / 13 == 1 ? 0 : (c - 1) / 13)).First();
+			int lowest = Hand(table).OrderBy(c => Server.Strength(8, c)).First();
 			game.Click(Terminal.Find("TienLen/Seat1/OnHandCardView").transform.Cast<Transform>().ToList().IndexOf(Card(lowest).transform) is int i
 				? "TienLen/Seat1/OnHandCardView/CenterCard(Clone)[" + i + "]" : null);
 			Assert.True(Card(lowest).GetComponent<CardController>().IsSelect);
@@ -154,7 +139,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 8, 0);
+			Table table = game.EnterTable(8, 0);
 			StartAsOwner(game, table);
 			SetBotHands(table, new[] { 52, 41 }, new[] { 40, 3 }, new[] { 29 });
 			PlayLowest(game, table);
@@ -170,7 +155,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 8, 0);
+			Table table = game.EnterTable(8, 0);
 			StartAsOwner(game, table);
 			var bots = table.Seats.Where(x => x.Bot).ToList();
 			SetBotHands(table, new[] { 15 }, new[] { 2 }, new[] { 28 });
@@ -191,7 +176,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 12, 0);
+			Table table = game.EnterTable(12, 0);
 			StartAsOwner(game, table);
 			game.Call("SamLoc", "SamLocController", "BaoSamAction");
 			game.Until(() => game.Text("SamLoc/TxtBaoSam") == "Người chơi demo đã báo sâm");
@@ -199,7 +184,7 @@ public class TienLenTests
 		}
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 12, 0);
+			Table table = game.EnterTable(12, 0);
 			StartAsOwner(game, table);
 			game.Call("SamLoc", "SamLocController", "HuySamAction");
 			game.Until(() => !table.SamPhase);
@@ -214,7 +199,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			EnterTable(game, 7, 3);
+			game.EnterTable(7, 3);
 			game.Type("TienLen/PopupChatInGame/_txtChat", "xin chào");
 			game.Call("TienLen/PopupChatInGame", "ChatInGameController", "SendChatAction");
 			game.Until(() => game.Screen.Contains("/ChatText \"xin chào\""));
@@ -237,9 +222,8 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			Table table = EnterTable(game, 8, 0);
+			Table table = game.EnterTable(8, 0);
 			Seat bot = table.Seats.First(x => x.Bot);
-			game.Until(() => table.Seats.Count == 4);
 			game.Call("TienLen/Seat2", "IngamePlayerController", "SelectPlayer");
 			game.Until(() => game.Screen.Contains("PopupUserProfile(Clone)/Dialog/UserName \"" + bot.Account.UserName + "\""));
 			Assert.Contains("PopupUserProfile(Clone)/Dialog/btnKick", game.Screen);
@@ -254,7 +238,7 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			EnterTable(game, 7, 3);
+			game.EnterTable(7, 3);
 			Account demo = game.Server.FindAccount("user:demo");
 			game.Server.PushTopUp(demo, 23400);
 			game.UntilNotification("Bạn đã nạp 23.4KXu thành công. Số dư hiện tại là 123.4KXu");

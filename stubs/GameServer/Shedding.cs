@@ -21,7 +21,7 @@ namespace GameServer
 
 		public static int Rank(int card) { return ((card - 1) % 13 + 11) % 13; }
 		static int Suit(int card) { int s = (card - 1) / 13; return s == 0 ? 1 : s == 1 ? 0 : s; }
-		static int Strength(int zone, int card) { return zone == 12 ? Rank(card) : Rank(card) * 4 + Suit(card); }
+		public static int Strength(int zone, int card) { return zone == 12 ? Rank(card) : Rank(card) * 4 + Suit(card); }
 
 		enum Kind { None, Single, Same, Run, PairRun }
 
