@@ -39,13 +39,18 @@ public class UserModel
     public string PlayCard = string.Empty;
     public List<HaPhomModel> listHaPhomModel = new List<HaPhomModel>();
 
-    public void PasterData(IDictionary response)
+    private void PasterAccount(IDictionary response)
     {
         Uid = Convert.ToInt32(response["uid"]);
         UserName = Convert.ToString(response["username"]);
         Money = Convert.ToInt64(response["money"]);
         Level = Convert.ToInt32(response["level"]);
         Avatar = Convert.ToString(response["avatar"]);
+    }
+
+    public void PasterData(IDictionary response)
+    {
+        PasterAccount(response);
         UnreadMsg = Convert.ToInt32(response["unread"]);
         MatchReJoined = Convert.ToInt32(response["match_id"]);
         channel = Convert.ToInt32(response["zone_id"]);
@@ -61,11 +66,7 @@ public class UserModel
     /// </summary>
     public void PasterDataJoined(IDictionary response)
     {
-        Uid = Convert.ToInt32(response["uid"]);
-        UserName = Convert.ToString(response["username"]);
-        Money = Convert.ToInt64(response["money"]);
-        Level = Convert.ToInt32(response["level"]);
-        Avatar = Convert.ToString(response["avatar"]);
+        PasterAccount(response);
         Owner = Convert.ToBoolean(response["owner"]);
         Ready = Convert.ToBoolean(response["ready"]);
         IsObserve = Convert.ToBoolean(response["observe"]);
