@@ -171,7 +171,7 @@ namespace Example
 		}
 
 		/// <summary>The Phom table: its card template carries the draggable Phom card with its
-		/// borders hidden, and the deck image its count.</summary>
+		/// borders hidden, the deck image its count, and each seat three rows for laid melds.</summary>
 		static void Phom()
 		{
 			var root = new GameObject("Phom");
@@ -184,6 +184,12 @@ namespace Example
 			card.AddComponent<PhomCardController>();
 			Child(Child(root, "ImgBoBai"), "Count").AddComponent<Text>();
 			Table<PlayPhomController>("Phom", 4, typeof(PhomPlayerController), root);
+			foreach (PhomPlayerController seat in root.GetComponentsInChildren<PhomPlayerController>())
+			{
+				var melds = seat.PhomHaBaiCardView.AddComponent<EndPhomCardController>();
+				for (int i = 0; i < 3; i++)
+					melds.ListPhom.Add(Child(seat.PhomHaBaiCardView, "Phom" + (i + 1)).AddComponent<PhomPlayCardController>().gameObject);
+			}
 		}
 	}
 }

@@ -16,6 +16,14 @@ public class CardController : MonoBehaviour, IPointerClickHandler
     public bool IsSelect;
     protected GameObject onHandView;
 
+    /// <summary>
+    /// A card whose value was set before it first shows (a revealed hand) shows that face.
+    /// </summary>
+    void Start()
+    {
+        OpenCard(_cardValue.ToString());
+    }
+
     public void setOnHandCard(GameObject hand)
     {
         onHandView = hand;

@@ -103,7 +103,7 @@ namespace GameServer
 				case 1103: return One(Quit(s, req));
 				case 1117: return One(Kick(s, req));
 				case 1300: return One(Chat(s, req));
-				case 95: case 93: case 92: return One(PhomAction(s, req, mid));
+				case 95: case 93: case 92: case 91: case 90: case 89: return One(PhomAction(s, req, mid));
 				default:
 					return One(Refuse(mid, "Chức năng chưa được hỗ trợ."));
 			}
