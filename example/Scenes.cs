@@ -25,6 +25,7 @@ namespace Example
 			Engine.RegisterScene("TienLen", () => Table<PlayTienLenController>("TienLen", 4));
 			Engine.RegisterScene("SamLoc", () => Table<SamLocController>("SamLoc", 4));
 			Engine.RegisterScene("Phom", Phom);
+			Engine.RegisterScene("Poker", Poker);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -157,17 +158,37 @@ namespace Example
 	
 
 		/// <summary>A card table: its controller and its seats (ListPlayerUI), mine first.</summary>
-		static GameObject Table<T>(string name, int seats, System.Type seat = null, GameObject root = null) where T : BaseGamePlayController<IngamePlayerController>
+		static GameObject Table<T>(string name, int seats, System.Type seat = null, GameObject root = null) where T : Component
 		{
 			root = root ?? new GameObject(name);
 			var table = root.AddComponent<T>();
-			table.ListPlayerUI = Enumerable.Range(1, seats).Select(i =>
+			Set(table, "ListPlayerUI", Enumerable.Range(1, seats).Select(i =>
 			{
 				GameObject child = Child(root, "Seat" + i);
 				child.AddComponent(seat ?? typeof(IngamePlayerController));
 				return child;
-			}).ToArray();
+			}).ToArray());
 			return root;
+		}
+
+		/// <summary>A button whose label the screen writes.</summary>
+		static void LabelledButton(GameObject root, string name)
+		{
+			GameObject button = Child(root, name);
+			button.AddComponent<Button>();
+			Child(button, "Text").AddComponent<Text>();
+		}
+
+		/// <summary>The Poker table: its action buttons with labels, the pot, the board and each
+		/// seat's hand as Poker hands.</summary>
+		static void Poker()
+		{
+			var root = new GameObject("Poker");
+			foreach (string name in new[] { "BtnXemBai", "BtnTo", "BtnAllIn", "BtnUpBo", "TotalBet" }) LabelledButton(root, name);
+			Child(root, "GeneralCard").AddComponent<PokerOnhandCardController>();
+			Table<PokerViewController>("Poker", 6, typeof(PokerPlayerControler), root);
+			foreach (PokerPlayerControler seat in root.GetComponentsInChildren<PokerPlayerControler>())
+				seat.OnHandCardView.AddComponent<PokerOnhandCardController>();
 		}
 
 		/// <summary>The Phom table: its card template carries the draggable Phom card with its

@@ -109,12 +109,15 @@ public class MatchManager
         MPSoundManager.getInstance().PlaySound(turnCount > 0 ? "cardPlace1" : "cardPlace2");
     }
 
+    /// <summary>
+    /// A Poker deal (1112) carries the dealer, blinds, board, pot and bet range under "poker".
+    /// </summary>
     public void updateDataPoker(IDictionary response)
     {
         if (pokerComponent == null)
         {
             pokerComponent = new PokerComponent();
         }
-        pokerComponent.pasterDataMatch(response);
+        pokerComponent.pasterDataMatch((IDictionary)response["poker"]);
     }
 }

@@ -129,6 +129,9 @@ namespace GameServer
 			Table t = TableOf(s);
 			if (t == null || !t.Playing) return Refuse(1104, "Ván chưa bắt đầu.");
 			Seat seat = t.SeatOf(s.Account.Uid);
+			if (t.Bets != null)
+				return t.TurnUid != seat.Account.Uid ? Refuse(1104, "Chưa đến lượt của bạn.")
+					: PokerAct(t, seat, long.TryParse(Str(req, "8"), out long amount) ? amount : -1, Flag(req, "26"));
 			if (Str(req, "1") == "10") return Turn(Reply(1104).With("action", 10).With("cards", Cards(seat.Hand)));
 			if (req["35"] != null)
 			{
