@@ -26,6 +26,7 @@ namespace Example
 			Engine.RegisterScene("SamLoc", () => Table<SamLocController>("SamLoc", 4));
 			Engine.RegisterScene("Phom", Phom);
 			Engine.RegisterScene("Poker", Poker);
+			Engine.RegisterScene("Lieng", Lieng);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -171,12 +172,25 @@ namespace Example
 			return root;
 		}
 
-		/// <summary>A button whose label the screen writes.</summary>
-		static void LabelledButton(GameObject root, string name)
+		/// <summary>The betting buttons, text buttons whose labels the screen writes, and the pot's
+		/// text.</summary>
+		static void BettingButtons(GameObject root)
 		{
-			GameObject button = Child(root, name);
-			button.AddComponent<Button>();
-			Child(button, "Text").AddComponent<Text>();
+			foreach (string name in new[] { "BtnXemBai", "BtnTo", "BtnAllIn", "BtnUpBo" })
+			{
+				GameObject button = Child(root, name);
+				button.AddComponent<Text>();
+				button.AddComponent<Button>();
+			}
+			Child(root, "TotalBet").AddComponent<Text>();
+		}
+
+		/// <summary>The Lieng table: betting buttons and pot, six seats.</summary>
+		static void Lieng()
+		{
+			var root = new GameObject("Lieng");
+			BettingButtons(root);
+			Table<PlayLiengController>("Lieng", 6, null, root);
 		}
 
 		/// <summary>The Poker table: its action buttons with labels, the pot, the board and each
@@ -184,7 +198,7 @@ namespace Example
 		static void Poker()
 		{
 			var root = new GameObject("Poker");
-			foreach (string name in new[] { "BtnXemBai", "BtnTo", "BtnAllIn", "BtnUpBo", "TotalBet" }) LabelledButton(root, name);
+			BettingButtons(root);
 			Child(root, "GeneralCard").AddComponent<PokerOnhandCardController>();
 			Table<PokerViewController>("Poker", 6, typeof(PokerPlayerControler), root);
 			foreach (PokerPlayerControler seat in root.GetComponentsInChildren<PokerPlayerControler>())

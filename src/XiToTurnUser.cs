@@ -22,6 +22,7 @@ public class XiToTurnUser
         cards = Convert.ToString(data["cards"]);
         ForcusCards = Convert.ToString(data["ForcusCards"]);
         CardType = Convert.ToInt32(data["CardType"]);
+        Cash = Convert.ToInt64(data["Cash"]);
     }
 
     public void PasterDataMatchEnd(IDictionary data)

@@ -20,7 +20,7 @@ public class PokerTests
 		game.Server.NextDeck = deck.Concat(Enumerable.Range(1, 52).Except(deck)).ToList();
 		Table table = game.EnterTable(3, 0);
 		game.Call("Poker", "PokerViewController", "StartAction");
-		game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && game.Text("Poker/BtnXemBai/Text") == "THEO 100");
+		game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && game.Text("Poker/BtnXemBai") == "THEO 100");
 		return table;
 	}
 
@@ -45,7 +45,7 @@ public class PokerTests
 			game.Until(() => game.Text("Poker/Seat1/Money") == MPHelper.FormatGameMoney(100000 - 2100));
 
 			game.Until(() => Faces("Poker/GeneralCard").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
-			game.Until(() => game.Text("Poker/BtnXemBai/Text") == "XEM BÀI");
+			game.Until(() => game.Text("Poker/BtnXemBai") == "XEM BÀI");
 			game.Call("Poker", "PokerViewController", "ViewCardAction");
 			game.Until(() => Faces("Poker/GeneralCard").Count() == 4 && table.TurnUid == BaseGameController.myPlayer.Uid);
 			Assert.Equal(2100, MyBet(table));

@@ -58,9 +58,10 @@ namespace GameServer
 		{
 			Tuple<List<int>, int[]> best = null;
 			int n = cards.Count;
+			if (n < 5) return Tuple.Create(cards, new[] { 0 });
 			for (int mask = 0; mask < 1 << n; mask++)
 			{
-				if (Enumerable.Range(0, n).Count(i => (mask >> i & 1) == 1) != Math.Min(5, n)) continue;
+				if (Enumerable.Range(0, n).Count(i => (mask >> i & 1) == 1) != 5) continue;
 				var five = Enumerable.Range(0, n).Where(i => (mask >> i & 1) == 1).Select(i => cards[i]).ToList();
 				int[] score = Score5(five);
 				if (best == null || Compare(score, best.Item2) > 0) best = Tuple.Create(five, score);
@@ -113,11 +114,12 @@ namespace GameServer
 			foreach (Seat person in t.People)
 				person.Session.Send(new List<JsonObject> { Reply(1112).With("a", t.MatchNum).With("b", Cards(person.Hand)).With("d", new JsonArray(t.Seats.Select(s => (JsonNode)s.Account.Uid).ToArray()))
 					.With("e", t.TurnUid).With("k", bets.DeepClone()).With("l", ToCall(t, turn)).With("m", turn.Account.Money).With("poker", poker.DeepClone()) });
-			PokerBotTurn(t);
+			BetBotTurn(t);
 		}
 
-		/// <summary>1104 at a Poker table: fold, or put in chips.</summary>
-		JsonObject PokerAct(Table t, Seat seat, long amount, bool fold)
+		/// <summary>1104 at a betting table (Poker, Xi To, Lieng): fold, or put in chips. The turn goes
+		/// on, or the betting round is over.</summary>
+		JsonObject BetAct(Table t, Seat seat, long amount, bool fold)
 		{
 			long toCall = ToCall(t, seat);
 			if (!fold && (amount < 0 || amount > seat.Account.Money || (amount < toCall && amount != seat.Account.Money)))
@@ -132,11 +134,24 @@ namespace GameServer
 			t.Bets.Acted.Add(seat.Account.Uid);
 			Seat next = t.Seats.Count(s => InHand(t, s)) > 1 ? NextToAct(t, seat) : null;
 			t.TurnUid = next?.Account.Uid ?? 0;
-			Push(t, Reply(1104).With("c", seat.Account.Uid).With("k", t.TurnUid).With("g", next == null ? 0 : ToCall(t, next)).With("h", next?.Account.Money ?? 0)
-				.With("f", type).With("m", fold).With("e", seat.Account.Money).With("d", BetOf(t, seat)));
-			if (next == null) NextStreet(t);
-			else PokerBotTurn(t);
+			long nextCall = next == null ? 0 : ToCall(t, next), nextMax = next?.Account.Money ?? 0;
+			if (t.Zone == 3)
+				Push(t, Reply(1104).With("c", seat.Account.Uid).With("k", t.TurnUid).With("g", nextCall).With("h", nextMax)
+					.With("f", type).With("m", fold).With("e", seat.Account.Money).With("d", BetOf(t, seat)));
+			else
+				Push(t, Reply(1104).With("20", false).With("14", false).With("CurID", seat.Account.Uid).With("NextID", t.TurnUid).With("CurBet", BetOf(t, seat))
+					.With("Cash", seat.Account.Money).With("IsFold", fold).With("BetType", type).With("TotalBet", t.Bets.Pot).With("MinBet", nextCall).With("MaxBet", nextMax));
+			if (next == null) RoundOver(t);
+			else BetBotTurn(t);
 			return null;
+		}
+
+		/// <summary>The end of a betting round: the next street, or the showdown.</summary>
+		void RoundOver(Table t)
+		{
+			if (t.Zone == 3) NextStreet(t);
+			else if (t.Zone == 2 && t.Bets.Street < 4 && t.Seats.Count(s => InHand(t, s)) > 1) XiToStreet(t);
+			else EndStud(t);
 		}
 
 		/// <summary>Deals the next street, or ends the hand after the river or when one player is
@@ -156,7 +171,7 @@ namespace GameServer
 				Seat turn = t.Seats.Count(s => CanAct(t, s)) > 1 ? NextToAct(t, t.Seats[b.Dealer % t.Seats.Count]) : null;
 				t.TurnUid = turn?.Account.Uid ?? 0;
 				Push(t, Reply(2003).With("b", Cards(cards)).With("c", t.TurnUid).With("e", 0).With("f", turn?.Account.Money ?? 0).With("g", b.Pot));
-				if (turn != null) { PokerBotTurn(t); return; }
+				if (turn != null) { BetBotTurn(t); return; }
 			}
 		}
 
@@ -185,7 +200,7 @@ namespace GameServer
 		}
 
 		/// <summary>The server's own player on turn calls, or checks when there is nothing to call.</summary>
-		void PokerBotTurn(Table t)
+		void BetBotTurn(Table t)
 		{
 			Seat seat = t.SeatOf(t.TurnUid);
 			if (seat == null || !seat.Bot || !t.Playing) return;
@@ -193,7 +208,7 @@ namespace GameServer
 			Later(() =>
 			{
 				if (t.Playing && t.TurnUid == turn && t.MatchNum == match && t.Bets.Street == street && t.Seats.Contains(seat))
-					PokerAct(t, seat, Math.Min(ToCall(t, seat), seat.Account.Money), false);
+					BetAct(t, seat, Math.Min(ToCall(t, seat), seat.Account.Money), false);
 			});
 		}
 	}

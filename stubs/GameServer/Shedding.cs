@@ -130,8 +130,9 @@ namespace GameServer
 			if (t == null || !t.Playing) return Refuse(1104, "Ván chưa bắt đầu.");
 			Seat seat = t.SeatOf(s.Account.Uid);
 			if (t.Bets != null)
-				return t.TurnUid != seat.Account.Uid ? Refuse(1104, "Chưa đến lượt của bạn.")
-					: PokerAct(t, seat, long.TryParse(Str(req, "8"), out long amount) ? amount : -1, Flag(req, "26"));
+				return t.TurnUid != seat.Account.Uid && !(t.Zone == 2 && Flag(req, "20")) ? Refuse(1104, "Chưa đến lượt của bạn.")
+					: t.Zone == 2 && Flag(req, "20") ? XiToOpen(t, seat, Str(req, "21"))
+					: BetAct(t, seat, long.TryParse(Str(req, "8"), out long amount) ? amount : -1, Flag(req, "26"));
 			if (Str(req, "1") == "10") return Turn(Reply(1104).With("action", 10).With("cards", Cards(seat.Hand)));
 			if (req["35"] != null)
 			{

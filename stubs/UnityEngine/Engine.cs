@@ -351,6 +351,10 @@ namespace UnityEngine
 			{
 				foreach (FieldInfo f in OwnFields(type))
 				{
+					// Unity hands a serialized array or list that the scene leaves out over empty.
+					bool list = f.FieldType.IsGenericType && f.FieldType.GetGenericTypeDefinition() == typeof(List<>);
+					if (IsSerialized(f) && (f.FieldType.IsArray || list) && f.GetValue(c) == null)
+						f.SetValue(c, list ? Activator.CreateInstance(f.FieldType) : Array.CreateInstance(f.FieldType.GetElementType(), 0));
 					if (!IsSerialized(f) || !typeof(Object).IsAssignableFrom(f.FieldType)) continue;
 					if ((f.GetValue(c) as Object) != null) continue;
 					Object value = Resolve(c, f.Name, f.FieldType);

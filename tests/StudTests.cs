@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using System.Linq;
+using Example;
+using GameServer;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+[Collection("game")]
+public class StudTests
+{
+	static IEnumerable<string> Faces(string path) { return Terminal.Find(path).GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
+
+	/// <summary>Opens an empty table of the game as its owner and deals from a stacked deck, my
+	/// cards first.</summary>
+	static Table Deal(Game game, int zone, params int[] deck)
+	{
+		game.Server.NextDeck = deck.Concat(Enumerable.Range(1, 52).Except(deck)).ToList();
+		Table table = game.EnterTable(zone, 0);
+		game.Call(Engine.ActiveScene, Engine.ActiveScene == "Lieng" ? "PlayLiengController" : "PlayXiToViewController", "StartAction");
+		game.Until(() => table.Playing);
+		return table;
+	}
+
+	[Fact]
+	public void LiengDealsThreeCardsAndTheShowdownRevealsHandsAndPays()
+	{
+		using (var game = new Game())
+		{
+			Table table = Deal(game, 13, 1, 14, 27, 2, 16, 30);
+			game.Until(() => Faces("Lieng/Seat1/OnHandCardView").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
+			Assert.Equal(new[] { "c1", "c14", "c27" }, Faces("Lieng/Seat1/OnHandCardView").OrderBy(x => x));
+			Assert.All(Faces("Lieng/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			Assert.Equal("XEM BÀI", game.Text("Lieng/BtnXemBai"));
+			game.Call("Lieng", "PlayLiengController", "ViewCardAction");
+			game.Until(() => !table.Playing);
+			game.Until(() => BaseGameController.myPlayer.Money == 100000 + 5 * 100);
+			game.Until(() => game.Screen.Contains("Lieng/Seat1/Win(Clone)") && game.Screen.Contains("Lieng/Seat2/Lose(Clone)"));
+			game.Until(() => Enumerable.Range(2, 5).Any(seat => Faces("Lieng/Seat" + seat + "/OnHandCardView").OrderBy(x => x).SequenceEqual(new[] { "c16", "c2", "c30" })));
+		}
+	}
+}
