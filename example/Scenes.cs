@@ -27,6 +27,7 @@ namespace Example
 			Engine.RegisterScene("Phom", Phom);
 			Engine.RegisterScene("Poker", Poker);
 			Engine.RegisterScene("Lieng", Lieng);
+			Engine.RegisterScene("XiTo", XiTo);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -183,6 +184,28 @@ namespace Example
 				button.AddComponent<Button>();
 			}
 			Child(root, "TotalBet").AddComponent<Text>();
+		}
+
+		/// <summary>The Xi To table: betting buttons and pot, and the popup that offers my two cards,
+		/// each a button that opens itself.</summary>
+		static void XiTo()
+		{
+			var root = new GameObject("XiTo");
+			BettingButtons(root);
+			GameObject select = Child(root, "SelectCard");
+			GameObject dialog = Child(select, "Dialog");
+			select.AddComponent<CanvasManager>().Dialog = dialog;
+			select.SetActive(false);
+			dialog.AddComponent<DialogManager>();
+			foreach (string name in new[] { "Card1", "Card2" })
+			{
+				GameObject card = Child(dialog, name);
+				card.AddComponent<Image>();
+				card.AddComponent<Button>();
+			}
+			dialog.AddComponent<XitoSelectCardController>();
+			Table<PlayXiToViewController>("XiTo", 4, null, root);
+			foreach (Button card in dialog.GetComponentsInChildren<Button>(true)) card.onClick.AddListener(root.GetComponent<PlayXiToViewController>().SelectCardAction);
 		}
 
 		/// <summary>The Lieng table: betting buttons and pot, six seats.</summary>

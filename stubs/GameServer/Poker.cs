@@ -151,7 +151,7 @@ namespace GameServer
 		{
 			if (t.Zone == 3) NextStreet(t);
 			else if (t.Zone == 2 && t.Bets.Street < 4 && t.Seats.Count(s => InHand(t, s)) > 1) XiToStreet(t);
-			else EndStud(t);
+			else EndBets(t);
 		}
 
 		/// <summary>Deals the next street, or ends the hand after the river or when one player is
@@ -161,7 +161,7 @@ namespace GameServer
 			BetState b = t.Bets;
 			while (true)
 			{
-				if (t.Seats.Count(s => InHand(t, s)) < 2 || b.Street == 3) { EndPoker(t); return; }
+				if (t.Seats.Count(s => InHand(t, s)) < 2 || b.Street == 3) { EndBets(t); return; }
 				b.Street++;
 				var cards = b.Deck.Take(b.Street == 1 ? 3 : 1).ToList();
 				b.Deck.RemoveRange(0, cards.Count);
@@ -175,11 +175,14 @@ namespace GameServer
 			}
 		}
 
-		void EndPoker(Table t)
+		/// <summary>The showdown of a betting hand: the players still in show their hands and the
+		/// best takes the pot (Poker 112; Xi To and Lieng 1114).</summary>
+		void EndBets(Table t)
 		{
 			BetState b = t.Bets;
+			bool poker = t.Zone == 3;
 			var live = t.Seats.Where(s => InHand(t, s)).ToList();
-			var best = live.ToDictionary(s => s, s => Best5(s.Hand.Concat(b.Board).ToList()));
+			var best = live.ToDictionary(s => s, s => t.Zone == 13 ? Tuple.Create(s.Hand, LiengScore(s.Hand)) : Best5(s.Hand.Concat(b.Board).ToList()));
 			var winners = live.Where(s => live.All(o => Compare(best[s].Item2, best[o].Item2) >= 0)).ToList();
 			long pot = b.Pot, share = pot / winners.Count;
 			var list = new JsonArray();
@@ -188,14 +191,15 @@ namespace GameServer
 				bool won = winners.Contains(s);
 				if (won) s.Account.Money += share;
 				if (won) s.Account.Win++; else s.Account.Lose++;
-				list.Add(new JsonObject { ["Uid"] = s.Account.Uid, ["CardPlayer"] = Cards(s.Hand), ["cards"] = best.ContainsKey(s) ? Cards(best[s].Item1) : "",
-					["CardType"] = best.ContainsKey(s) ? best[s].Item2[0] : 0, ["WinMoney"] = (won ? share : 0) - b.Total.GetValueOrDefault(s.Account.Uid),
+				string five = best.ContainsKey(s) ? Cards(best[s].Item1) : "";
+				list.Add(new JsonObject { ["Uid"] = s.Account.Uid, [poker ? "CardPlayer" : "cards"] = Cards(s.Hand), [poker ? "cards" : "ForcusCards"] = poker || (won && t.Zone == 2) ? five : "",
+					["CardType"] = best.ContainsKey(s) && t.Zone != 13 ? best[s].Item2[0] : 0, ["WinMoney"] = (won ? share : 0) - b.Total.GetValueOrDefault(s.Account.Uid),
 					["IsFold"] = b.Folded.Contains(s.Account.Uid), ["Cash"] = s.Account.Money, ["OutGame"] = s.Account.Money < t.MinBet });
 			}
 			t.Playing = false;
 			t.TurnUid = 0;
 			foreach (Seat s in t.Seats) { s.Ready = s.Bot; s.Hand.Clear(); }
-			Push(t, Reply(112).With("k", pot).With("h", list));
+			Push(t, poker ? Reply(112).With("k", pot).With("h", list) : Reply(1114).With("22", pot).With("33", list));
 			BotOwnerStarts(t);
 		}
 

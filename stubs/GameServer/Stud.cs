@@ -91,29 +91,5 @@ namespace GameServer
 			if (ranks.All(r => r > 10)) return new[] { 1, ranks[2] };
 			return new[] { 0, ranks.Sum(r => Math.Min(r, 10)) % 10 };
 		}
-
-		/// <summary>1114: the players still in show their hands; the best takes the pot.</summary>
-		void EndStud(Table t)
-		{
-			BetState b = t.Bets;
-			var live = t.Seats.Where(s => InHand(t, s)).ToList();
-			var best = live.ToDictionary(s => s, s => t.Zone == 2 ? Best5(s.Hand) : Tuple.Create(s.Hand, LiengScore(s.Hand)));
-			var winners = live.Where(s => live.All(o => Compare(best[s].Item2, best[o].Item2) >= 0)).ToList();
-			long pot = b.Pot, share = pot / winners.Count;
-			var list = new JsonArray();
-			foreach (Seat s in t.Seats)
-			{
-				bool won = winners.Contains(s);
-				if (won) { s.Account.Money += share; s.Account.Win++; } else s.Account.Lose++;
-				list.Add(new JsonObject { ["Uid"] = s.Account.Uid, ["cards"] = Cards(s.Hand), ["ForcusCards"] = won && t.Zone == 2 ? Cards(best[s].Item1) : "",
-					["CardType"] = t.Zone == 2 && best.ContainsKey(s) ? best[s].Item2[0] : 0, ["WinMoney"] = (won ? share : 0) - b.Total.GetValueOrDefault(s.Account.Uid),
-					["IsFold"] = b.Folded.Contains(s.Account.Uid), ["Cash"] = s.Account.Money, ["OutGame"] = s.Account.Money < t.MinBet });
-			}
-			t.Playing = false;
-			t.TurnUid = 0;
-			foreach (Seat s in t.Seats) { s.Ready = s.Bot; s.Hand.Clear(); }
-			Push(t, Reply(1114).With("22", pot).With("33", list));
-			BotOwnerStarts(t);
-		}
 	}
 }

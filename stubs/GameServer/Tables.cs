@@ -204,7 +204,7 @@ namespace GameServer
 				foreach (Seat x in t.Seats) x.Hand.Clear();
 			}
 			else if (t.Playing && t.Zone == 4) EndPhom(t, null, 0, seat.Account.Uid);
-			else if (t.Playing && t.Bets != null) { if (t.Zone == 3) EndPoker(t); else EndStud(t); }
+			else if (t.Playing && t.Bets != null) EndBets(t);
 			else if (t.Playing && t.Seats.Count(x => x.Hand.Count > 0) < 2) EndShedding(t);
 			else if (t.Playing && t.TurnUid == seat.Account.Uid) NextTurn(t, seat.Account.Uid, new List<int>(), true);
 			return newOwner;
