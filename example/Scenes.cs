@@ -28,6 +28,7 @@ namespace Example
 			Engine.RegisterScene("Poker", Poker);
 			Engine.RegisterScene("Lieng", Lieng);
 			Engine.RegisterScene("XiTo", XiTo);
+			Engine.RegisterScene("BaCay", BaCay);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -206,6 +207,16 @@ namespace Example
 			dialog.AddComponent<XitoSelectCardController>();
 			Table<PlayXiToViewController>("XiTo", 4, null, root);
 			foreach (Button card in dialog.GetComponentsInChildren<Button>(true)) card.onClick.AddListener(root.GetComponent<PlayXiToViewController>().SelectCardAction);
+		}
+
+		/// <summary>The Ba Cay table: betting buttons, eight seats with Poker hands.</summary>
+		static void BaCay()
+		{
+			var root = new GameObject("BaCay");
+			BettingButtons(root);
+			Table<BacayViewController>("BaCay", 8, typeof(BacayPlayControler), root);
+			foreach (BacayPlayControler seat in root.GetComponentsInChildren<BacayPlayControler>())
+				seat.OnHandCardView.AddComponent<PokerOnhandCardController>();
 		}
 
 		/// <summary>The Lieng table: betting buttons and pot, six seats.</summary>

@@ -138,10 +138,11 @@ namespace GameServer
 			});
 		}
 
-		/// <summary>Runs an action of the server's own after the bots' thinking time.</summary>
-		void Later(Action action)
+		/// <summary>Runs an action of the server's own after the bots' thinking time, or this many
+		/// milliseconds.</summary>
+		void Later(Action action, int ms = -1)
 		{
-			Task.Delay(BotDelayMs).ContinueWith(_ =>
+			Task.Delay(ms < 0 ? BotDelayMs : ms).ContinueWith(_ =>
 			{
 				lock (this)
 				{
@@ -186,6 +187,7 @@ namespace GameServer
 			else if (t.Zone == 4) DealPhom(t);
 			else if (t.Zone == 3) DealPoker(t);
 			else if (t.Zone == 2 || t.Zone == 13) DealStud(t);
+			else if (t.Zone == 1) ChooseDealer(t);
 		}
 
 		/// <summary>Takes a seat out of the table; when the owner leaves, the next seat owns it.</summary>
@@ -204,6 +206,7 @@ namespace GameServer
 				foreach (Seat x in t.Seats) x.Hand.Clear();
 			}
 			else if (t.Playing && t.Zone == 4) EndPhom(t, null, 0, seat.Account.Uid);
+			else if (t.Playing && t.Zone == 1 && t.Bets != null) EndBaCay(t);
 			else if (t.Playing && t.Bets != null) EndBets(t);
 			else if (t.Playing && t.Seats.Count(x => x.Hand.Count > 0) < 2) EndShedding(t);
 			else if (t.Playing && t.TurnUid == seat.Account.Uid) NextTurn(t, seat.Account.Uid, new List<int>(), true);

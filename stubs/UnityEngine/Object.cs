@@ -106,8 +106,13 @@ namespace UnityEngine
 		}
 		public T GetComponent<T>() { return (T)(object)GetComponent(typeof(T)); }
 		public T[] GetComponents<T>() { return components.Where(c => !c.destroyed).OfType<T>().ToArray(); }
-		/// <summary>The object itself is searched even when inactive, its children only when active.</summary>
-		public T GetComponentInChildren<T>(bool includeInactive = false) { return GetComponents<T>().Concat(GetComponentsInChildren<T>(includeInactive)).FirstOrDefault(); }
+		/// <summary>The object itself is searched even when inactive, its children only when active;
+		/// a placeholder with none adds one.</summary>
+		public T GetComponentInChildren<T>(bool includeInactive = false)
+		{
+			T found = GetComponents<T>().Concat(GetComponentsInChildren<T>(includeInactive)).FirstOrDefault();
+			return found != null || !placeholder ? found : GetComponent<T>();
+		}
 		public T[] GetComponentsInChildren<T>(bool includeInactive = false)
 		{
 			var list = new List<T>();
