@@ -29,7 +29,10 @@ namespace Example
 			Engine.RegisterScene("Lieng", Lieng);
 			Engine.RegisterScene("XiTo", XiTo);
 			Engine.RegisterScene("BaCay", BaCay);
+			Engine.RegisterScene("XocDia", () => XocDia("XocDia"));
+			Engine.RegisterScene("BauCua", () => XocDia("BauCua"));
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
+			Engine.RegisterPrefab("prefab/money_text", MoneyText);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
 		}
@@ -194,7 +197,7 @@ namespace Example
 			var root = new GameObject("XiTo");
 			BettingButtons(root);
 			GameObject select = Child(root, "SelectCard");
-			GameObject dialog = Child(select, "Dialog");
+			GameObject dialog = Child(select, "SelectDialog");
 			select.AddComponent<CanvasManager>().Dialog = dialog;
 			select.SetActive(false);
 			dialog.AddComponent<DialogManager>();
@@ -217,6 +220,51 @@ namespace Example
 			Table<BacayViewController>("BaCay", 8, typeof(BacayPlayControler), root);
 			foreach (BacayPlayControler seat in root.GetComponentsInChildren<BacayPlayControler>())
 				seat.OnHandCardView.AddComponent<PokerOnhandCardController>();
+		}
+
+		/// <summary>The Xoc Dia table (Bau Cua plays on it too, with its three-dice view and the six
+		/// faces): the six pots with their ids, a bet button each (DatCuaAction), the dealer's sell
+		/// popup, the history strip, the chip that flies, and nine seats.</summary>
+		static void XocDia(string name)
+		{
+			var root = new GameObject(name);
+			GameObject[] pots = Enumerable.Range(1, 6).Select(i =>
+			{
+				GameObject pot = Child(root, "Pot" + i);
+				pot.AddComponent<PotBetController>().PotId = i;
+				return pot;
+			}).ToArray();
+			GameObject[] buttons = Enumerable.Range(1, 6).Select(i => Child(root, "BtnDatCuoc" + i)).ToArray();
+			GameObject popup = Child(root, "PopupSellPot");
+			popup.AddComponent<CanvasManager>().Dialog = Child(popup, "SellDialog");
+			popup.GetComponent<CanvasManager>().Dialog.AddComponent<DialogManager>();
+			popup.SetActive(false);
+			Child(root, "HistoryList");
+			Child(root, "ItemHistoryXD").AddComponent<ItemHistoryXdController>();
+			GameObject chip = Child(root, "_ChipMove");
+			chip.AddComponent<Image>();
+			chip.AddComponent<ChipMoveController>();
+			if (name == "BauCua")
+				Set(Child(root, "BauCuaView").AddComponent<BauCuaComponent>(), "ListImgBC",
+					new[] { "bau", "cua", "tom", "ca", "ga", "nai" }.Select(face => Resources.Load<Sprite>("BauCua/" + face)).ToArray());
+			Table<PlayXocDiaViewController>(name, 9, typeof(PlayerController), root);
+			var table = root.GetComponent<PlayXocDiaViewController>();
+			Set(table, "ListPotUI", pots);
+			Set(table, "ListBtnDatCuoc", buttons);
+			for (int i = 0; i < buttons.Length; i++)
+			{
+				int pot = i + 1;
+				buttons[i].AddComponent<Button>().onClick.AddListener(() => table.DatCuaAction(pot));
+			}
+		}
+
+		/// <summary>The money that flies from a winner: its digits, blank sprites by digit.</summary>
+		static void MoneyText(GameObject root)
+		{
+			root.AddComponent<MeshRenderer>();
+			var number = root.AddComponent<NumberController>();
+			number.numberSprite = Enumerable.Range(0, 10).Select(i => Resources.Load<Sprite>("Image/number_win_" + i)).ToArray();
+			number.numberLoseSprite = Enumerable.Range(0, 10).Select(i => Resources.Load<Sprite>("Image/number_lose_" + i)).ToArray();
 		}
 
 		/// <summary>The Lieng table: betting buttons and pot, six seats.</summary>

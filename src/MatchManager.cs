@@ -28,7 +28,8 @@ public class MatchManager
     public PhomComponent phomComponent;
 
     /// <summary>
-    /// A table joined with its players (join reply 1105 / 96): the players come in seat order.
+    /// A table joined with its players (join reply 1105 / 96): the players come in seat order; a
+    /// Xoc Dia table's round (dealer, status, pots under "10") comes with it.
     /// </summary>
     public void PasterDataJoinGame(IDictionary response)
     {
@@ -47,6 +48,11 @@ public class MatchManager
             ListPlayer.Add(player);
         }
         ResortPlayerWithOrder(ListPlayer.Select(p => (object)p.Uid).ToList());
+        if (response["10"] != null)
+        {
+            XocdiaComponent = new XocDiaComponent();
+            XocdiaComponent.pasterDataMatch(response);
+        }
     }
 
     public UserModel GetPlayerByUid(int uid)

@@ -114,7 +114,8 @@ public sealed class Game : IDisposable
 	}
 
 	/// <summary>Logs in, opens the game's table list and joins its first table, which has this
-	/// many of the server's own players (none: I open it as owner); waits until all seats are taken.</summary>
+	/// many of the server's own players (none: I open it as owner); waits until all seats are taken
+	/// (at Xoc Dia, until I sit).</summary>
 	public Table EnterTable(int zone, int bots)
 	{
 		Table table = Server.TablesOf(zone, 1)[0];
@@ -126,7 +127,7 @@ public sealed class Game : IDisposable
 		Click("RoomScene/ListMatchUI/" + table.Id);
 		string scene = MPHelper.getNameScenePlay(zone);
 		UntilScene(scene);
-		Until(() => table.Seats.Count == table.Capacity && Screen.Contains(scene + "/Seat4/UserName \"Bot"));
+		Until(() => table.Seats.Count == (Server.IsXocDia(zone) ? bots + 1 : table.Capacity) && Screen.Contains(scene + "/Seat4/UserName \"Bot"));
 		return table;
 	}
 

@@ -49,8 +49,8 @@ public class StudTests
 		using (var game = new Game())
 		{
 			Table table = Deal(game, 2, 1, 14, 8, 21, 9, 22, 10, 23, 27, 11, 24, 37, 40, 12, 25, 38, 13, 26, 39, 52);
-			game.Until(() => game.Screen.Contains("XiTo/SelectCard/Dialog/14 [image c14]"));
-			game.Click("XiTo/SelectCard/Dialog/14");
+			game.Until(() => game.Screen.Contains("XiTo/SelectCard/SelectDialog/14 [image c14]"));
+			game.Click("XiTo/SelectCard/SelectDialog/14");
 			game.Until(() => table.SeatOf(BaseGameController.myPlayer.Uid).Hand.SequenceEqual(new[] { 1, 14 }));
 			game.Until(() => Enumerable.Range(2, 3).All(seat => Faces("XiTo/Seat" + seat + "/OnHandCardView").Count(face => face != "back") == 1));
 			while (table.Playing)

@@ -38,6 +38,8 @@ namespace GameServer
 		public string PercentSafe = "5";
 		public string Currency = "Xu";
 		public string ListGame = "1,2,3,4,7,8,10,12,13,17,18";
+		/// <summary>How long a Xoc Dia or Tai Xiu round takes bets.</summary>
+		public int RoundSeconds = 20;
 	}
 
 	public partial class Server
@@ -103,6 +105,8 @@ namespace GameServer
 				case 1103: return One(Quit(s, req));
 				case 1117: return One(Kick(s, req));
 				case 1300: return One(Chat(s, req));
+				case 1140: return One(XocDiaDealerSeat(s, Flag(req, "15")));
+				case 1141: case 1143: return One(XocDiaDealerAction(s, req, mid));
 				case 95: case 93: case 92: case 91: case 90: case 89: return One(PhomAction(s, req, mid));
 				default:
 					return One(Refuse(mid, "Chức năng chưa được hỗ trợ."));

@@ -129,6 +129,7 @@ namespace GameServer
 			Table t = TableOf(s);
 			if (t == null || !t.Playing) return Refuse(1104, "Ván chưa bắt đầu.");
 			Seat seat = t.SeatOf(s.Account.Uid);
+			if (t.XocDia != null) return XocDiaBet(t, seat, Str(req, "xd"));
 			if (t.Zone == 1) return BaCayBet(t, seat, long.TryParse(Str(req, "8"), out long stake) ? stake : -1, Flag(req, "26"));
 			if (t.Bets != null)
 				return t.TurnUid != seat.Account.Uid && !(t.Zone == 2 && Flag(req, "20")) ? Refuse(1104, "Chưa đến lượt của bạn.")

@@ -42,6 +42,7 @@ namespace GameServer
 		public bool SamPhase;
 		public PhomState Phom;
 		public BetState Bets;
+		public XocDiaState XocDia;
 
 		public Table(Server server) { this.server = server; }
 
@@ -113,7 +114,7 @@ namespace GameServer
 			if (t == null) return Refuse(mid, "Bàn chơi không tồn tại.");
 			if (t.Players >= t.Capacity) return Refuse(mid, "Bàn đã đầy.");
 			if (s.Account.Money < t.MinBet) return Refuse(mid, "Bạn không đủ tiền để vào bàn.");
-			bool newGame = t.Seats.Count == 0;
+			bool newGame = t.Seats.Count == 0 && !IsXocDia(t.Zone);
 			if (newGame) t.OwnerUid = s.Account.Uid;
 			var seat = new Seat { Account = s.Account, Session = s };
 			t.Seats.Add(seat);
@@ -122,6 +123,7 @@ namespace GameServer
 			var reply = Reply(mid).With("match_id", t.Id.ToString()).With("zone_id", t.Zone).With("capacity", t.Capacity)
 				.With("minBet", t.MinBet).With("ownerId", t.OwnerUid).With("matchNum", t.MatchNum).With("isPlaying", t.Playing)
 				.With("curTurnId", t.TurnUid).With("newGame", newGame).With("cash", s.Account.Money).With("players", players);
+			if (IsXocDia(t.Zone)) return XocDiaJoined(t, s, reply);
 			FillWithBots(t, s.Account.Uid);
 			return reply;
 		}
@@ -199,6 +201,11 @@ namespace GameServer
 			{
 				t.OwnerUid = t.Seats.Count > 0 ? t.Seats[0].Account.Uid : 0;
 				newOwner = t.OwnerUid;
+			}
+			if (t.XocDia != null)
+			{
+				if (t.XocDia.DealerUid == seat.Account.Uid) t.XocDia.DealerUid = 0;
+				return 0;
 			}
 			if (!t.People.Any())
 			{

@@ -1,0 +1,234 @@
+// Stand-in for the game server's Xoc Dia (17) and Bau Cua (10) tables, which the client plays on
+// one screen. The stand-in's own rule: once a person sits, rounds follow one another: bets are
+// taken for Config.RoundSeconds (1112), the round closes (1104 "1" 3), the bowl opens on four
+// coins ("11", 1 white side up, 0 red) and the pots pay (1114). A bet is "xd" = match#code with code =
+// (chip - 1) * 6 + (pot - 1); chips are worth 1, 3, 10 and 30 stakes; 50 takes back and 60 doubles
+// the player's bets of the round. Pots: 1 even, 2 odd (the count of white; 1:1), 3 four red,
+// 4 four white (1:10), 5 one white, 6 three white (1:3). The house is the dealer unless a player with a hundred stakes takes
+// the seat (1140); a player dealer may, once bets close, balance (1143) or sell the even or odd
+// pot (1141), which a player may buy and then banks that pot. The server's own players bet one
+// chip each round, on the pot of their seat's number (seat 1 pot 1, seat 7 pot 1 again), buy a pot
+// on sale that nobody bought, and a dealer of theirs sells the even pot.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text.Json.Nodes;
+
+namespace GameServer
+{
+	public class XocDiaState
+	{
+		public int Status;
+		public int DealerUid;
+		public bool LeaveDealer;
+		public Dictionary<int, long[]> Bets = new Dictionary<int, long[]>();
+		public int SoldPot;
+		public long SoldMoney;
+		public int BuyerUid;
+		public int Round;
+	}
+
+	public partial class Server
+	{
+		/// <summary>Four coins to open next instead of random ones, e.g. "1#0#1#1".</summary>
+		public string NextCoins;
+
+		public static bool IsXocDia(int zone) { return zone == 17 || zone == 10; }
+		static readonly long[] ChipStakes = { 1, 3, 10, 30 };
+		static readonly int[] PotRates = { 0, 1, 1, 10, 10, 3, 3 };
+
+		/// <summary>The pots that four coins with this many white win.</summary>
+		static int[] WinningPots(int whites)
+		{
+			switch (whites)
+			{
+				case 0: return new[] { 1, 3 };
+				case 1: return new[] { 2, 5 };
+				case 3: return new[] { 2, 6 };
+				case 4: return new[] { 1, 4 };
+				default: return new[] { 1 };
+			}
+		}
+
+		long[] BetsOf(XocDiaState x, int uid)
+		{
+			if (!x.Bets.TryGetValue(uid, out long[] bets)) x.Bets[uid] = bets = new long[7];
+			return bets;
+		}
+
+		JsonArray Pots(XocDiaState x, int uid)
+		{
+			return new JsonArray(Enumerable.Range(1, 6).Select(p => (JsonNode)new JsonObject
+				{ ["7"] = p, ["6"] = x.Bets.Values.Sum(b => b[p]), ["5"] = x.Bets.TryGetValue(uid, out long[] mine) ? mine[p] : 0 }).ToArray());
+		}
+
+		/// <summary>A person sits at a Xoc Dia table: the round state comes with the join, and the
+		/// rounds start when they are not running.</summary>
+		JsonObject XocDiaJoined(Table t, Session s, JsonObject reply)
+		{
+			bool start = t.XocDia == null;
+			XocDiaState x = t.XocDia = t.XocDia ?? new XocDiaState { Status = 1 };
+			reply.With("dealerId", x.DealerUid).With("matchStatus", x.Status).With("10", Pots(x, s.Account.Uid)).With("isPlaying", true);
+			t.Playing = true;
+			if (start) Later(() => StartXocDiaRound(t, x));
+			return reply;
+		}
+
+		void StartXocDiaRound(Table t, XocDiaState x)
+		{
+			if (t.XocDia != x) return;
+			if (!t.People.Any()) { t.XocDia = null; t.Playing = false; return; }
+			x.Status = 2;
+			x.Bets.Clear();
+			x.SoldPot = x.BuyerUid = 0;
+			x.SoldMoney = 0;
+			int round = ++x.Round;
+			t.MatchNum++;
+			Push(t, Reply(1112).With("matchNum", t.MatchNum));
+			foreach (Seat bot in t.Seats.Where(b => b.Bot && b.Account.Uid != x.DealerUid).ToList())
+				Later(() => { if (x.Round == round && x.Status == 2 && t.Seats.Contains(bot)) XocDiaBet(t, bot, t.Id + "#" + t.Seats.IndexOf(bot) % 6); });
+			Later(() => { if (x.Round == round) CloseXocDia(t, x); }, Config.RoundSeconds * 1000);
+		}
+
+		/// <summary>1104 at a Xoc Dia table: a bet, take back (50) or double (60).</summary>
+		JsonObject XocDiaBet(Table t, Seat seat, string xd)
+		{
+			XocDiaState x = t.XocDia;
+			int uid = seat.Account.Uid;
+			string[] parts = xd.Split('#');
+			if (parts.Length != 2 || !int.TryParse(parts[1], out int code) || code < 0 || (code >= 24 && code != 50 && code != 60)) return Refuse(1104, "Cược không hợp lệ.");
+			if (x.Status != 2) return Refuse(1104, "Đã hết thời gian đặt cược.");
+			if (uid == x.DealerUid) return Refuse(1104, "Nhà cái không được đặt cược.");
+			long[] bets = BetsOf(x, uid);
+			if (code == 50) { seat.Account.Money += bets.Sum(); Array.Clear(bets, 0, bets.Length); }
+			else if (code == 60)
+			{
+				if (bets.Sum() == 0 || bets.Sum() > seat.Account.Money) return Refuse(1104, "Bạn không đủ tiền để gấp đôi.");
+				seat.Account.Money -= bets.Sum();
+				for (int p = 1; p <= 6; p++) bets[p] *= 2;
+			}
+			else
+			{
+				long amount = ChipStakes[code / 6] * t.MinBet;
+				if (amount > seat.Account.Money) return Refuse(1104, "Bạn không đủ tiền để đặt cược.");
+				seat.Account.Money -= amount;
+				bets[code % 6 + 1] += amount;
+			}
+			Push(t, Reply(1104).With("xd", uid + "#" + code));
+			return null;
+		}
+
+		void CloseXocDia(Table t, XocDiaState x)
+		{
+			if (t.XocDia != x || x.Status != 2) return;
+			x.Status = 3;
+			foreach (Seat person in t.People)
+				person.Session.Send(new List<JsonObject> { Reply(1104).With("1", 3).With("10", Pots(x, person.Account.Uid)) });
+			Seat dealer = t.SeatOf(x.DealerUid);
+			int round = x.Round;
+			if (dealer != null && dealer.Bot) Later(() => XocDiaDealerAction(dealer.Session, new JsonObject { ["type"] = 2, ["1"] = 1 }, 1141, dealer));
+			Later(() => { if (x.Round == round) OpenXocDia(t, x); }, dealer == null ? 3000 : 8000);
+		}
+
+		/// <summary>1114: the bowl opens; each pot is paid by its bank: the buyer of a sold pot, else
+		/// the dealer, else the house.</summary>
+		void OpenXocDia(Table t, XocDiaState x)
+		{
+			if (t.XocDia != x || x.Status != 3) return;
+			x.Status = 1;
+			string coins = NextCoins ?? string.Join("#", Enumerable.Range(0, 4).Select(_ => random.Next(0, 2)));
+			NextCoins = null;
+			int[] win = WinningPots(coins.Split('#').Count(c => c == "1"));
+			var banks = new Dictionary<int, long>();
+			long dealerWon = 0, dealerLost = 0;
+			var list = new JsonArray();
+			foreach (Seat s in t.Seats.Where(s => x.Bets.ContainsKey(s.Account.Uid)).ToList())
+			{
+				long[] bets = x.Bets[s.Account.Uid];
+				var results = new JsonArray();
+				for (int p = 1; p <= 6; p++)
+				{
+					if (bets[p] == 0) continue;
+					long result = win.Contains(p) ? bets[p] * PotRates[p] : -bets[p];
+					if (result > 0) s.Account.Money += bets[p] + result;
+					int bank = p == x.SoldPot && x.BuyerUid != 0 ? x.BuyerUid : x.DealerUid;
+					banks[bank] = banks.GetValueOrDefault(bank) - result;
+					if (result > 0) dealerLost += result; else dealerWon -= result;
+					results.Add(result);
+				}
+				list.Add(new JsonObject { ["Uid"] = s.Account.Uid, ["WinMoney"] = results, ["Cash"] = s.Account.Money, ["OutGame"] = s.Account.Money < t.MinBet });
+			}
+			foreach (var bank in banks.Where(b => b.Key != 0))
+			{
+				Seat s = t.SeatOf(bank.Key);
+				if (s == null) continue;
+				s.Account.Money += bank.Value;
+				list.Add(new JsonObject { ["Uid"] = s.Account.Uid, ["WinMoney"] = new JsonArray(bank.Value), ["Cash"] = s.Account.Money, ["OutGame"] = s.Account.Money < t.MinBet });
+			}
+			if (x.LeaveDealer) { x.DealerUid = 0; x.LeaveDealer = false; }
+			Push(t, Reply(1114).With("11", coins).With("winMoney", dealerWon).With("lostMoney", dealerLost).With("33", list).With("dealerId", x.DealerUid));
+			Later(() => StartXocDiaRound(t, x), Config.RoundSeconds * 250);
+		}
+
+		/// <summary>1140: asks for the dealer seat, or gives it up (it leaves at the round's end when
+		/// bets are on the table).</summary>
+		JsonObject XocDiaDealerSeat(Session s, bool giveUp)
+		{
+			Table t = TableOf(s);
+			XocDiaState x = t?.XocDia;
+			if (x == null) return Refuse(1140, "Bạn không ở bàn Xóc Đĩa.");
+			int uid = s.Account.Uid;
+			if (giveUp)
+			{
+				if (x.DealerUid != uid) return Refuse(1140, "Bạn không phải nhà cái.");
+				if (x.Status == 1) x.DealerUid = 0; else x.LeaveDealer = true;
+				Push(t, Reply(1140).With("dealerId", 0).With("15", true).With("uid", uid).With("isOutGame", false).With("msg", s.Account.UserName + " đã bỏ cái."));
+				return null;
+			}
+			if (x.DealerUid != 0) return Refuse(1140, "Bàn đã có nhà cái.");
+			if (s.Account.Money < 100 * t.MinBet) return Refuse(1140, "Bạn cần ít nhất " + 100 * t.MinBet + " để làm cái.");
+			if (x.Bets.TryGetValue(uid, out long[] bets) && bets.Sum() > 0) return Refuse(1140, "Bạn đã đặt cược ván này.");
+			x.DealerUid = uid;
+			Push(t, Reply(1140).With("dealerId", uid).With("15", false).With("uid", uid).With("msg", s.Account.UserName + " làm nhà cái."));
+			return null;
+		}
+
+		/// <summary>1141 (sell a pot as dealer: "1" 1; buy it as player: "1" 2) and 1143 (balance).</summary>
+		JsonObject XocDiaDealerAction(Session s, JsonObject req, int mid, Seat botDealer = null)
+		{
+			Table t = botDealer != null ? Tables.FirstOrDefault(x => x.Seats.Contains(botDealer)) : TableOf(s);
+			XocDiaState x = t?.XocDia;
+			Seat seat = botDealer ?? t?.SeatOf(s.Account.Uid);
+			if (x == null || x.Status != 3) return Refuse(mid, "Chưa đến lúc này.");
+			int.TryParse(Str(req, "type"), out int type);
+			int round = x.Round;
+			if (mid == 1143 || Str(req, "1") == "1")
+			{
+				if (seat.Account.Uid != x.DealerUid) return Refuse(mid, "Bạn không phải nhà cái.");
+				if (mid == 1143)
+				{
+					Push(t, Reply(1143).With("Action", 1).With("Type", 1).With("msg", "Nhà cái cân tất cả các cửa.").With("table_values", new JsonArray()));
+					Later(() => { if (x.Round == round) OpenXocDia(t, x); }, 2000);
+					return null;
+				}
+				x.SoldPot = type == 2 ? 1 : 2;
+				x.SoldMoney = x.Bets.Values.Sum(b => b[x.SoldPot]);
+				if (x.SoldMoney == 0) return Refuse(mid, "Cửa này chưa có ai đặt.");
+				Push(t, Reply(1141).With("1", 1).With("type", type).With("8", x.SoldMoney).With("msg", "Nhà cái bán cửa " + (type == 2 ? "chẵn" : "lẻ") + "."));
+				Later(() =>
+				{
+					Seat buyer = t.Seats.FirstOrDefault(b => b.Bot && b.Account.Uid != x.DealerUid && b.Account.Money >= x.SoldMoney);
+					if (x.Round == round && x.BuyerUid == 0 && buyer != null) XocDiaDealerAction(null, new JsonObject { ["type"] = type, ["1"] = 2 }, 1141, buyer);
+				}, BotDelayMs * 4);
+				return null;
+			}
+			if (x.SoldPot == 0 || x.BuyerUid != 0 || seat.Account.Uid == x.DealerUid) return Refuse(mid, "Không có cửa để mua.");
+			if (seat.Account.Money < x.SoldMoney) return Refuse(mid, "Bạn không đủ tiền để mua cửa.");
+			x.BuyerUid = seat.Account.Uid;
+			Push(t, Reply(1141).With("1", 2).With("uid", seat.Account.Uid).With("type", x.SoldPot == 1 ? 2 : 1).With("8", x.SoldMoney)
+				.With("msg", seat.Account.UserName + " đã mua cửa " + (x.SoldPot == 1 ? "chẵn" : "lẻ") + "."));
+			Later(() => { if (x.Round == round) OpenXocDia(t, x); }, 2000);
+			return null;
+		}
+	}
+}
