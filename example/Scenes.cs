@@ -30,6 +30,7 @@ namespace Example
 			Engine.RegisterScene("XiTo", XiTo);
 			Engine.RegisterScene("BaCay", BaCay);
 			Engine.RegisterScene("XocDia", () => XocDia("XocDia"));
+			Engine.RegisterScene("Tai Xiu", TaiXiu);
 			Engine.RegisterScene("BauCua", () => XocDia("BauCua"));
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			Engine.RegisterPrefab("prefab/money_text", MoneyText);
@@ -265,6 +266,13 @@ namespace Example
 			var number = root.AddComponent<NumberController>();
 			number.numberSprite = Enumerable.Range(0, 10).Select(i => Resources.Load<Sprite>("Image/number_win_" + i)).ToArray();
 			number.numberLoseSprite = Enumerable.Range(0, 10).Select(i => Resources.Load<Sprite>("Image/number_lose_" + i)).ToArray();
+		}
+
+		/// <summary>Tai Xiu: its controller, with a blank sprite for each face of the dice.</summary>
+		static void TaiXiu()
+		{
+			var root = new GameObject("Tai Xiu");
+			Set(root.AddComponent<TaiXiuController>(), "ListSpriteDice", Enumerable.Range(1, 6).Select(i => Resources.Load<Sprite>("TaiXiu/dice" + i)).ToArray());
 		}
 
 		/// <summary>The Lieng table: betting buttons and pot, six seats.</summary>

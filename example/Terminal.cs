@@ -109,10 +109,11 @@ namespace Example
 				Show(child.gameObject, path + "/" + child.gameObject.name, sb);
 		}
 
-		/// <summary>Runs one command line; returns what it prints.</summary>
+		/// <summary>Runs one command line (a path with a space goes in double quotes); returns what
+		/// it prints.</summary>
 		public static string Run(string line)
 		{
-			string[] words = line.Trim().Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+			string[] words = System.Text.RegularExpressions.Regex.Matches(line, "\"[^\"]*\"|\\S+").Select(m => m.Value.Trim('"')).ToArray();
 			if (words.Length == 0) return "";
 			switch (words[0])
 			{

@@ -96,6 +96,10 @@ public class BaseGameController : MonoBehaviour
                 break;
             case 1105:
             case 96:
+                if (response["players"] == null)
+                {
+                    break; // Tai Xiu's own join: its screen reads it
+                }
                 if (Convert.ToBoolean(response["newGame"]))
                 {
                     NewGameModel newGame = new NewGameModel();

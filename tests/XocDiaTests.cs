@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Linq;
 using Example;
 using GameServer;
@@ -101,6 +102,27 @@ public class XocDiaTests
 			game.Until(() => game.Screen.Contains("BauCua/HistoryList/ItemHistoryXD(Clone)"), 15);
 			Terminal.Find("BauCua/BauCuaView").GetComponent<BauCuaComponent>().ShowResultMatchBauCua(new[] { "1", "3", "6" });
 			Assert.Equal(new[] { "bau", "tom", "nai" }, Enumerable.Range(1, 3).Select(i => Terminal.Find("BauCua/BauCuaView/Dice" + i).GetComponent<Image>().sprite.name));
+		}
+	}
+
+	/// <summary>The bowl's result lights the winning pots for each count of white coins: none (even
+	/// and four red), one (odd and one white), two (even), three (odd and three white), four (even
+	/// and four white).</summary>
+	[Fact]
+	public void TheOpenBowlLightsTheWinningPotsOfEachCoinCount()
+	{
+		using (var game = new Game(config => config.RoundSeconds = 60))
+		{
+			Sit(game);
+			var screen = Terminal.Find("XocDia").GetComponent<PlayXocDiaViewController>();
+			var expected = new[] { new[] { 1, 3 }, new[] { 2, 5 }, new[] { 1 }, new[] { 2, 6 }, new[] { 1, 4 } };
+			for (int whites = 0; whites <= 4; whites++)
+			{
+				string coins = string.Join("#", Enumerable.Range(0, 4).Select(i => i < whites ? 1 : 0));
+				screen.pasterDataResponse(new Hashtable { ["mid"] = 1114, ["code"] = 1, ["11"] = coins, ["winMoney"] = 0, ["lostMoney"] = 0, ["33"] = new ArrayList(), ["dealerId"] = 0 });
+				int[] lit = expected[whites];
+				game.Until(() => Enumerable.Range(1, 6).All(pot => game.Screen.Contains("XocDia/Pot" + pot + "/ImageResult") == lit.Contains(pot)));
+			}
 		}
 	}
 }

@@ -98,7 +98,11 @@ namespace GameServer
 				case 1002: return One(Refuse(1002, "Nạp thẻ không thành công: thẻ chưa được thanh toán."));
 				case 1811: return One(Reply(1811).With("round", s.Account.Spins));
 				case 1810: return One(SpinPrize(s, req));
+				case 1105 when Str(req, "zone_id") == "18": return One(JoinTaiXiu(s));
 				case 1105: case 96: return One(Join(s, req, mid));
+				case 100: return One(TaiXiuBet(s, req));
+				case 108: return One(TaiXiuHistory(s));
+				case 105: return One(TaiXiuChat(s, req));
 				case 1110: return One(Ready(s, req));
 				case 1108: return One(Start(s, req));
 				case 1104: return One(PlayTurn(s, req));

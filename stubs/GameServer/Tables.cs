@@ -223,6 +223,7 @@ namespace GameServer
 		JsonObject Quit(Session s, JsonObject req)
 		{
 			Table t = TableOf(s);
+			if (t == null && TaiXiu.People.Remove(s)) return Reply(1103).With("uid", s.Account.Uid).With("8", s.Account.Money);
 			if (t == null) return Refuse(1103, "Bạn không ở trong bàn.");
 			int newOwner = Leave(t, t.SeatOf(s.Account.Uid));
 			Push(t, Reply(1103).With("uid", s.Account.Uid).With("newOwner", newOwner));
