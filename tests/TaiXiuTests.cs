@@ -36,6 +36,7 @@ public class TaiXiuTests
 			Assert.Equal(start + 400, BaseGameController.myPlayer.Money);
 			Assert.Equal(new[] { "dice6", "dice5", "dice4" }, Enumerable.Range(1, 3).Select(i => Terminal.Find("Tai Xiu/Dice" + i).GetComponent<Image>().sprite.name));
 			Assert.Contains("Tai Xiu/WinTai", game.Screen);
+			game.Until(() => game.Screen.Contains("Tai Xiu/HistoryList/ItemHistoryXD(Clone)"));
 
 			game.Call("Tai Xiu", "TaiXiuController", "PopupAction", "2");
 			game.Until(() => game.Screen.Contains("Tai Xiu/PopupHistory/ListHistory/HistoryItem(Clone)/Result \"6#5#4\""));
