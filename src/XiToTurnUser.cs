@@ -27,13 +27,9 @@ public class XiToTurnUser
 
     public void PasterDataMatchEnd(IDictionary data)
     {
-        Uid = Convert.ToInt32(data["Uid"]);
-        cards = Convert.ToString(data["cards"]);
-        ForcusCards = Convert.ToString(data["ForcusCards"]);
-        CardType = Convert.ToInt32(data["CardType"]);
+        PasterData(data);
         WinMoney = Convert.ToInt64(data["WinMoney"]);
         IsFold = Convert.ToBoolean(data["IsFold"]);
-        Cash = Convert.ToInt64(data["Cash"]);
         OutGame = Convert.ToBoolean(data["OutGame"]);
     }
 }

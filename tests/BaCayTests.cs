@@ -9,7 +9,7 @@ using Xunit;
 [Collection("game")]
 public class BaCayTests
 {
-	static IEnumerable<string> Faces(int seat) { return Terminal.Find("BaCay/Seat" + seat + "/OnHandCardView").GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
+	static IEnumerable<string> Faces(int seat) { return Game.Faces("BaCay/Seat" + seat + "/OnHandCardView"); }
 
 	/// <summary>The first hand chooses the dealer (the second seat's king); my cards stay face down
 	/// until I call, then flip; the dealer's nine beats every player, so its seat shows the win-all

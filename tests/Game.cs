@@ -93,6 +93,8 @@ public sealed class Game : IDisposable
 	public void Click(string path) { Terminal.Click(path); }
 	public void Call(string path, string component, string method, params string[] args) { Terminal.Call(path, component, method, args); }
 	public string Text(string path) { return Terminal.Find(path).GetComponent<Text>().text; }
+	/// <summary>The faces of the cards in the hand at this path ("c14", "back").</summary>
+	public static System.Collections.Generic.IEnumerable<string> Faces(string path) { return Terminal.Find(path).GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
 
 	/// <summary>The text of the newest notification popup on the screen.</summary>
 	public string Notification()

@@ -10,7 +10,6 @@ using Xunit;
 public class PokerTests
 {
 	static PokerOnhandCardController Hand(string path) { return Terminal.Find(path).GetComponent<PokerOnhandCardController>(); }
-	static IEnumerable<string> Faces(string path) { return Hand(path).ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
 
 	/// <summary>Opens an empty Poker table as its owner and deals from a stacked deck: my two aces,
 	/// the others' cards, then a board with the two other aces; waits until it is my turn.</summary>
@@ -34,8 +33,8 @@ public class PokerTests
 		using (var game = new Game())
 		{
 			Table table = Deal(game);
-			Assert.Equal(new[] { "c1", "c14" }, Faces("Poker/Seat1/OnHandCardView").OrderBy(x => x));
-			Assert.All(Faces("Poker/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			Assert.Equal(new[] { "c1", "c14" }, Game.Faces("Poker/Seat1/OnHandCardView").OrderBy(x => x));
+			Assert.All(Game.Faces("Poker/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
 
 			game.Call("Poker", "PokerViewController", "ToAction");
 			foreach (string step in new[] { "SelectBtnPlus", "SelectBtnPlus", "SelectBtnPlus", "SelectBtnMinus" })
@@ -44,10 +43,10 @@ public class PokerTests
 			game.Until(() => MyBet(table) == 2100);
 			game.Until(() => game.Text("Poker/Seat1/Money") == MPHelper.FormatGameMoney(100000 - 2100));
 
-			game.Until(() => Faces("Poker/GeneralCard").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
+			game.Until(() => Game.Faces("Poker/GeneralCard").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
 			game.Until(() => game.Text("Poker/BtnXemBai") == "XEM BÀI");
 			game.Call("Poker", "PokerViewController", "ViewCardAction");
-			game.Until(() => Faces("Poker/GeneralCard").Count() == 4 && table.TurnUid == BaseGameController.myPlayer.Uid);
+			game.Until(() => Game.Faces("Poker/GeneralCard").Count() == 4 && table.TurnUid == BaseGameController.myPlayer.Uid);
 			Assert.Equal(2100, MyBet(table));
 
 			game.Call("Poker", "PokerViewController", "ALlInAction");
@@ -56,7 +55,7 @@ public class PokerTests
 			game.Until(() => BaseGameController.myPlayer.Money == pot);
 			game.Until(() => game.Screen.Contains("Poker/Seat1/Win(Clone)") && game.Screen.Contains("Poker/Seat2/Lose(Clone)"));
 			Assert.Equal("text_tu_quy", Terminal.Find("Poker/Seat1/OnHandCardView").GetComponent<PokerOnhandCardController>().TypeCard.sprite.name);
-			Assert.Equal(new[] { "c15", "c2" }, Faces("Poker/Seat2/OnHandCardView").OrderBy(x => x).Where(x => x != "back").Take(2));
+			Assert.Equal(new[] { "c15", "c2" }, Game.Faces("Poker/Seat2/OnHandCardView").OrderBy(x => x).Where(x => x != "back").Take(2));
 			game.Wait(6);
 			Assert.Empty(Hand("Poker/GeneralCard").ListCard);
 		}

@@ -9,8 +9,6 @@ using Xunit;
 [Collection("game")]
 public class StudTests
 {
-	static IEnumerable<string> Faces(string path) { return Terminal.Find(path).GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
-
 	/// <summary>Opens an empty table of the game as its owner and deals from a stacked deck, my
 	/// cards first.</summary>
 	static Table Deal(Game game, int zone, params int[] deck)
@@ -28,15 +26,15 @@ public class StudTests
 		using (var game = new Game())
 		{
 			Table table = Deal(game, 13, 1, 14, 27, 2, 16, 30);
-			game.Until(() => Faces("Lieng/Seat1/OnHandCardView").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
-			Assert.Equal(new[] { "c1", "c14", "c27" }, Faces("Lieng/Seat1/OnHandCardView").OrderBy(x => x));
-			Assert.All(Faces("Lieng/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			game.Until(() => Game.Faces("Lieng/Seat1/OnHandCardView").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
+			Assert.Equal(new[] { "c1", "c14", "c27" }, Game.Faces("Lieng/Seat1/OnHandCardView").OrderBy(x => x));
+			Assert.All(Game.Faces("Lieng/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
 			Assert.Equal("XEM BÀI", game.Text("Lieng/BtnXemBai"));
 			game.Call("Lieng", "PlayLiengController", "ViewCardAction");
 			game.Until(() => !table.Playing);
 			game.Until(() => BaseGameController.myPlayer.Money == 100000 + 5 * 100);
 			game.Until(() => game.Screen.Contains("Lieng/Seat1/Win(Clone)") && game.Screen.Contains("Lieng/Seat2/Lose(Clone)"));
-			game.Until(() => Enumerable.Range(2, 5).Any(seat => Faces("Lieng/Seat" + seat + "/OnHandCardView").OrderBy(x => x).SequenceEqual(new[] { "c16", "c2", "c30" })));
+			game.Until(() => Enumerable.Range(2, 5).Any(seat => Game.Faces("Lieng/Seat" + seat + "/OnHandCardView").OrderBy(x => x).SequenceEqual(new[] { "c16", "c2", "c30" })));
 		}
 	}
 
@@ -52,7 +50,7 @@ public class StudTests
 			game.Until(() => game.Screen.Contains("XiTo/SelectCard/SelectDialog/14 [image c14]"));
 			game.Click("XiTo/SelectCard/SelectDialog/14");
 			game.Until(() => table.SeatOf(BaseGameController.myPlayer.Uid).Hand.SequenceEqual(new[] { 1, 14 }));
-			game.Until(() => Enumerable.Range(2, 3).All(seat => Faces("XiTo/Seat" + seat + "/OnHandCardView").Count(face => face != "back") == 1));
+			game.Until(() => Enumerable.Range(2, 3).All(seat => Game.Faces("XiTo/Seat" + seat + "/OnHandCardView").Count(face => face != "back") == 1));
 			while (table.Playing)
 			{
 				game.Until(() => !table.Playing || table.TurnUid == BaseGameController.myPlayer.Uid, 20);
@@ -63,8 +61,8 @@ public class StudTests
 			}
 			game.Until(() => BaseGameController.myPlayer.Money == 100000 + 3 * 100);
 			game.Until(() => game.Screen.Contains("XiTo/Seat1/Win(Clone)") && game.Screen.Contains("ImgCardType [image text_tu_quy]"));
-			Assert.Equal(new[] { "c1", "c13", "c14", "c27", "c40" }, Faces("XiTo/Seat1/OnHandCardView").OrderBy(x => x));
-			game.Until(() => Enumerable.Range(2, 3).Any(seat => Faces("XiTo/Seat" + seat + "/OnHandCardView").OrderBy(x => x).SequenceEqual(new[] { "c11", "c12", "c21", "c26", "c8" })));
+			Assert.Equal(new[] { "c1", "c13", "c14", "c27", "c40" }, Game.Faces("XiTo/Seat1/OnHandCardView").OrderBy(x => x));
+			game.Until(() => Enumerable.Range(2, 3).Any(seat => Game.Faces("XiTo/Seat" + seat + "/OnHandCardView").OrderBy(x => x).SequenceEqual(new[] { "c11", "c12", "c21", "c26", "c8" })));
 		}
 	}
 }

@@ -131,9 +131,9 @@ namespace GameServer
 			Seat seat = t.SeatOf(s.Account.Uid);
 			if (t.XocDia != null) return XocDiaBet(t, seat, Str(req, "xd"));
 			if (t.Zone == 1) return BaCayBet(t, seat, long.TryParse(Str(req, "8"), out long stake) ? stake : -1, Flag(req, "26"));
+			if (t.Zone == 2 && Flag(req, "20")) return XiToOpen(t, seat, Str(req, "21"));
 			if (t.Bets != null)
-				return t.TurnUid != seat.Account.Uid && !(t.Zone == 2 && Flag(req, "20")) ? Refuse(1104, "Chưa đến lượt của bạn.")
-					: t.Zone == 2 && Flag(req, "20") ? XiToOpen(t, seat, Str(req, "21"))
+				return t.TurnUid != seat.Account.Uid ? Refuse(1104, "Chưa đến lượt của bạn.")
 					: BetAct(t, seat, long.TryParse(Str(req, "8"), out long amount) ? amount : -1, Flag(req, "26"));
 			if (Str(req, "1") == "10") return Turn(Reply(1104).With("action", 10).With("cards", Cards(seat.Hand)));
 			if (req["35"] != null)

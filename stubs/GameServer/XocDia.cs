@@ -126,7 +126,7 @@ namespace GameServer
 				person.Session.Send(new List<JsonObject> { Reply(1104).With("1", 3).With("10", Pots(x, person.Account.Uid)) });
 			Seat dealer = t.SeatOf(x.DealerUid);
 			int round = x.Round;
-			if (dealer != null && dealer.Bot) Later(() => XocDiaDealerAction(dealer.Session, new JsonObject { ["type"] = 2, ["1"] = 1 }, 1141, dealer));
+			if (dealer != null && dealer.Bot) Later(() => { if (x.Round == round && x.Status == 3) SellPot(t, x, 2); });
 			Later(() => { if (x.Round == round) OpenXocDia(t, x); }, dealer == null ? 3000 : 8000);
 		}
 
@@ -194,40 +194,53 @@ namespace GameServer
 		}
 
 		/// <summary>1141 (sell a pot as dealer: "1" 1; buy it as player: "1" 2) and 1143 (balance).</summary>
-		JsonObject XocDiaDealerAction(Session s, JsonObject req, int mid, Seat botDealer = null)
+		JsonObject XocDiaDealerAction(Session s, JsonObject req, int mid)
 		{
-			Table t = botDealer != null ? Tables.FirstOrDefault(x => x.Seats.Contains(botDealer)) : TableOf(s);
+			Table t = TableOf(s);
 			XocDiaState x = t?.XocDia;
-			Seat seat = botDealer ?? t?.SeatOf(s.Account.Uid);
 			if (x == null || x.Status != 3) return Refuse(mid, "Chưa đến lúc này.");
-			int.TryParse(Str(req, "type"), out int type);
+			Seat seat = t.SeatOf(s.Account.Uid);
+			if (mid == 1141 && Str(req, "1") == "2") return BuyPot(t, x, seat);
+			if (seat.Account.Uid != x.DealerUid) return Refuse(mid, "Bạn không phải nhà cái.");
+			if (mid == 1141) return SellPot(t, x, int.TryParse(Str(req, "type"), out int type) ? type : 0);
+			Push(t, Reply(1143).With("Action", 1).With("Type", 1).With("msg", "Nhà cái cân tất cả các cửa.").With("table_values", new JsonArray()));
+			OpenSoon(t, x);
+			return null;
+		}
+
+		/// <summary>The bowl opens two seconds after the dealer's last move.</summary>
+		void OpenSoon(Table t, XocDiaState x)
+		{
 			int round = x.Round;
-			if (mid == 1143 || Str(req, "1") == "1")
+			Later(() => { if (x.Round == round) OpenXocDia(t, x); }, 2000);
+		}
+
+		/// <summary>The dealer sells the even (type 2) or odd (type 1) pot; a server's own player buys
+		/// it if no person has.</summary>
+		JsonObject SellPot(Table t, XocDiaState x, int type)
+		{
+			x.SoldPot = type == 2 ? 1 : 2;
+			x.SoldMoney = x.Bets.Values.Sum(b => b[x.SoldPot]);
+			if (x.SoldMoney == 0) return Refuse(1141, "Cửa này chưa có ai đặt.");
+			Push(t, Reply(1141).With("1", 1).With("type", type).With("8", x.SoldMoney).With("msg", "Nhà cái bán cửa " + (type == 2 ? "chẵn" : "lẻ") + "."));
+			int round = x.Round;
+			Later(() =>
 			{
-				if (seat.Account.Uid != x.DealerUid) return Refuse(mid, "Bạn không phải nhà cái.");
-				if (mid == 1143)
-				{
-					Push(t, Reply(1143).With("Action", 1).With("Type", 1).With("msg", "Nhà cái cân tất cả các cửa.").With("table_values", new JsonArray()));
-					Later(() => { if (x.Round == round) OpenXocDia(t, x); }, 2000);
-					return null;
-				}
-				x.SoldPot = type == 2 ? 1 : 2;
-				x.SoldMoney = x.Bets.Values.Sum(b => b[x.SoldPot]);
-				if (x.SoldMoney == 0) return Refuse(mid, "Cửa này chưa có ai đặt.");
-				Push(t, Reply(1141).With("1", 1).With("type", type).With("8", x.SoldMoney).With("msg", "Nhà cái bán cửa " + (type == 2 ? "chẵn" : "lẻ") + "."));
-				Later(() =>
-				{
-					Seat buyer = t.Seats.FirstOrDefault(b => b.Bot && b.Account.Uid != x.DealerUid && b.Account.Money >= x.SoldMoney);
-					if (x.Round == round && x.BuyerUid == 0 && buyer != null) XocDiaDealerAction(null, new JsonObject { ["type"] = type, ["1"] = 2 }, 1141, buyer);
-				}, BotDelayMs * 4);
-				return null;
-			}
-			if (x.SoldPot == 0 || x.BuyerUid != 0 || seat.Account.Uid == x.DealerUid) return Refuse(mid, "Không có cửa để mua.");
-			if (seat.Account.Money < x.SoldMoney) return Refuse(mid, "Bạn không đủ tiền để mua cửa.");
+				Seat buyer = t.Seats.FirstOrDefault(b => b.Bot && b.Account.Uid != x.DealerUid && b.Account.Money >= x.SoldMoney);
+				if (x.Round == round && x.Status == 3 && x.BuyerUid == 0 && buyer != null) BuyPot(t, x, buyer);
+			}, BotDelayMs * 4);
+			return null;
+		}
+
+		/// <summary>A player buys the pot on sale and banks it.</summary>
+		JsonObject BuyPot(Table t, XocDiaState x, Seat seat)
+		{
+			if (x.SoldPot == 0 || x.BuyerUid != 0 || seat.Account.Uid == x.DealerUid) return Refuse(1141, "Không có cửa để mua.");
+			if (seat.Account.Money < x.SoldMoney) return Refuse(1141, "Bạn không đủ tiền để mua cửa.");
 			x.BuyerUid = seat.Account.Uid;
 			Push(t, Reply(1141).With("1", 2).With("uid", seat.Account.Uid).With("type", x.SoldPot == 1 ? 2 : 1).With("8", x.SoldMoney)
 				.With("msg", seat.Account.UserName + " đã mua cửa " + (x.SoldPot == 1 ? "chẵn" : "lẻ") + "."));
-			Later(() => { if (x.Round == round) OpenXocDia(t, x); }, 2000);
+			OpenSoon(t, x);
 			return null;
 		}
 	}
