@@ -25,8 +25,10 @@ namespace Example
 			if (Array.IndexOf(args, "--no-server") < 0 && !GameServer.Server.IsListening())
 			{
 				server = new GameServer.Server();
+				server.Config.CashOut = Array.IndexOf(args, "--no-cashout") < 0;
 				server.Start();
 			}
+			if (Array.IndexOf(args, "--offline") >= 0) Application.internetReachability = NetworkReachability.NotReachable;
 			var lines = new BlockingCollection<string>();
 			new Thread(() =>
 			{

@@ -33,6 +33,18 @@ namespace Example
 			Engine.RegisterScene("Tai Xiu", TaiXiu);
 			Engine.RegisterScene("BauCua", () => XocDia("BauCua"));
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
+			Engine.RegisterPrefab("Prefabs/Popup", root =>
+			{
+				DialogManager confirm = Popup(root);
+				confirm.btn2.onClick.AddListener(confirm.CloseAction);
+			});
+			Engine.RegisterPrefab("Prefabs/NotificationOutGame", root => Popup(root));
+			Engine.RegisterPrefab("Prefabs/PopupChangePassword", root => Popup(root).gameObject.AddComponent<ChangePassController>());
+			Engine.RegisterPrefab("Prefabs/PopupEditProfile", root => Popup(root).gameObject.AddComponent<EditProfileController>());
+			Engine.RegisterPrefab("Prefabs/PopupCard", root => Popup(root).gameObject.AddComponent<MoneyController>());
+			Engine.RegisterPrefab("Prefabs/PopupUserProfile", UserProfile);
+			Engine.RegisterPrefab("Prefabs/PopupSetting", root => Settings(Popup(root).gameObject));
+			Engine.RegisterSheet("Image/xito", "icon_text_upbo", "icon_text_theo", "icon_text_to", "icon_text_xembai", "icon_text_tohet", "icon_text_bao", "icon_text_fold");
 			Engine.RegisterPrefab("prefab/money_text", MoneyText);
 			foreach (int seats in new[] { 4, 6, 8 })
 				Engine.RegisterPrefab("UI/Zenrorio/Table" + seats + "Player", cell => TableCell(cell, seats));
@@ -67,14 +79,50 @@ namespace Example
 		}
 
 		/// <summary>The first scene: the main-thread dispatcher and the persistent receiver, and the
-		/// loading slider that runs to 100.</summary>
+		/// loading slider that runs to 100 with its percentage.</summary>
 		static void Splash()
 		{
 			new GameObject("UnityMainThreadDispatcher").AddComponent<UnityMainThreadDispatcher>();
 			new GameObject("_ReceiveThread").AddComponent<ReceiveThread>();
 			var root = new GameObject(First);
-			Child(root, "sliderLoading").AddComponent<Slider>().maxValue = 100;
+			GameObject slider = Child(root, "sliderLoading");
+			slider.AddComponent<Slider>().maxValue = 100;
+			GameObject percent = Child(slider, "txtPercentLoading");
+			percent.AddComponent<Text>();
+			var listen = percent.AddComponent<ListenSliderValueChange>();
+			Object.DestroyImmediate(listen.sliderGameobject);
+			listen.sliderGameobject = slider;
 			root.AddComponent<SplashViewController>();
+		}
+
+		/// <summary>A popup prefab: the canvas and its Dialog with DialogManager, whose text and
+		/// buttons the wiring makes; btnClose closes it.</summary>
+		static DialogManager Popup(GameObject root)
+		{
+			GameObject dialog = Child(root, "Dialog");
+			root.AddComponent<CanvasManager>().Dialog = dialog;
+			var manager = dialog.AddComponent<DialogManager>();
+			manager.btnClose.onClick.AddListener(manager.CloseAction);
+			return manager;
+		}
+
+		/// <summary>A player's profile popup: its friend button, and the kick button that the code
+		/// shows to a table's owner.</summary>
+		static void UserProfile(GameObject root)
+		{
+			var profile = Popup(root).gameObject.AddComponent<ProfileCompoment>();
+			profile.btnKetBan.AddComponent<Button>().onClick.AddListener(profile.AddFriends);
+			profile.btnKick.AddComponent<Button>().onClick.AddListener(profile.KickPlayer);
+			profile.btnKick.SetActive(false);
+		}
+
+		/// <summary>The settings panel: four toggles that report to SettingController.OnToggleChange.</summary>
+		static void Settings(GameObject panel)
+		{
+			foreach (string name in new[] { "_swBgMusic", "_swSound", "_swVibrate", "_swInvited" }) Child(panel, name).AddComponent<Toggle>();
+			var controller = panel.AddComponent<SettingController>();
+			foreach (Toggle toggle in panel.GetComponentsInChildren<Toggle>(true))
+				toggle.onValueChanged.AddListener(on => controller.OnToggleChange(toggle));
 		}
 
 		/// <summary>The age gate: nine cards, each a button that picks itself.</summary>
@@ -93,10 +141,11 @@ namespace Example
 		}
 
 		/// <summary>The home screen with its hidden unread badge, the game buttons (SelectGame by
-		/// name), the lucky spin button and the settings panel, whose toggles report to
-		/// SettingController.OnToggleChange.</summary>
+		/// name), the lucky spin button, the settings panel and the music that goes on to the next
+		/// scenes.</summary>
 		static void Home()
 		{
+			new GameObject("BgMusic");
 			GameObject root = new GameObject("HomeScene");
 			Child(root, "UnReadMsg").SetActive(false);
 			var home = root.AddComponent<HomeController>();
@@ -104,12 +153,7 @@ namespace Example
 			foreach (string name in new[] { "TLMN", "TLMNDL", "SAM", "XITO", "XOCDIA", "LIENG", "BAUCUA", "3CAY", "POKER", "PHOM" })
 				Button(games, name, home.SelectGame);
 			Child(root, "vongquay").AddComponent<ButtonController>();
-			GameObject setting = Child(root, "Setting");
-			var toggles = new[] { "_swBgMusic", "_swSound", "_swVibrate", "_swInvited" };
-			foreach (string name in toggles) Child(setting, name).AddComponent<Toggle>();
-			var controller = setting.AddComponent<SettingController>();
-			foreach (Toggle toggle in setting.GetComponentsInChildren<Toggle>())
-				toggle.onValueChanged.AddListener(on => controller.OnToggleChange(toggle));
+			Settings(Child(root, "Setting"));
 		}
 	
 
@@ -284,15 +328,19 @@ namespace Example
 		}
 
 		/// <summary>The Poker table: its action buttons with labels, the pot, the board and each
-		/// seat's hand as Poker hands.</summary>
+		/// seat's hand as Poker hands, each with its hand's name (TypeCard) beside the cards.</summary>
 		static void Poker()
 		{
 			var root = new GameObject("Poker");
 			BettingButtons(root);
+			Child(root, "TypeCard").AddComponent<Image>();
 			Child(root, "GeneralCard").AddComponent<PokerOnhandCardController>();
 			Table<PokerViewController>("Poker", 6, typeof(PokerPlayerControler), root);
 			foreach (PokerPlayerControler seat in root.GetComponentsInChildren<PokerPlayerControler>())
-				seat.OnHandCardView.AddComponent<PokerOnhandCardController>();
+			{
+				Image type = Child(seat.gameObject, "TypeCard").AddComponent<Image>();
+				seat.OnHandCardView.AddComponent<PokerOnhandCardController>().TypeCard = type;
+			}
 		}
 
 		/// <summary>The Phom table: its card template carries the draggable Phom card with its

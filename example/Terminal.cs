@@ -44,7 +44,7 @@ namespace Example
 			field.onEndEdit.Invoke(text);
 		}
 
-		/// <summary>Clicks a button or toggle; on anything else, sends OnMouseDown as a click on a
+		/// <summary>Clicks a button or toggle (each click handler of the object); on anything else, sends OnMouseDown as a click on a
 		/// collider does. A label that OnGUI drew as a button presses that button.</summary>
 		public static void Click(string path)
 		{
@@ -55,9 +55,9 @@ namespace Example
 			}
 			GameObject go = Find(path);
 			EventSystem.current.SetSelectedGameObject(go);
-			var handler = Own<IPointerClickHandler>(go);
-			if (handler != null) handler.OnPointerClick(new PointerEventData(EventSystem.current));
-			else go.SendMessage("OnMouseDown");
+			var handlers = go.GetComponents<IPointerClickHandler>();
+			foreach (IPointerClickHandler handler in handlers) handler.OnPointerClick(new PointerEventData(EventSystem.current));
+			if (handlers.Length == 0) go.SendMessage("OnMouseDown");
 		}
 
 		/// <summary>Calls a public method of a component on the object, with its arguments given as text.</summary>
@@ -93,6 +93,7 @@ namespace Example
 			sb.Append(path);
 			foreach (Component c in go.GetComponents<Component>())
 			{
+				if (c is Behaviour b && !b.enabled) continue;
 				switch (c)
 				{
 					case Text t when t.text.Length > 0: sb.Append(" \"" + t.text + "\""); break;

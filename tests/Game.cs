@@ -92,6 +92,12 @@ public sealed class Game : IDisposable
 	public void Type(string path, string text) { Terminal.Type(path, text); }
 	public void Click(string path) { Terminal.Click(path); }
 	public void Call(string path, string component, string method, params string[] args) { Terminal.Call(path, component, method, args); }
+	/// <summary>Clicks a card of the hand at this path by its place among the hand's cards, as a person does.</summary>
+	public void ClickCard(string hand, Component card)
+	{
+		var cards = Terminal.Find(hand).transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy && t.name == card.name).ToList();
+		Click(hand + "/" + card.name + "[" + cards.IndexOf(card.transform) + "]");
+	}
 	public string Text(string path) { return Terminal.Find(path).GetComponent<Text>().text; }
 	/// <summary>The faces of the cards in the hand at this path ("c14", "back").</summary>
 	public static System.Collections.Generic.IEnumerable<string> Faces(string path) { return Terminal.Find(path).GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }

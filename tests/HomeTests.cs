@@ -48,7 +48,7 @@ public class HomeTests
 	}
 
 	[Fact]
-	public void BackThenConfirmLogsOutAndTurnsAutoLoginOff()
+	public void BackThenCancelStaysAndConfirmLogsOutAndTurnsAutoLoginOff()
 	{
 		using (var game = new Game())
 		{
@@ -56,6 +56,12 @@ public class HomeTests
 			Input.PressKey(KeyCode.Escape);
 			game.Wait(0.5f);
 			Assert.Contains("Popup(Clone)/Dialog/contentText \"Bạn có muốn đăng xuất  game không?\"", game.Screen);
+			game.Click("Popup(Clone)/Dialog/btn2");
+			game.Wait(0.5f);
+			Assert.DoesNotContain("Popup(Clone)", game.Screen);
+			Assert.Equal("HomeScene", Engine.ActiveScene);
+			Input.PressKey(KeyCode.Escape);
+			game.Wait(0.5f);
 			game.Click("Popup(Clone)/Dialog/btn1");
 			game.UntilScene("LoginScene");
 			Assert.Equal(0, PlayerPrefs.GetInt("LastChanelLogin"));

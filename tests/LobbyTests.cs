@@ -81,16 +81,15 @@ public class LobbyTests
 			Assert.Contains("Profile/ProfileUI/Sex \"Nam\"", game.Screen);
 
 			game.Call("Profile", "ProfileControll", "SelectPopupChangePassword");
-			game.Click("PopupChangePassword(Clone)/Dialog/btn2");
-			game.UntilNotification("Mật khẩu cũ không được để trống");
-			game.Type("PopupChangePassword(Clone)/Dialog/TxtPassOld", "123456");
-			game.Click("PopupChangePassword(Clone)/Dialog/btn2");
-			game.UntilNotification("Mật khẩu không được để trống");
+			game.Type("PopupChangePassword(Clone)/Dialog/TxtPassOld", "wrong");
 			game.Type("PopupChangePassword(Clone)/Dialog/TxtPassNew", "654321");
 			game.Type("PopupChangePassword(Clone)/Dialog/TxtRePass", "654320");
 			game.Click("PopupChangePassword(Clone)/Dialog/btn2");
 			game.UntilNotification("Mật khẩu không giống nhau");
 			game.Type("PopupChangePassword(Clone)/Dialog/TxtRePass", "654321");
+			game.Click("PopupChangePassword(Clone)/Dialog/btn2");
+			game.UntilNotification("Mật khẩu cũ không đúng.");
+			game.Type("PopupChangePassword(Clone)/Dialog/TxtPassOld", "123456");
 			game.Click("PopupChangePassword(Clone)/Dialog/btn2");
 			game.UntilNotification("Đổi mật khẩu thành công.");
 			Assert.Equal("654321", demo.Password);
@@ -116,7 +115,9 @@ public class LobbyTests
 		game.Click("PopupEditProfile(Clone)/Dialog/btn2");
 		game.Until(() => stored() == value);
 		game.UntilNotification("Cập nhật thông tin thành công.");
-		Object.DestroyImmediate(Terminal.Find("PopupEditProfile(Clone)"));
+		game.Click("PopupEditProfile(Clone)/Dialog/btnClose");
+		game.Wait(0.5f);
+		Assert.DoesNotContain("PopupEditProfile(Clone)", game.Screen);
 	}
 
 	[Fact]

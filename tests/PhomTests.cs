@@ -11,6 +11,7 @@ public class PhomTests
 {
 	static readonly int[] Mine = { 1, 14, 27, 5, 18, 9, 22, 35, 11, 50 };
 
+	const string MyCards = "Phom/Seat1/OnHandCardView";
 	static OnhandCardController Hand(int seat) { return Terminal.Find("Phom/Seat" + seat + "/OnHandCardView").GetComponent<OnhandCardController>(); }
 	static PhomCardController Card(int value) { return Hand(1).ListCard.Select(c => c.GetComponent<PhomCardController>()).First(c => c._cardValue == value); }
 	/// <summary>Whether an object under this path shows the card.</summary>
@@ -63,8 +64,8 @@ public class PhomTests
 			table.Phom.Deck[1] = 13;
 			table.Phom.Deck[2] = 40;
 
-			Card(50).OnPointerClick(null);
-			Card(11).OnPointerClick(null);
+			game.ClickCard(MyCards, Card(50));
+			game.ClickCard(MyCards, Card(11));
 			Assert.False(Card(50).IsSelect);
 			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
 			game.Until(() => !Server(table).Contains(11));
@@ -87,7 +88,7 @@ public class PhomTests
 			Assert.Equal(order.OrderByDescending(c => c.IsPhom).Select(c => c._cardValue), order.Select(c => c._cardValue));
 			Assert.True(order.TakeWhile(c => c.IsPhom).Count() >= 6);
 
-			Card(50).OnPointerClick(null);
+			game.ClickCard(MyCards, Card(50));
 			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
 			game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid && !table.Phom.Drawn, 20);
 			game.Wait(0.5f);
@@ -114,7 +115,7 @@ public class PhomTests
 				List<int> second = table.Seats[2].Hand;
 				second[second.IndexOf(25)] = 52;
 			}
-			Card(50).OnPointerClick(null);
+			game.ClickCard(MyCards, Card(50));
 			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
 			game.Until(() => table.TurnUid == me && table.Phom.Laid.Count == 3, 20);
 			game.Until(() => Shows(game, "Phom/Seat2/PhomHaBaiCardView/Phom1/", 2));
@@ -123,10 +124,10 @@ public class PhomTests
 			game.Until(() => Hand(1).ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
 			game.Until(() => Terminal.Find("Phom/BtnHaBai").activeSelf);
 			game.Wait(0.5f);
-			Card(5).OnPointerClick(null);
+			game.ClickCard(MyCards, Card(5));
 			var selected = Hand(1).ListCard.Select(c => c.GetComponent<PhomCardController>()).Where(c => c.IsSelect).ToList();
 			Assert.Equal(new[] { 1, 9, 14, 22, 27, 35, 40 }, selected.Select(c => (int)c._cardValue).OrderBy(c => c));
-			foreach (PhomCardController card in selected) card.OnPointerClick(null);
+			foreach (PhomCardController card in selected) game.ClickCard(MyCards, card);
 			game.Call("Phom", "PlayPhomController", "GamePhomAction", "4");
 			game.Until(() => game.Screen.Contains("Popup(Clone)/Dialog/contentText \"Bạn chưa chọn quân bài để hạ phỏm"));
 			game.Click("Popup(Clone)/Dialog/btn1");
@@ -138,7 +139,7 @@ public class PhomTests
 			Assert.Single(Hand(1).ListCard);
 
 			long before = BaseGameController.myPlayer.Money;
-			Card(11).OnPointerClick(null);
+			game.ClickCard(MyCards, Card(11));
 			game.Call("Phom", "PlayPhomController", "GamePhomAction", "0");
 			game.Until(() => Shows(game, "Phom/Seat1/PhomPlayCardView/", 11));
 			game.Until(() => game.Screen.Contains("Phom/Seat1/Nhat(Clone)") && game.Screen.Contains("/Nhi(Clone)") && game.Screen.Contains("/Bet(Clone)"));

@@ -41,6 +41,7 @@ public class PokerTests
 				game.Call("Poker/ToPopUp", "BetCallController", step);
 			game.Call("Poker", "PokerViewController", "CallPopupAction");
 			game.Until(() => MyBet(table) == 2100);
+			game.Until(() => game.Screen.Split('\n').Any(line => line.StartsWith("Poker/Seat1/ImgBetType") && line.EndsWith("[image icon_text_to]")));
 			game.Until(() => game.Text("Poker/Seat1/Money") == MPHelper.FormatGameMoney(100000 - 2100));
 
 			game.Until(() => Game.Faces("Poker/GeneralCard").Count() == 3 && table.TurnUid == BaseGameController.myPlayer.Uid);
@@ -54,7 +55,8 @@ public class PokerTests
 			long pot = 2100 * 6 + 17900 * 5 + 97900;
 			game.Until(() => BaseGameController.myPlayer.Money == pot);
 			game.Until(() => game.Screen.Contains("Poker/Seat1/Win(Clone)") && game.Screen.Contains("Poker/Seat2/Lose(Clone)"));
-			Assert.Equal("text_tu_quy", Terminal.Find("Poker/Seat1/OnHandCardView").GetComponent<PokerOnhandCardController>().TypeCard.sprite.name);
+			Assert.Contains("Poker/Seat1/TypeCard [image text_tu_quy]", game.Screen);
+			Assert.Contains("Poker/Seat2/TypeCard [image text_", game.Screen);
 			Assert.Equal(new[] { "c15", "c2" }, Game.Faces("Poker/Seat2/OnHandCardView").OrderBy(x => x).Where(x => x != "back").Take(2));
 			game.Wait(6);
 			Assert.Empty(Hand("Poker/GeneralCard").ListCard);

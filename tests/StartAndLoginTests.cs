@@ -14,6 +14,7 @@ public class StartAndLoginTests
 	{
 		using (var game = new Game())
 		{
+			game.Until(() => game.Screen.Contains("SplashScene/sliderLoading/txtPercentLoading \"50%\""));
 			game.UntilScene("LoginScene");
 			Assert.Contains("LoginScene/LblHotLine \"19001000\"", game.Screen);
 			game.StopServer();

@@ -86,8 +86,7 @@ public class TienLenTests
 			SetBotHands(table, new[] { 52, 41 }, new[] { 40, 3 }, new[] { 29 });
 
 			int lowest = Hand(table).OrderBy(c => Server.Strength(8, c)).First();
-			game.Click(Terminal.Find("TienLen/Seat1/OnHandCardView").transform.Cast<Transform>().ToList().IndexOf(Card(lowest).transform) is int i
-				? "TienLen/Seat1/OnHandCardView/CenterCard(Clone)[" + i + "]" : null);
+			game.ClickCard("TienLen/Seat1/OnHandCardView", Card(lowest).transform);
 			Assert.True(Card(lowest).GetComponent<CardController>().IsSelect);
 			game.Call("TienLen", "PlayTienLenController", "DanhAction");
 			game.Until(() => MyHand().ListCard.Count == 12);
@@ -120,7 +119,7 @@ public class TienLenTests
 	static void PlayLowest(Game game, Table table)
 	{
 		int lowest = Hand(table).OrderBy(c => Server.Rank(c)).First();
-		Card(lowest).GetComponent<CardController>().OnPointerClick(null);
+		game.ClickCard(Root() + "/Seat1/OnHandCardView", Card(lowest).transform);
 		game.Call(Root(), Screen().GetType().Name, "DanhAction");
 		game.Until(() => !Hand(table).Contains(lowest));
 	}
@@ -243,6 +242,15 @@ public class TienLenTests
 			game.Server.PushTopUp(demo, 23400);
 			game.UntilNotification("Bạn đã nạp 23.4KXu thành công. Số dư hiện tại là 123.4KXu");
 			Assert.Equal(123400, BaseGameController.myPlayer.Money);
+			game.Call("TienLen", "PlayTienLenController", "InGameAction", "6");
+			game.Wait(0.5f);
+			foreach (string toggle in new[] { "_swBgMusic", "_swSound", "_swVibrate", "_swInvited" })
+				Assert.Contains("PopupSetting(Clone)/Dialog/" + toggle + " [on]", game.Screen);
+			game.Click("PopupSetting(Clone)/Dialog/_swSound");
+			Assert.Equal(0, PlayerPrefs.GetInt("InGameSound", 1));
+			game.Click("PopupSetting(Clone)/Dialog/btnClose");
+			game.Wait(0.5f);
+			Assert.DoesNotContain("PopupSetting(Clone)", game.Screen);
 			game.Call("TienLen", "PlayTienLenController", "BackAction");
 			game.Click("Popup(Clone)/Dialog/btn1");
 			game.UntilScene("RoomScene");

@@ -23,6 +23,7 @@ namespace UnityEngine
 		static string pendingScene;
 		static AsyncOperation pendingOp;
 		static readonly Dictionary<string, Action<GameObject>> prefabs = new Dictionary<string, Action<GameObject>>();
+		static readonly Dictionary<string, string[]> sheets = new Dictionary<string, string[]>();
 		static System.Threading.Thread mainThread = System.Threading.Thread.CurrentThread;
 
 		/// <summary>Seconds of game time that one frame adds.</summary>
@@ -38,6 +39,9 @@ namespace UnityEngine
 		/// <summary>A prefab that Resources.Load builds instead of a blank placeholder: the builder
 		/// fills the prefab's root (parent children first, then add their components).</summary>
 		public static void RegisterPrefab(string path, Action<GameObject> build) { prefabs[path] = build; }
+		/// <summary>A sheet of blank assets that Resources.LoadAll answers at the path, named so.</summary>
+		public static void RegisterSheet(string path, params string[] names) { sheets[path] = names; }
+		internal static string[] Sheet(string path) { return sheets.TryGetValue(path, out string[] names) ? names : new string[0]; }
 		internal static bool TryBuildPrefab(string path, out GameObject prefab)
 		{
 			prefab = null;
@@ -341,8 +345,9 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 					yield return f;
 		}
-		/// <summary>Points each null serialized Unity-object field at the scene object of its name, or
-		/// at a blank placeholder named after it.</summary>
+		/// <summary>Points each null serialized Unity-object field at the scene object of its name (in
+		/// a prefab or a placeholder prefab's copy, its own object), or at a blank placeholder named
+		/// after it.</summary>
 		internal static void Wire(Component c)
 		{
 			Type type = c.GetType();
@@ -368,7 +373,8 @@ namespace UnityEngine
 			bool isGo = type == typeof(GameObject);
 			if (isGo || typeof(Component).IsAssignableFrom(type))
 			{
-				IEnumerable<GameObject> candidates = owner.gameObject.isAsset ? Subtree(owner.transform.root.gameObject) : AllObjects();
+				GameObject root = owner.transform.root.gameObject;
+				IEnumerable<GameObject> candidates = owner.gameObject.isAsset || root.placeholder ? Subtree(root) : AllObjects();
 				GameObject found = candidates.FirstOrDefault(g => g.name == name && !g.placeholder && g != owner.gameObject);
 				if (found != null)
 				{

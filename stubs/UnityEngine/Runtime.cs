@@ -70,7 +70,7 @@ namespace UnityEngine
 	/// outlive a restart.</summary>
 	public static class PlayerPrefs
 	{
-		static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "unity-standin");
+		static string folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), "unity-standin");
 		static Dictionary<string, JsonElement> values;
 		public static string Folder { get { return folder; } set { folder = value; values = null; } }
 		static string FilePath { get { return Path.Combine(folder, "playerprefs.json"); } }
@@ -222,7 +222,8 @@ namespace UnityEngine
 		}
 		public static Object Load(string path) { return Load(path, typeof(GameObject)); }
 		public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
-		public static T[] LoadAll<T>(string path) where T : Object { return new T[0]; }
+		/// <summary>The assets of a sheet that the start program registered at the path, by name.</summary>
+		public static T[] LoadAll<T>(string path) where T : Object { return Engine.Sheet(path).Select(name => Load<T>(path + "/" + name)).ToArray(); }
 		public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { done = true }; }
 	}
 

@@ -14,14 +14,24 @@ namespace UnityEngine.Events
 	public abstract class UnityEventBase
 	{
 		internal abstract UnityEventBase Clone(Func<object, object> remap);
-		/// <summary>A copied listener calls the copy of its target, as Unity's persistent listeners do.</summary>
+		/// <summary>A copied listener calls the copy of its target, and of the objects it was given,
+		/// as Unity's persistent listeners do.</summary>
 		internal static List<T> Copy<T>(List<T> calls, Func<object, object> remap) where T : Delegate
 		{
 			return calls.Select(c =>
 			{
-				object target = remap(c.Target);
+				object target = Remap(c.Target, remap);
 				return target == c.Target ? c : (T)Delegate.CreateDelegate(typeof(T), target, c.Method);
 			}).ToList();
+		}
+		/// <summary>A lambda's captured variables, copied with the objects among them remapped.</summary>
+		static object Remap(object target, Func<object, object> remap)
+		{
+			if (target == null || !Attribute.IsDefined(target.GetType(), typeof(System.Runtime.CompilerServices.CompilerGeneratedAttribute))) return remap(target);
+			var own = System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public;
+			object copy = typeof(object).GetMethod("MemberwiseClone", System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic).Invoke(target, null);
+			foreach (System.Reflection.FieldInfo f in target.GetType().GetFields(own)) f.SetValue(copy, Remap(f.GetValue(target), remap));
+			return copy;
 		}
 	}
 	public class UnityEvent : UnityEventBase
