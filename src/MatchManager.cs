@@ -71,12 +71,25 @@ public class MatchManager
         }
     }
 
+    /// <summary>
+    /// Drops a player who left or was kicked, and empties the seat on screen for the next join.
+    /// </summary>
     public void RemovePlayerOut(UserModel player)
     {
         lock (ListPlayer)
         {
             ListPlayer.Remove(player);
         }
+        IngamePlayerController seat = player.PlayerUI == null ? null : player.PlayerUI.GetComponent<IngamePlayerController>();
+        if (seat == null)
+        {
+            return;
+        }
+        seat.ResetUI();
+        seat.ShowPlayerData(false);
+        seat.UserName.text = seat.Money.text = "";
+        seat.ImgCrown.SetActive(false);
+        seat.UserReady(false);
     }
 
     /// <summary>

@@ -968,7 +968,7 @@ public class OnhandCardController : MonoBehaviour
 
     /// <summary>
     /// Destroys every child of this object, including objects that were never in ListCard, such as
-    /// the card-type badge.
+    /// the card-type badge, and empties ListCard.
     /// </summary>
     public void ClearOnHandCard()
     {
@@ -976,6 +976,7 @@ public class OnhandCardController : MonoBehaviour
         {
             Destroy(child.gameObject);
         }
+        ListCard.Clear();
     }
 
     public void OffOnCard()

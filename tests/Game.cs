@@ -4,6 +4,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using Example;
@@ -99,8 +100,24 @@ public sealed class Game : IDisposable
 		Click(hand + "/" + card.name + "[" + cards.IndexOf(card.transform) + "]");
 	}
 	public string Text(string path) { return Terminal.Find(path).GetComponent<Text>().text; }
-	/// <summary>The faces of the cards in the hand at this path ("c14", "back").</summary>
-	public static System.Collections.Generic.IEnumerable<string> Faces(string path) { return Terminal.Find(path).GetComponent<OnhandCardController>().ListCard.Select(c => c.GetComponent<Image>().sprite.name); }
+	/// <summary>The faces of the cards that the hand at this path shows ("c14", "back").</summary>
+	public static System.Collections.Generic.IEnumerable<string> Faces(string path)
+	{
+		return Terminal.Find(path).transform.Cast<Transform>().Where(t => t.gameObject.activeInHierarchy && t.GetComponent<CardController>() != null && t.GetComponent<Image>().sprite != null).Select(t => t.GetComponent<Image>().sprite.name);
+	}
+
+	/// <summary>What is left of the turn timer of the seat at this path (its fill, 1 down to 0).</summary>
+	public static float TurnTimer(string seat) { return Terminal.Find(seat + "/CycleProress").GetComponent<TweenFillAmount>().value; }
+
+	/// <summary>Another person's device: logs in and joins the table with the client's request frame.</summary>
+	public TcpClient JoinAs(Account account, Table table)
+	{
+		var client = new TcpClient("game-server.example", Server.Port);
+		byte[] body = System.Text.Encoding.UTF8.GetBytes("{\"req\":[{\"mid\":1000,\"channel\":\"0\",\"username\":\"" + account.UserName + "\",\"password\":\"" + account.Password
+			+ "\"},{\"mid\":1105,\"match_id\":\"" + table.Id + "\",\"zone_id\":\"" + table.Zone + "\"}]}");
+		client.GetStream().Write(new[] { (byte)(body.Length >> 8), (byte)body.Length }.Concat(body).ToArray());
+		return client;
+	}
 
 	/// <summary>The text of the newest notification popup on the screen.</summary>
 	public string Notification()

@@ -30,7 +30,7 @@ public class PhomTests
 		game.Server.NextDeck = mine.Concat(Enumerable.Range(1, 52).Except(mine)).ToList();
 		Table table = game.EnterTable(4, 0);
 		game.Call("Phom", "PlayPhomController", "StartAction");
-		game.Until(() => Hand(1).ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
+		game.Until(() => Game.Faces(MyCards).Count() == 10 && !OnhandCardController.IsChiaBai);
 		game.Wait(0.5f);
 		return table;
 	}
@@ -41,9 +41,9 @@ public class PhomTests
 		using (var game = new Game())
 		{
 			Table table = DealAsOwner(game);
-			Assert.Equal(Mine.Select(c => "c" + c).OrderBy(x => x), Hand(1).ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
-			game.Until(() => Hand(2).ListCard.Count > 0);
-			Assert.All(Hand(2).ListCard, c => Assert.Equal("back", c.GetComponent<Image>().sprite.name));
+			Assert.Equal(Mine.Select(c => "c" + c).OrderBy(x => x), Game.Faces(MyCards).OrderBy(x => x));
+			game.Until(() => Game.Faces("Phom/Seat2/OnHandCardView").Any());
+			Assert.All(Game.Faces("Phom/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
 			Assert.Equal("15", game.Text("Phom/ImgBoBai/Count"));
 			foreach (int meld in new[] { 1, 14, 27, 9, 22, 35 }) Assert.True(Card(meld).BoderRed.activeSelf);
 			foreach (int free in new[] { 5, 18, 11, 50 }) Assert.False(Card(free).BoderRed.activeSelf);

@@ -17,7 +17,7 @@ public class TienLenTests
 	{
 		game.Call(Root(), Screen().GetType().Name, "StartAction");
 		int size = table.Zone == 12 ? 10 : 13;
-		game.Until(() => MyHand().ListCard.Count == size && Hand(table).Count == size && !OnhandCardController.IsChiaBai);
+		game.Until(() => Game.Faces(Root() + "/Seat1/OnHandCardView").Count() == size && Hand(table).Count == size && !OnhandCardController.IsChiaBai);
 	}
 
 	[Fact]
@@ -52,13 +52,15 @@ public class TienLenTests
 			Assert.NotEqual(BaseGameController.myPlayer.Uid, table.OwnerUid);
 			game.Call("TienLen", "PlayTienLenController", "ReadyAction");
 			game.Until(() => game.Screen.Contains("TienLen/Seat1/ImageReady"));
-			game.Until(() => table.Playing && MyHand().ListCard.Count == 13 && !OnhandCardController.IsChiaBai);
+			game.Until(() => table.Playing && Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
 			var mine = table.SeatOf(BaseGameController.myPlayer.Uid).Hand.Select(c => "c" + c).OrderBy(x => x);
-			Assert.Equal(mine, MyHand().ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
-			game.Until(() => Terminal.Find("TienLen/Seat2/OnHandCardView").GetComponent<OnhandCardController>().ListCard.Count > 0);
-			Assert.All(Terminal.Find("TienLen/Seat2/OnHandCardView").GetComponent<OnhandCardController>().ListCard,
-				c => Assert.Equal("back", c.GetComponent<Image>().sprite.name));
-			Assert.Contains("TienLen/Seat" + SeatIndex(table, table.BeginUid) + "/CycleProress/circularSilder", game.Screen);
+			Assert.Equal(mine, Game.Faces("TienLen/Seat1/OnHandCardView").OrderBy(x => x));
+			game.Until(() => Game.Faces("TienLen/Seat2/OnHandCardView").Any());
+			Assert.All(Game.Faces("TienLen/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			string begin = "TienLen/Seat" + SeatIndex(table, table.BeginUid);
+			float left = Game.TurnTimer(begin);
+			game.Wait(0.5f);
+			Assert.InRange(Game.TurnTimer(begin), 0.01f, left - 0.01f);
 		}
 	}
 
@@ -144,8 +146,8 @@ public class TienLenTests
 			PlayLowest(game, table);
 			Hand(table).RemoveRange(0, 2);
 			game.Until(() => table.TurnUid == BaseGameController.myPlayer.Uid);
-			game.Until(() => MyHand().ListCard.Count == 10 && !OnhandCardController.IsChiaBai);
-			Assert.Equal(Hand(table).Select(c => "c" + c).OrderBy(x => x), MyHand().ListCard.Select(c => c.GetComponent<Image>().sprite.name).OrderBy(x => x));
+			game.Until(() => Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 10 && !OnhandCardController.IsChiaBai);
+			Assert.Equal(Hand(table).Select(c => "c" + c).OrderBy(x => x), Game.Faces("TienLen/Seat1/OnHandCardView").OrderBy(x => x));
 		}
 	}
 
@@ -227,8 +229,14 @@ public class TienLenTests
 			game.Until(() => game.Screen.Contains("PopupUserProfile(Clone)/Dialog/UserName \"" + bot.Account.UserName + "\""));
 			Assert.Contains("PopupUserProfile(Clone)/Dialog/btnKick", game.Screen);
 			game.Call("PopupUserProfile(Clone)/Dialog", "ProfileCompoment", "KickPlayer");
-			game.Until(() => Screen()._MatchManager.GetPlayerByUid(bot.Account.Uid) == null);
+			game.Until(() => !game.Screen.Contains(bot.Account.UserName));
 			Assert.Null(table.SeatOf(bot.Account.Uid));
+			Assert.DoesNotContain("TienLen/Seat2/Money \"", game.Screen);
+			Assert.DoesNotContain("TienLen/Seat2/UserUI", game.Screen);
+
+			Account bob = game.Server.CreateAccount("user:bob", "bob", "x");
+			using (game.JoinAs(bob, table))
+				game.Until(() => game.Screen.Contains("TienLen/Seat2/UserName \"bob\""));
 		}
 	}
 

@@ -258,12 +258,8 @@ namespace GameServer
 		/// highest card that is in no meld.</summary>
 		void PhomBotTurn(Table t)
 		{
-			Seat seat = t.SeatOf(t.TurnUid);
-			if (seat == null || !seat.Bot || !t.Playing) return;
-			int turn = t.TurnUid, match = t.MatchNum;
-			Later(() =>
+			BotMove(t, seat =>
 			{
-				if (!t.Playing || t.TurnUid != turn || t.MatchNum != match || !t.Seats.Contains(seat)) return;
 				if (t.Phom.Drawn && CanU(seat.Hand)) { EndPhom(t, seat, 0, seat.Account.Uid); return; }
 				if (t.Phom.Drawn && MustLay(t, seat)) { PhomLay(t, seat, ""); return; }
 				if (!t.Phom.Drawn)

@@ -206,14 +206,8 @@ namespace GameServer
 		/// <summary>The server's own player on turn calls, or checks when there is nothing to call.</summary>
 		void BetBotTurn(Table t)
 		{
-			Seat seat = t.SeatOf(t.TurnUid);
-			if (seat == null || !seat.Bot || !t.Playing) return;
-			int turn = t.TurnUid, match = t.MatchNum, street = t.Bets.Street;
-			Later(() =>
-			{
-				if (t.Playing && t.TurnUid == turn && t.MatchNum == match && t.Bets.Street == street && t.Seats.Contains(seat))
-					BetAct(t, seat, Math.Min(ToCall(t, seat), seat.Account.Money), false);
-			});
+			int street = t.Bets.Street;
+			BotMove(t, seat => BetAct(t, seat, Math.Min(ToCall(t, seat), seat.Account.Money), false), () => t.Bets.Street == street);
 		}
 	}
 }

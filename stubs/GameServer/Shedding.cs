@@ -226,12 +226,8 @@ namespace GameServer
 		/// single, a pair or a triple), leading with its lowest card, or passes.</summary>
 		void BotTurn(Table t)
 		{
-			Seat seat = t.SeatOf(t.TurnUid);
-			if (seat == null || !seat.Bot || !t.Playing) return;
-			int turn = t.TurnUid, match = t.MatchNum;
-			Later(() =>
+			BotMove(t, seat =>
 			{
-				if (!t.Playing || t.TurnUid != turn || t.MatchNum != match || !t.Seats.Contains(seat)) return;
 				int size = Math.Max(1, t.LastPlay.Count);
 				List<int> play = size > 3 ? null : seat.Hand.GroupBy(Rank).Where(g => g.Count() >= size)
 					.Select(g => g.OrderBy(c => Strength(t.Zone, c)).Take(size).ToList())

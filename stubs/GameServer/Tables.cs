@@ -34,6 +34,8 @@ namespace GameServer
 		public int OwnerUid;
 		public bool Playing;
 		public int MatchNum;
+		/// <summary>When the last match was dealt.</summary>
+		public DateTime DealtAt;
 		public int TurnUid;
 		public int BeginUid;
 		public List<int> LastPlay = new List<int>();
@@ -65,6 +67,8 @@ namespace GameServer
 	{
 		/// <summary>How long the server's own players think before they act.</summary>
 		public static int BotDelayMs = 300;
+		/// <summary>How long a deal takes to show on the players' screens.</summary>
+		public static int DealShowMs = 2000;
 
 		static bool Flag(JsonObject req, string key) { return string.Equals(Str(req, key), "True", StringComparison.OrdinalIgnoreCase) || Str(req, key) == "1"; }
 
@@ -117,6 +121,7 @@ namespace GameServer
 			bool newGame = t.Seats.Count == 0 && !IsXocDia(t.Zone);
 			if (newGame) t.OwnerUid = s.Account.Uid;
 			var seat = new Seat { Account = s.Account, Session = s };
+			if (!IsXocDia(t.Zone)) Push(t, PlayerJson(t, seat).With("mid", 1106).With("code", 1));
 			t.Seats.Add(seat);
 			var players = new JsonArray();
 			foreach (Seat x in t.Seats) players.Add(PlayerJson(t, x));
@@ -136,7 +141,7 @@ namespace GameServer
 			{
 				if (t.Players >= t.Capacity || t.SeatOf(uid) == null) return;
 				Push(t, PlayerJson(t, SeatBot(t)).With("mid", 1106).With("code", 1));
-				FillWithBots(t, uid);
+				if (t.Players < t.Capacity) FillWithBots(t, uid);
 			});
 		}
 
@@ -152,6 +157,20 @@ namespace GameServer
 					catch (Exception e) { Console.Error.WriteLine("Game server stand-in: " + e); }
 				}
 			});
+		}
+
+		/// <summary>The server's own player on turn acts after its thinking time, its first move once
+		/// the deal has had time to show, if the turn, the match and what `unchanged` checks still hold.</summary>
+		void BotMove(Table t, Action<Seat> act, Func<bool> unchanged = null)
+		{
+			Seat seat = t.SeatOf(t.TurnUid);
+			if (seat == null || !seat.Bot || !t.Playing) return;
+			int turn = t.TurnUid, match = t.MatchNum;
+			int dealing = DealShowMs - (int)(DateTime.UtcNow - t.DealtAt).TotalMilliseconds;
+			Later(() =>
+			{
+				if (t.Playing && t.TurnUid == turn && t.MatchNum == match && t.Seats.Contains(seat) && (unchanged == null || unchanged())) act(seat);
+			}, Math.Max(BotDelayMs, dealing));
 		}
 
 		JsonObject Ready(Session s, JsonObject req)
@@ -185,6 +204,7 @@ namespace GameServer
 
 		void StartMatch(Table t)
 		{
+			t.DealtAt = DateTime.UtcNow;
 			if (IsShedding(t.Zone)) DealShedding(t);
 			else if (t.Zone == 4) DealPhom(t);
 			else if (t.Zone == 3) DealPoker(t);
