@@ -1,6 +1,6 @@
 /*
  * One past Tai Xiu round of mine (108): when, the result, my bet (positive on Tai, negative on
- * Xiu), the side that won (Pot 1 Tai, 0 Xiu) and my winnings.
+ * Xiu), the side that won (Pot 1 Tai, 2 Xiu, 0 neither: a triple) and my winnings.
  */
 using System;
 using System.Collections;

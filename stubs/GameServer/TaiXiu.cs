@@ -137,7 +137,7 @@ namespace GameServer
 				{
 					if (!x.History.TryGetValue(s.Account.Uid, out var history)) x.History[s.Account.Uid] = history = new List<JsonObject>();
 					history.Insert(0, new JsonObject { ["MatchID"] = "TX" + round, ["MatchNum"] = round, ["Time"] = DateTime.Now.ToString("HH:mm dd/MM"), ["Result"] = dice,
-						["MoneyBet"] = bet, ["Pot"] = result == 1 ? 1 : 0, ["WinMoney"] = winMoney });
+						["MoneyBet"] = bet, ["Pot"] = triple ? 0 : result, ["WinMoney"] = winMoney });
 				}
 				s.Send(new List<JsonObject> { Reply(103).With("a", dice).With("b", result).With("c", winMoney).With("5", s.Account.Money) });
 			}
