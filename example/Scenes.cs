@@ -121,7 +121,7 @@ namespace Example
 		{
 			foreach (string name in new[] { "_swBgMusic", "_swSound", "_swVibrate", "_swInvited" }) Child(panel, name).AddComponent<Toggle>();
 			var controller = panel.AddComponent<SettingController>();
-			foreach (Toggle toggle in panel.GetComponentsInChildren<Toggle>(true))
+			foreach (Toggle toggle in panel.GetComponentsInChildren<Toggle>())
 				toggle.onValueChanged.AddListener(on => controller.OnToggleChange(toggle));
 		}
 

@@ -44,8 +44,9 @@ namespace Example
 			field.onEndEdit.Invoke(text);
 		}
 
-		/// <summary>Clicks a button or toggle (each click handler of the object); on anything else, sends OnMouseDown as a click on a
-		/// collider does. A label that OnGUI drew as a button presses that button.</summary>
+		/// <summary>Clicks a button or toggle (each click handler of the object); on anything else,
+		/// sends OnMouseDown as a click on a collider does. A label that OnGUI drew as a button presses
+		/// that button.</summary>
 		public static void Click(string path)
 		{
 			if (GUI.Drawn.Contains("[" + path + "]"))
