@@ -38,7 +38,8 @@ namespace Example
 			}) { IsBackground = true }.Start();
 
 			Scenes.Register();
-			SceneManager.LoadScene(Scenes.First);
+			int scene = Array.IndexOf(args, "--scene");
+			SceneManager.LoadScene(scene >= 0 ? args[scene + 1] : Scenes.First);
 			var clock = Stopwatch.StartNew();
 			double frames = 0;
 			float waitUntil = 0;

@@ -32,6 +32,7 @@ namespace Example
 			Engine.RegisterScene("XocDia", () => XocDia("XocDia"));
 			Engine.RegisterScene("Tai Xiu", TaiXiu);
 			Engine.RegisterScene("BauCua", () => XocDia("BauCua"));
+			Engine.RegisterScene("Network", NetworkScene);
 			Engine.RegisterPrefab("Prefabs/PopupShop", Shop);
 			Engine.RegisterPrefab("Prefabs/Popup", root =>
 			{
@@ -93,6 +94,17 @@ namespace Example
 			Object.DestroyImmediate(listen.sliderGameobject);
 			listen.sliderGameobject = slider;
 			root.AddComponent<SplashViewController>();
+		}
+
+		/// <summary>The scene of the network menu (NetworkManager, its player a blank placeholder
+		/// prefab) and the frame time (FPSDisplay).</summary>
+		static void NetworkScene()
+		{
+			var root = new GameObject("Network");
+			var manager = root.AddComponent<NetworkManager>();
+			Object.DestroyImmediate(manager.playerPrefab);
+			manager.playerPrefab = Resources.Load<GameObject>("playerPrefab");
+			root.AddComponent<FPSDisplay>();
 		}
 
 		/// <summary>A popup prefab: the canvas and its Dialog with DialogManager, whose text and
@@ -269,7 +281,7 @@ namespace Example
 
 		/// <summary>The Xoc Dia table (Bau Cua plays on it too, with its three-dice view and the six
 		/// faces): the six pots with their ids, a bet button each (DatCuaAction), the dealer's sell
-		/// popup, the history strip, the chip that flies, and nine seats.</summary>
+		/// popup (btn1 buys), the history strip, the chip that flies, and nine seats.</summary>
 		static void XocDia(string name)
 		{
 			var root = new GameObject(name);
@@ -290,12 +302,18 @@ namespace Example
 			chip.AddComponent<Image>();
 			chip.AddComponent<ChipMoveController>();
 			if (name == "BauCua")
-				Set(Child(root, "BauCuaView").AddComponent<BauCuaComponent>(), "ListImgBC",
+			{
+				GameObject view = Child(root, "BauCuaView");
+				view.AddComponent<Animator>();
+				view.AddComponent<AudioSource>();
+				Set(view.AddComponent<BauCuaComponent>(), "ListImgBC",
 					new[] { "bau", "cua", "tom", "ca", "ga", "nai" }.Select(face => Resources.Load<Sprite>("BauCua/" + face)).ToArray());
+			}
 			Table<PlayXocDiaViewController>(name, 9, typeof(PlayerController), root);
 			var table = root.GetComponent<PlayXocDiaViewController>();
 			Set(table, "ListPotUI", pots);
 			Set(table, "ListBtnDatCuoc", buttons);
+			popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1.onClick.AddListener(() => table.BuyPotAction(0));
 			for (int i = 0; i < buttons.Length; i++)
 			{
 				int pot = i + 1;

@@ -476,7 +476,10 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                         GameObject _btnUI = ListBtnDatCuoc[i];
                         _btnUI.GetComponent<Button>().interactable = true;
                     }
-                    BatDiaView.GetComponent<XocDiaController>().startAnimation();
+                    if (_MatchManager.GameId == 10)
+                        GetComponentInChildren<BauCuaComponent>().startAnimation();
+                    else
+                        BatDiaView.GetComponent<XocDiaController>().startAnimation();
                     CounterTime.GetComponent<CounterLabel>().CounterToGameStart(20);
                     if (isDealer)
                     {
@@ -535,15 +538,19 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                             _potUI2 = 3;
                             break;
                     }
+                    bool[] lit = Enumerable.Range(0, ListPotUI.Length).Select(i => _MatchManager.GameId == 10 ? arrResult.Contains((i + 1).ToString()) : i == _potUI || i == _potUI2).ToArray();
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
                         ShowDealderText("Nhà cái mở bát.");
-                        BatDiaView.GetComponent<XocDiaController>().ShowResultMatch(result);
+                        if (_MatchManager.GameId == 10)
+                            GetComponentInChildren<BauCuaComponent>().ShowResultMatchBauCua(arrResult);
+                        else
+                            BatDiaView.GetComponent<XocDiaController>().ShowResultMatch(result);
                         if (_MatchManager.XocdiaComponent.DealerId > 0)
                         {
                             for (int i = 0; i < ListPotUI.Length; i++)
                             {
-                                if (i == _potUI || i == _potUI2)
+                                if (lit[i])
                                 {
                                     ListPotUI[i].GetComponent<PotBetController>().showResultMatch(true, PlayerDealer);
                                 }
@@ -557,7 +564,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                         {
                             for (int i = 0; i < ListPotUI.Length; i++)
                             {
-                                if (i == _potUI || i == _potUI2)
+                                if (lit[i])
                                 {
                                     ListPotUI[i].GetComponent<PotBetController>().showResultMatch(true, BotDealer);
                                 }

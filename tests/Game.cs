@@ -141,9 +141,9 @@ public sealed class Game : IDisposable
 	/// <summary>Logs in, opens the game's table list and joins its first table, which has this
 	/// many of the server's own players (none: I open it as owner); waits until all seats are taken
 	/// (at Xoc Dia, until I sit).</summary>
-	public Table EnterTable(int zone, int bots)
+	public Table EnterTable(int zone, int bots, int index = 0)
 	{
-		Table table = Server.TablesOf(zone, 1)[0];
+		Table table = Server.TablesOf(zone, 1)[index];
 		table.Players = bots;
 		Login("demo", "123456");
 		Call("HomeScene", "HomeController", "SelectGameID", zone.ToString());

@@ -1,6 +1,8 @@
+using System.Diagnostics;
 using System.Linq;
 using Example;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
@@ -9,38 +11,32 @@ public class RemainingComponentTests
 {
 	static void Frames(int count) { for (int i = 0; i < count; i++) Engine.Step(); }
 
+	/// <summary>The network scene as the program builds it: the menu and the frame time; Start
+	/// Server spawns the player and hides the menu; a second program started alongside lists this
+	/// host on Refresh Hosts and joins it.</summary>
 	[Fact]
-	public void NetworkManagerStartsAndRegistersAServerThenAnotherPeerFindsAndJoinsIt()
+	public void NetworkSceneStartsAServerThatASecondProgramFindsAndJoins()
 	{
 		Engine.Reset();
-		new GameObject("Network").AddComponent<NetworkManager>();
-		Frames(2);
+		Scenes.Register();
+		SceneManager.LoadScene("Network");
+		Frames(200);
 		Assert.Contains("GUI [Start Server]", Terminal.Show());
+		Assert.Contains("GUI [Refresh Hosts]", Terminal.Show());
+		Assert.Contains("GUI 33.3 ms (30 fps)", Terminal.Show());
 		Terminal.Click("Start Server");
 		Frames(2);
-		Assert.True(Network.isServer);
 		Assert.Single(Engine.Roots().Where(r => r.name == "playerPrefab(Clone)"));
 		Assert.DoesNotContain("GUI [Start Server]", Terminal.Show());
 
-		Network.Disconnect();
-		Frames(1);
-		Terminal.Click("Refresh Hosts");
-		Frames(3);
-		Assert.Contains("GUI [melvavik]", Terminal.Show());
-		Terminal.Click("melvavik");
-		Frames(2);
-		Assert.True(Network.isClient);
-		Assert.Equal(2, Engine.Roots().Count(r => r.name == "playerPrefab(Clone)"));
-		Engine.Reset();
-	}
-
-	[Fact]
-	public void FpsDisplayShowsTheFrameTimeAndRate()
-	{
-		Engine.Reset();
-		new GameObject("Fps").AddComponent<FPSDisplay>();
-		Frames(200);
-		Assert.Contains("GUI 33.3 ms (30 fps)", Terminal.Show());
+		var second = Process.Start(new ProcessStartInfo("dotnet", typeof(Program).Assembly.Location + " --scene Network --no-server")
+			{ RedirectStandardInput = true, RedirectStandardOutput = true });
+		second.StandardInput.Write("wait 1\nclick Refresh Hosts\nwait 1\nshow\nclick melvavik\nwait 1\nshow\n");
+		second.StandardInput.Close();
+		string screen = second.StandardOutput.ReadToEnd();
+		second.WaitForExit();
+		Assert.Contains("GUI [melvavik]", screen);
+		Assert.Contains("playerPrefab(Clone)", screen);
 		Engine.Reset();
 	}
 

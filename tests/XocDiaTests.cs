@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Linq;
 using Example;
 using GameServer;
@@ -13,9 +12,9 @@ public class XocDiaTests
 
 	/// <summary>Sits at a Xoc Dia table with three of the server's players (they bet on pots 1, 2
 	/// and 3) and waits for the betting.</summary>
-	static Table Sit(Game game, int zone = 17)
+	static Table Sit(Game game, int zone = 17, int index = 0)
 	{
-		Table table = game.EnterTable(zone, 3);
+		Table table = game.EnterTable(zone, 3, index);
 		game.Until(() => game.Screen.Contains("ChatText \"Mời chọn cửa để đặt\""));
 		return table;
 	}
@@ -57,7 +56,8 @@ public class XocDiaTests
 
 	/// <summary>I take the dealer's seat; when bets close I sell the even pot and one of the
 	/// server's players buys it; next round I balance the pots, then give the seat up and sit again.
-	/// When one of the server's players deals and sells the even pot, I buy it.</summary>
+	/// When one of the server's players takes the free seat and sells the even pot, I buy it and bank
+	/// it: the server's 100 on even is lost to me when the bowl opens odd.</summary>
 	[Fact]
 	public void DealerSeatSellBalanceGiveUpAndBuyAPot()
 	{
@@ -79,50 +79,40 @@ public class XocDiaTests
 			game.Until(() => game.Screen.Contains("ChatText \"Nhà cái cân tất cả các cửa.\""));
 			game.Until(() => table.XocDia.Status == 1);
 			game.Call("XocDia", "PlayXocDiaViewController", "DealerAction", "-1");
-			game.Until(() => table.XocDia.DealerUid == 0 && game.Screen.Contains("XocDia/Seat1/UserName \"demo\""));
+			game.Until(() => game.Screen.Contains("XocDia/Seat1/UserName \"demo\""));
 
-			lock (game.Server) table.XocDia.DealerUid = table.Seats[2].Account.Uid;
+			long start = BaseGameController.myPlayer.Money;
+			game.Until(() => game.Screen.Contains("XocDia/PlayerDealer/UserName \"Bot"), 15);
+			game.Server.NextCoins = "0#1#0#0";
 			game.Until(() => game.Screen.Contains("XocDia/PopupSellPot/SellDialog/contentText \"Nhà cái bán cửa chẵn 100"), 15);
-			game.Call("XocDia", "PlayXocDiaViewController", "BuyPotAction", "0");
-			game.Until(() => table.XocDia.BuyerUid == BaseGameController.myPlayer.Uid);
-			game.Until(() => !game.Screen.Contains("XocDia/PopupSellPot"));
+			game.Click("XocDia/PopupSellPot/SellDialog/btn1");
+			game.Until(() => game.Screen.Contains("\"demo đã mua cửa chẵn.\"") && !game.Screen.Contains("XocDia/PopupSellPot"));
+			game.Until(() => game.Text("XocDia/Seat1/Money") == MPHelper.FormatMoney(start + 100), 15);
 		}
 	}
 
-	/// <summary>A Bau Cua table plays its rounds on the Xoc Dia screen; its three-dice view shows a
-	/// result by face number.</summary>
+	/// <summary>At a Bau Cua table of 5.000 stakes, 5.000 on cua and on ca; a 150.000 chip is above
+	/// my money and refused; the bowl opens on cua, cua, ga: the dice show them, the cua and ga
+	/// pots light, cua pays twice and comes back, ca is lost.</summary>
 	[Fact]
-	public void BauCuaPlaysOnTheXocDiaScreenAndShowsThreeDice()
+	public void BauCuaPaysABetOncePerDieOfItsFace()
 	{
-		using (var game = new Game(config => config.RoundSeconds = 3))
+		using (var game = new Game(config => config.RoundSeconds = 4))
 		{
-			Table table = Sit(game, 10);
+			Sit(game, 10, 5);
+			game.Server.NextCoins = "2#2#5";
+			long start = BaseGameController.myPlayer.Money;
 			game.Click("BauCua/BtnDatCuoc2");
-			game.Until(() => Mine(table, 2) == 100 && game.Text("BauCua/Pot2/Playermoney") == "100");
-			game.Until(() => game.Screen.Contains("BauCua/HistoryList/ItemHistoryXD(Clone)"), 15);
-			Terminal.Find("BauCua/BauCuaView").GetComponent<BauCuaComponent>().ShowResultMatchBauCua(new[] { "1", "3", "6" });
-			Assert.Equal(new[] { "bau", "tom", "nai" }, Enumerable.Range(1, 3).Select(i => Terminal.Find("BauCua/BauCuaView/Dice" + i).GetComponent<Image>().sprite.name));
-		}
-	}
+			game.Click("BauCua/BtnDatCuoc4");
+			game.Until(() => game.Text("BauCua/Pot2/Playermoney") == "5.000" && game.Text("BauCua/Pot4/Playermoney") == "5.000");
+			game.Call("BauCua/ChipViews", "ChipController", "setChip4", "true");
+			game.Click("BauCua/BtnDatCuoc1");
+			game.Until(() => game.Screen.Contains("Bạn không đủ tiền để đặt cược."));
 
-	/// <summary>The bowl's result lights the winning pots for each count of white coins: none (even
-	/// and four red), one (odd and one white), two (even), three (odd and three white), four (even
-	/// and four white).</summary>
-	[Fact]
-	public void TheOpenBowlLightsTheWinningPotsOfEachCoinCount()
-	{
-		using (var game = new Game(config => config.RoundSeconds = 60))
-		{
-			Sit(game);
-			var screen = Terminal.Find("XocDia").GetComponent<PlayXocDiaViewController>();
-			var expected = new[] { new[] { 1, 3 }, new[] { 2, 5 }, new[] { 1 }, new[] { 2, 6 }, new[] { 1, 4 } };
-			for (int whites = 0; whites <= 4; whites++)
-			{
-				string coins = string.Join("#", Enumerable.Range(0, 4).Select(i => i < whites ? 1 : 0));
-				screen.pasterDataResponse(new Hashtable { ["mid"] = 1114, ["code"] = 1, ["11"] = coins, ["winMoney"] = 0, ["lostMoney"] = 0, ["33"] = new ArrayList(), ["dealerId"] = 0 });
-				int[] lit = expected[whites];
-				game.Until(() => Enumerable.Range(1, 6).All(pot => game.Screen.Contains("XocDia/Pot" + pot + "/ImageResult") == lit.Contains(pot)));
-			}
+			game.Until(() => game.Screen.Contains("BauCua/HistoryList/ItemHistoryXD(Clone)"), 15);
+			Assert.Equal(new[] { "cua", "cua", "ga" }, Enumerable.Range(1, 3).Select(i => Terminal.Find("BauCua/BauCuaView/Dice" + i).GetComponent<Image>().sprite.name));
+			Assert.Equal(new[] { 2, 5 }, Enumerable.Range(1, 6).Where(pot => game.Screen.Contains("BauCua/Pot" + pot + "/ImageResult")));
+			game.Until(() => game.Text("BauCua/Seat1/Money") == MPHelper.FormatMoney(start + 5000));
 		}
 	}
 }

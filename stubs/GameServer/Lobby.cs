@@ -35,7 +35,7 @@ namespace GameServer
 			foreach (int times in new[] { 1, 2, 5, 10, 20, 50 })
 			{
 				var table = new Table(this) { Id = 100 + Tables.Count, Zone = zone, Level = level, MinBet = tier * times, Capacity = Capacity(zone) };
-				table.Players = random.Next(0, table.Capacity);
+				table.Players = random.Next(0, IsXocDia(zone) ? 9 : table.Capacity);
 				Tables.Add(table);
 				list.Add(table);
 			}

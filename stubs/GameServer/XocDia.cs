@@ -1,14 +1,18 @@
 // Stand-in for the game server's Xoc Dia (17) and Bau Cua (10) tables, which the client plays on
 // one screen. The stand-in's own rule: once a person sits, rounds follow one another: bets are
-// taken for Config.RoundSeconds (1112), the round closes (1104 "1" 3), the bowl opens on four
-// coins ("11", 1 white side up, 0 red) and the pots pay (1114). A bet is "xd" = match#code with code =
+// taken for Config.RoundSeconds (1112), the round closes (1104 "1" 3), the bowl opens ("11": Xoc
+// Dia's four coins, 1 white side up, 0 red; Bau Cua's three dice, faces 1 to 6 as bau, cua, tom,
+// ca, ga, nai) and the pots pay (1114). A bet is "xd" = match#code with code =
 // (chip - 1) * 6 + (pot - 1); chips are worth 1, 3, 10 and 30 stakes; 50 takes back and 60 doubles
-// the player's bets of the round. Pots: 1 even, 2 odd (the count of white; 1:1), 3 four red,
-// 4 four white (1:10), 5 one white, 6 three white (1:3). The house is the dealer unless a player with a hundred stakes takes
+// the player's bets of the round. Xoc Dia's pots: 1 even, 2 odd (the count of white; 1:1), 3 four red,
+// 4 four white (1:10), 5 one white, 6 three white (1:3). Bau Cua's pot n is face n, paid 1:1 for
+// each die that shows it. A winning bet comes back with its pay. The house is the dealer unless a player with a hundred stakes takes
 // the seat (1140); a player dealer may, once bets close, balance (1143) or sell the even or odd
-// pot (1141), which a player may buy and then banks that pot. The server's own players bet one
+// pot (1141, pot 1 or 2), which a player may buy and then banks that pot. The server seats at most
+// eight of its own players at a table (the screen's seats besides a person's). They bet one
 // chip each round, on the pot of their seat's number (seat 1 pot 1, seat 7 pot 1 again), buy a pot
-// on sale that nobody bought, and a dealer of theirs sells the even pot.
+// that a person sells and nobody bought; every other round one of them takes a free dealer seat
+// for that round and sells the even pot, which a person may buy.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -30,7 +34,8 @@ namespace GameServer
 
 	public partial class Server
 	{
-		/// <summary>Four coins to open next instead of random ones, e.g. "1#0#1#1".</summary>
+		/// <summary>What the bowl opens on next instead of random ones: four coins, e.g. "1#0#1#1", or
+		/// at Bau Cua three faces, e.g. "1#3#3".</summary>
 		public string NextCoins;
 
 		public static bool IsXocDia(int zone) { return zone == 17 || zone == 10; }
@@ -48,6 +53,13 @@ namespace GameServer
 				case 4: return new[] { 1, 4 };
 				default: return new[] { 1 };
 			}
+		}
+
+		/// <summary>How many times its bet a pot pays for what the bowl opened on; 0 loses.</summary>
+		static int Times(int zone, int[] opened, int pot)
+		{
+			if (zone == 10) return opened.Count(face => face == pot);
+			return WinningPots(opened.Count(c => c == 1)).Contains(pot) ? PotRates[pot] : 0;
 		}
 
 		long[] BetsOf(XocDiaState x, int uid)
@@ -84,6 +96,8 @@ namespace GameServer
 			x.SoldMoney = 0;
 			int round = ++x.Round;
 			t.MatchNum++;
+			Seat banker = x.DealerUid == 0 && round % 2 == 0 ? t.Seats.LastOrDefault(b => b.Bot && b.Account.Money >= 100 * t.MinBet) : null;
+			if (banker != null) { x.DealerUid = banker.Account.Uid; x.LeaveDealer = true; PushDealer(t, banker.Account); }
 			Push(t, Reply(1112).With("matchNum", t.MatchNum));
 			foreach (Seat bot in t.Seats.Where(b => b.Bot && b.Account.Uid != x.DealerUid).ToList())
 				Later(() => { if (x.Round == round && x.Status == 2 && t.Seats.Contains(bot)) XocDiaBet(t, bot, t.Id + "#" + t.Seats.IndexOf(bot) % 6); });
@@ -136,9 +150,9 @@ namespace GameServer
 		{
 			if (t.XocDia != x || x.Status != 3) return;
 			x.Status = 1;
-			string coins = NextCoins ?? string.Join("#", Enumerable.Range(0, 4).Select(_ => random.Next(0, 2)));
+			string coins = NextCoins ?? string.Join("#", t.Zone == 10 ? Enumerable.Range(0, 3).Select(_ => random.Next(1, 7)) : Enumerable.Range(0, 4).Select(_ => random.Next(0, 2)));
 			NextCoins = null;
-			int[] win = WinningPots(coins.Split('#').Count(c => c == "1"));
+			int[] opened = coins.Split('#').Select(int.Parse).ToArray();
 			var banks = new Dictionary<int, long>();
 			long dealerWon = 0, dealerLost = 0;
 			var list = new JsonArray();
@@ -149,7 +163,8 @@ namespace GameServer
 				for (int p = 1; p <= 6; p++)
 				{
 					if (bets[p] == 0) continue;
-					long result = win.Contains(p) ? bets[p] * PotRates[p] : -bets[p];
+					int times = Times(t.Zone, opened, p);
+					long result = times > 0 ? bets[p] * times : -bets[p];
 					if (result > 0) s.Account.Money += bets[p] + result;
 					int bank = p == x.SoldPot && x.BuyerUid != 0 ? x.BuyerUid : x.DealerUid;
 					banks[bank] = banks.GetValueOrDefault(bank) - result;
@@ -189,8 +204,13 @@ namespace GameServer
 			if (s.Account.Money < 100 * t.MinBet) return Refuse(1140, "Bạn cần ít nhất " + 100 * t.MinBet + " để làm cái.");
 			if (x.Bets.TryGetValue(uid, out long[] bets) && bets.Sum() > 0) return Refuse(1140, "Bạn đã đặt cược ván này.");
 			x.DealerUid = uid;
-			Push(t, Reply(1140).With("dealerId", uid).With("15", false).With("uid", uid).With("msg", s.Account.UserName + " làm nhà cái."));
+			PushDealer(t, s.Account);
 			return null;
+		}
+
+		void PushDealer(Table t, Account a)
+		{
+			Push(t, Reply(1140).With("dealerId", a.Uid).With("15", false).With("uid", a.Uid).With("msg", a.UserName + " làm nhà cái."));
 		}
 
 		/// <summary>1141 (sell a pot as dealer: "1" 1; buy it as player: "1" 2) and 1143 (balance).</summary>
@@ -216,7 +236,7 @@ namespace GameServer
 		}
 
 		/// <summary>The dealer sells the even (type 2) or odd (type 1) pot; a server's own player buys
-		/// it if no person has.</summary>
+		/// a person's pot if no person has.</summary>
 		JsonObject SellPot(Table t, XocDiaState x, int type)
 		{
 			x.SoldPot = type == 2 ? 1 : 2;
@@ -227,7 +247,7 @@ namespace GameServer
 			Later(() =>
 			{
 				Seat buyer = t.Seats.FirstOrDefault(b => b.Bot && b.Account.Uid != x.DealerUid && b.Account.Money >= x.SoldMoney);
-				if (x.Round == round && x.Status == 3 && x.BuyerUid == 0 && buyer != null) BuyPot(t, x, buyer);
+				if (x.Round == round && x.Status == 3 && x.BuyerUid == 0 && buyer != null && t.SeatOf(x.DealerUid)?.Bot == false) BuyPot(t, x, buyer);
 			}, BotDelayMs * 4);
 			return null;
 		}

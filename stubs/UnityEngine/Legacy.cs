@@ -1,9 +1,12 @@
 // Stand-in for Unity's legacy networking (Network, MasterServer, HostData) and immediate-mode GUI
-// (OnGUI, GUI.Button, GUI.Label, GUIStyle), in one process: a started server registers with the
-// master server and is told OnServerInitialized; the host list returns what was registered;
-// connecting tells OnConnectedToServer. GUI calls are recorded each frame so that a person can
-// read the labels and press a button by its label (Press, for the next OnGUI).
+// (OnGUI, GUI.Button, GUI.Label, GUIStyle): a started server registers with the master server and
+// is told OnServerInitialized; the master server's host list is a file in the temp folder, so a
+// second program on this machine sees the hosts of the programs still running; connecting tells
+// OnConnectedToServer. GUI calls are recorded each frame so that a person can read the labels and
+// press a button by its label (Press, for the next OnGUI).
 using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
 using System.Linq;
 
 namespace UnityEngine
@@ -12,22 +15,40 @@ namespace UnityEngine
 	{
 		public string gameType;
 		public string gameName;
-		public string[] ip = { "127.0.0.1" };
-		public int port;
 	}
 
 	public static class MasterServer
 	{
-		static readonly List<HostData> hosts = new List<HostData>();
-		static string requested;
-		internal static int lastPort;
+		/// <summary>One host a line: the program's process id, the game type and the game name.</summary>
+		static readonly string file = Path.Combine(Path.GetTempPath(), "unity-standin-hosts.txt");
+		static readonly int me = Process.GetCurrentProcess().Id;
+		static HostData[] polled = new HostData[0];
+
 		public static void RegisterHost(string gameTypeName, string gameName)
 		{
-			hosts.Add(new HostData { gameType = gameTypeName, gameName = gameName, port = lastPort });
+			File.AppendAllLines(file, new[] { me + "\t" + gameTypeName + "\t" + gameName });
 		}
-		public static void RequestHostList(string gameTypeName) { requested = gameTypeName; }
-		public static HostData[] PollHostList() { return hosts.Where(h => h.gameType == requested).ToArray(); }
-		internal static void Reset() { hosts.Clear(); requested = null; }
+		public static void RequestHostList(string gameTypeName)
+		{
+			polled = Lines().Select(l => l.Split('\t')).Where(h => h[1] == gameTypeName)
+				.Select(h => new HostData { gameType = h[1], gameName = h[2] }).ToArray();
+		}
+		public static HostData[] PollHostList() { return polled; }
+		/// <summary>The registered hosts of the programs still running.</summary>
+		static IEnumerable<string> Lines()
+		{
+			return (File.Exists(file) ? File.ReadAllLines(file) : new string[0]).Where(l =>
+			{
+				try { return !Process.GetProcessById(int.Parse(l.Split('\t')[0])).HasExited; }
+				catch (System.ArgumentException) { return false; }
+			}).ToList();
+		}
+		/// <summary>Drops this program's hosts and the polled list.</summary>
+		internal static void Reset()
+		{
+			polled = new HostData[0];
+			if (File.Exists(file)) File.WriteAllLines(file, Lines().Where(l => l.Split('\t')[0] != me.ToString()));
+		}
 	}
 
 	public static class Network
@@ -38,7 +59,6 @@ namespace UnityEngine
 		public static void InitializeServer(int connections, int listenPort, bool useNat)
 		{
 			isServer = true;
-			MasterServer.lastPort = listenPort;
 			Broadcast("OnServerInitialized");
 		}
 		public static void Connect(HostData host)
@@ -46,7 +66,7 @@ namespace UnityEngine
 			isClient = true;
 			Broadcast("OnConnectedToServer");
 		}
-		public static void Disconnect() { isServer = isClient = false; }
+		internal static void Disconnect() { isServer = isClient = false; }
 		public static Object Instantiate(Object prefab, Vector3 position, Quaternion rotation, int group)
 		{
 			return Object.Instantiate(prefab, position, rotation);
