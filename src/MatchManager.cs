@@ -29,7 +29,8 @@ public class MatchManager
 
     /// <summary>
     /// A table joined with its players (join reply 1105 / 96): the players come in seat order; a
-    /// Xoc Dia table's round (dealer, status, pots under "10") comes with it.
+    /// Xoc Dia table's round (dealer, status, pots under "10") comes with it, as does a card
+    /// game's match in play.
     /// </summary>
     public void PasterDataJoinGame(IDictionary response)
     {
@@ -52,6 +53,42 @@ public class MatchManager
         {
             XocdiaComponent = new XocDiaComponent();
             XocdiaComponent.pasterDataMatch(response);
+        }
+        else if (IsPlaying && GetPlayerByUid(BaseGameController.myPlayer.Uid).Cards.Length > 0)
+        {
+            PasterDataMatchJoined(GetPlayerByUid(BaseGameController.myPlayer.Uid).Cards, response);
+        }
+    }
+
+    /// <summary>
+    /// A join into a match in play that I hold cards in (a rejoin): the state that the game's
+    /// controller draws, from my cards and the reply's keys.
+    /// </summary>
+    void PasterDataMatchJoined(string mine, IDictionary response)
+    {
+        minOnBet = Convert.ToInt64(response["minOnBet"]);
+        maxOnbet = Convert.ToInt64(response["maxOnBet"]);
+        switch (GameId)
+        {
+            case 4:
+                phomComponent = new PhomComponent();
+                phomComponent.pasterDataMatch(response);
+                onHandCard = mine;
+                break;
+            case 1:
+            case 2:
+            case 13:
+                XitoComponent = new XiToComponent();
+                XitoComponent.PasterDataMatchJoind(response);
+                break;
+            case 3:
+                updateDataPoker(response);
+                break;
+            case 7:
+            case 8:
+            case 12:
+                TienLenComponent = new TienLenComponent { cards = mine, lastCards = Convert.ToString(response["lastCards"]), samCallId = Convert.ToInt32(response["samCallId"]) };
+                break;
         }
     }
 
@@ -121,7 +158,7 @@ public class MatchManager
     }
 
     /// <summary>
-    /// The sound of cards put on the table: louder as a round goes on.
+    /// The sound of cards put on the table: cardPlace2 at a turn count of 0, cardPlace1 after.
     /// </summary>
     public void CheckCardPlaySound(string cards, int turnCount)
     {

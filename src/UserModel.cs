@@ -62,7 +62,8 @@ public class UserModel
     }
 
     /// <summary>
-    /// A player at a table (1106, and each player of a join reply).
+    /// A player at a table (1106, and each player of a join reply; a join into a match in play adds
+    /// its cards, bet and fold, and at Phom its discards, eaten cards and laid melds).
     /// </summary>
     public void PasterDataJoined(IDictionary response)
     {
@@ -71,5 +72,15 @@ public class UserModel
         Ready = Convert.ToBoolean(response["ready"]);
         IsObserve = Convert.ToBoolean(response["observe"]);
         Cards = Convert.ToString(response["cards"]);
+        MoneyBet = Convert.ToInt64(response["bet"]);
+        IsFold = Convert.ToBoolean(response["fold"]);
+        EatCard = Convert.ToString(response["eatCards"]);
+        PlayCard = Convert.ToString(response["playCards"]);
+        foreach (IDictionary phom in (IList)response["phoms"] ?? new ArrayList())
+        {
+            HaPhomModel meld = new HaPhomModel();
+            meld.PasterData(phom);
+            listHaPhomModel.Add(meld);
+        }
     }
 }

@@ -1,6 +1,6 @@
 /*
- * The dealer's panel at the Xoc Dia table: while a round ends its buttons (BtnBoCai gives up the
- * dealer seat) turn back on; during betting they are off.
+ * The dealer's panel at the Xoc Dia table: BtnBoCai (gives up the dealer seat) is on while a round
+ * ends and off during betting.
  */
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,11 +8,9 @@ using UnityEngine.UI;
 public class XocDiaDealerController : MonoBehaviour
 {
     [SerializeField] public Button BtnBoCai;
-    [SerializeField] public Button BtnBanCua;
 
     public void UpdateUIMatchEnd(bool isEnd)
     {
         BtnBoCai.interactable = isEnd;
-        BtnBanCua.interactable = !isEnd;
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Text.Json.Nodes;
 using Example;
 using GameServer;
 using UnityEngine;
@@ -245,9 +246,14 @@ public class TienLenTests
 	{
 		using (var game = new Game())
 		{
-			game.EnterTable(7, 3);
+			Table table = game.EnterTable(7, 3);
 			Account demo = game.Server.FindAccount("user:demo");
-			game.Server.PushTopUp(demo, 23400);
+			// A payment's push (99: "5" the new cash, "6" the amount), as the server sends it.
+			lock (game.Server)
+			{
+				demo.Money += 23400;
+				table.SeatOf(demo.Uid).Session.Send(new List<JsonObject> { new JsonObject { ["mid"] = 99, ["code"] = 1, ["5"] = demo.Money, ["6"] = 23400 } });
+			}
 			game.UntilNotification("Bạn đã nạp 23.4KXu thành công. Số dư hiện tại là 123.4KXu");
 			Assert.Equal(123400, BaseGameController.myPlayer.Money);
 			game.Call("TienLen", "PlayTienLenController", "InGameAction", "6");
@@ -264,6 +270,29 @@ public class TienLenTests
 			game.UntilScene("RoomScene");
 			Assert.Equal(123400, BaseGameController.myPlayer.Money);
 			Assert.Contains("RoomScene/PlayerUI/Money \"123.400\"", game.Screen);
+		}
+	}
+
+	/// <summary>I close the program during a match: the server keeps my seat, and the next start's
+	/// login lands back at the table with my hand as the server holds it, the others' cards face
+	/// down and the turn where it is.</summary>
+	[Fact]
+	public void AMatchLeftByClosingTheProgramIsRejoinedAtTheNextStart()
+	{
+		using (var game = new Game())
+		{
+			Table table = game.EnterTable(7, 3);
+			game.Call("TienLen", "PlayTienLenController", "ReadyAction");
+			game.Until(() => table.Playing && Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
+			int uid = BaseGameController.myPlayer.Uid;
+
+			game.Start();
+			game.UntilScene("TienLen");
+			game.Until(() => Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
+			Assert.Equal(table.SeatOf(uid).Hand.Select(c => "c" + c).OrderBy(x => x), Game.Faces("TienLen/Seat1/OnHandCardView").OrderBy(x => x));
+			Assert.All(Game.Faces("TienLen/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			Assert.Equal(4, table.Seats.Count);
+			game.Until(() => table.TurnUid != uid || game.Screen.Contains("TienLen/BtnDanh [button]"));
 		}
 	}
 }

@@ -165,11 +165,15 @@ namespace GameServer
 			return LoggedIn(s, account);
 		}
 
-		static JsonObject LoggedIn(Session s, Account a)
+		/// <summary>The login reply; match_id and zone_id name a match the account left while it
+		/// still goes on (its table, or the Tai Xiu round it bet in), else -1.</summary>
+		JsonObject LoggedIn(Session s, Account a)
 		{
 			s.Account = a;
+			Table away = Tables.FirstOrDefault(t => t.Playing && t.SeatOf(a.Uid)?.Away == true);
+			bool taiXiu = TaiXiu.Status != 1 && TaiXiu.Bets.ContainsKey(a.Uid);
 			return Reply(1000).With("uid", a.Uid).With("username", a.UserName).With("money", a.Money).With("level", a.Level)
-				.With("avatar", a.Avatar).With("unread", a.Unread).With("match_id", -1).With("zone_id", 0)
+				.With("avatar", a.Avatar).With("unread", a.Unread).With("match_id", away?.Id ?? (taiXiu ? TaiXiu.Round : -1)).With("zone_id", away?.Zone ?? (taiXiu ? 18 : 0))
 				.With("exp", a.Exp).With("sex", a.Sex).With("mobile", a.Mobile).With("email", a.Email).With("birthday", a.Birthday);
 		}
 	}

@@ -87,6 +87,7 @@ namespace GameServer
 			t.Playing = false;
 			foreach (Seat s in t.Seats) { s.Ready = s.Bot; s.Hand.Clear(); }
 			Push(t, Reply(1114).With("newOwner", t.OwnerUid).With("msg", msg).With("33", list));
+			FreeAway(t);
 			BotOwnerStarts(t);
 		}
 	}

@@ -27,6 +27,8 @@ namespace GameServer
 		public int LastDiscardUid;
 		public Dictionary<int, int> Discards = new Dictionary<int, int>();
 		public Dictionary<int, List<List<int>>> Laid = new Dictionary<int, List<List<int>>>();
+		/// <summary>Each player's discards still on the table, and the cards it ate.</summary>
+		public Dictionary<int, List<int>> Played = new Dictionary<int, List<int>>(), Eaten = new Dictionary<int, List<int>>();
 	}
 
 	public partial class Server
@@ -105,6 +107,7 @@ namespace GameServer
 			if (MustLay(t, seat)) return Refuse(95, "Bạn phải hạ bài trước.");
 			if (!seat.Hand.Remove(card)) return Refuse(95, "Bài đánh không hợp lệ.");
 			t.Phom.Discards[seat.Account.Uid] = t.Phom.Discards.GetValueOrDefault(seat.Account.Uid) + 1;
+			Pile(t.Phom.Played, seat.Account.Uid).Add(card);
 			if (t.Seats.All(x => t.Phom.Discards.GetValueOrDefault(x.Account.Uid) >= 4))
 			{
 				EndPhom(t, null, card, seat.Account.Uid);
@@ -150,6 +153,8 @@ namespace GameServer
 			if (t.Phom.Drawn || card == 0 || !CanEat(seat.Hand, card)) return Refuse(92, "Không ăn được quân bài này.");
 			Seat beaten = t.SeatOf(t.Phom.LastDiscardUid);
 			seat.Hand.Add(card);
+			Pile(t.Phom.Eaten, seat.Account.Uid).Add(card);
+			Pile(t.Phom.Played, t.Phom.LastDiscardUid).Remove(card);
 			t.Phom.Drawn = true;
 			t.Phom.LastDiscard = 0;
 			seat.Account.Money += t.MinBet;
@@ -159,6 +164,8 @@ namespace GameServer
 			PhomBotTurn(t);
 			return null;
 		}
+
+		static List<int> Pile(Dictionary<int, List<int>> piles, int uid) { return piles.TryGetValue(uid, out var pile) ? pile : piles[uid] = new List<int>(); }
 
 		static List<int> CardList(string cards) { return cards.Split('#', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList(); }
 
@@ -233,6 +240,7 @@ namespace GameServer
 			t.Playing = false;
 			foreach (Seat x in t.Seats) { x.Ready = x.Bot; x.Hand.Clear(); }
 			Push(t, end);
+			FreeAway(t);
 			BotOwnerStarts(t);
 			return null;
 		}

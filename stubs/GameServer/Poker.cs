@@ -200,6 +200,7 @@ namespace GameServer
 			t.TurnUid = 0;
 			foreach (Seat s in t.Seats) { s.Ready = s.Bot; s.Hand.Clear(); }
 			Push(t, poker ? Reply(112).With("k", pot).With("h", list) : Reply(1114).With("22", pot).With("33", list));
+			FreeAway(t);
 			BotOwnerStarts(t);
 		}
 

@@ -150,7 +150,7 @@ namespace GameServer
 				lock (sessions) sessions.Remove(s);
 				lock (this)
 				{
-					if (s.Account != null && (TableOf(s) != null || TaiXiu.People.Contains(s))) Quit(s, new JsonObject());
+					if (s.Account != null && !KeepSeat(s) && (TableOf(s) != null || TaiXiu.People.Contains(s))) Quit(s, new JsonObject());
 					s.Account = null;
 				}
 				Close(s);

@@ -259,6 +259,7 @@ namespace GameServer
 			Push(t, Reply(1114).With("uidWin", winner.Account.Uid).With("uidTurn", t.LastPlayUid).With("lastCards", Cards(t.LastPlay))
 				.With("perfectType", -1).With("toiList", ranks).With("results", results).With("players", players).With("newOwner", winner.Account.Uid));
 			t.LastPlay = new List<int>();
+			FreeAway(t);
 			BotOwnerStarts(t);
 		}
 	}

@@ -1,5 +1,5 @@
 // Stand-in for the game server's tables: seats (people and the server's own players), join, ready,
-// start, quit, kick, owner change, table chat and the top-up push. The server's own players fill
+// start, quit, kick, owner change and table chat. The server's own players fill
 // the free seats, are always ready, and start the match when they own the table.
 using System;
 using System.Collections.Generic;
@@ -19,6 +19,8 @@ namespace GameServer
 		public bool Passed;
 		public int Rank;
 		public bool SamDecided;
+		/// <summary>A person's seat kept after its connection closed during a match; the server plays it.</summary>
+		public bool Away;
 		public bool Bot { get { return Session == null; } }
 	}
 
@@ -67,6 +69,8 @@ namespace GameServer
 	{
 		/// <summary>How long the server's own players think before they act.</summary>
 		public static int BotDelayMs = 300;
+		/// <summary>How long the turn of a person who left a match waits before the server plays it.</summary>
+		public static int AwayTurnMs = 15000;
 		/// <summary>How long a deal takes to show on the players' screens.</summary>
 		public static int DealShowMs = 2000;
 
@@ -111,24 +115,31 @@ namespace GameServer
 			string matchId = Str(req, mid == 96 ? "8" : "match_id");
 			int.TryParse(Str(req, mid == 96 ? (quick ? "a" : "d") : "zone_id"), out int zone);
 			Table old = TableOf(s);
-			if (old != null) Leave(old, old.SeatOf(s.Account.Uid));
 			Table t = quick
 				? TablesOf(zone, 1).Where(x => x.Players < x.Capacity && !x.Playing).OrderByDescending(x => x.Players).FirstOrDefault()
 				: Tables.FirstOrDefault(x => x.Id.ToString() == matchId);
+			Seat back = t?.SeatOf(s.Account.Uid)?.Away == true ? t.SeatOf(s.Account.Uid) : null;
+			if (old != null && back == null) Leave(old, old.SeatOf(s.Account.Uid));
 			if (t == null) return Refuse(mid, "Bàn chơi không tồn tại.");
-			if (t.Players >= t.Capacity) return Refuse(mid, "Bàn đã đầy.");
-			if (s.Account.Money < t.MinBet) return Refuse(mid, "Bạn không đủ tiền để vào bàn.");
-			bool newGame = t.Seats.Count == 0 && !IsXocDia(t.Zone);
-			if (newGame) t.OwnerUid = s.Account.Uid;
-			var seat = new Seat { Account = s.Account, Session = s };
-			if (!IsXocDia(t.Zone)) Push(t, PlayerJson(t, seat).With("mid", 1106).With("code", 1));
-			t.Seats.Add(seat);
+			bool newGame = false;
+			if (back != null) { back.Session = s; back.Away = false; }
+			else
+			{
+				if (t.Players >= t.Capacity) return Refuse(mid, "Bàn đã đầy.");
+				if (s.Account.Money < t.MinBet) return Refuse(mid, "Bạn không đủ tiền để vào bàn.");
+				newGame = t.Seats.Count == 0 && !IsXocDia(t.Zone);
+				if (newGame) t.OwnerUid = s.Account.Uid;
+				var seat = new Seat { Account = s.Account, Session = s };
+				if (!IsXocDia(t.Zone)) Push(t, PlayerJson(t, seat).With("mid", 1106).With("code", 1));
+				t.Seats.Add(seat);
+			}
 			var players = new JsonArray();
-			foreach (Seat x in t.Seats) players.Add(PlayerJson(t, x));
+			foreach (Seat x in t.Seats) players.Add(back == null ? PlayerJson(t, x) : PlayerInMatch(t, x, back));
 			var reply = Reply(mid).With("match_id", t.Id.ToString()).With("zone_id", t.Zone).With("capacity", t.Capacity)
 				.With("minBet", t.MinBet).With("ownerId", t.OwnerUid).With("matchNum", t.MatchNum).With("isPlaying", t.Playing)
 				.With("curTurnId", t.TurnUid).With("newGame", newGame).With("cash", s.Account.Money).With("players", players);
 			if (IsXocDia(t.Zone)) return XocDiaJoined(t, s, reply);
+			if (back != null) return MatchState(t, back, reply);
 			FillWithBots(t, s.Account.Uid);
 			return reply;
 		}
@@ -160,7 +171,8 @@ namespace GameServer
 		}
 
 		/// <summary>The server's own player on turn acts after its thinking time, its first move once
-		/// the deal has had time to show, if the turn, the match and what `unchanged` checks still hold.</summary>
+		/// the deal has had time to show (a person's seat left during the match after the turn's
+		/// time), if the turn, the match and what `unchanged` checks still hold.</summary>
 		void BotMove(Table t, Action<Seat> act, Func<bool> unchanged = null)
 		{
 			Seat seat = t.SeatOf(t.TurnUid);
@@ -169,8 +181,8 @@ namespace GameServer
 			int dealing = DealShowMs - (int)(DateTime.UtcNow - t.DealtAt).TotalMilliseconds;
 			Later(() =>
 			{
-				if (t.Playing && t.TurnUid == turn && t.MatchNum == match && t.Seats.Contains(seat) && (unchanged == null || unchanged())) act(seat);
-			}, Math.Max(BotDelayMs, dealing));
+				if (t.Playing && t.TurnUid == turn && t.MatchNum == match && t.Seats.Contains(seat) && seat.Bot && (unchanged == null || unchanged())) act(seat);
+			}, seat.Away ? AwayTurnMs : Math.Max(BotDelayMs, dealing));
 		}
 
 		JsonObject Ready(Session s, JsonObject req)
@@ -269,18 +281,6 @@ namespace GameServer
 			if (t == null) return Refuse(1300, "Bạn không ở trong bàn.");
 			Push(t, Reply(1300).With("sender", s.Account.UserName).With("msg", Str(req, "msg")));
 			return null;
-		}
-
-		/// <summary>Credits a top-up to an account and tells its player (99: "5" the new cash, "6"
-		/// the amount).</summary>
-		public void PushTopUp(Account account, long amount)
-		{
-			lock (this)
-			{
-				account.Money += amount;
-				Seat seat = Tables.Select(t => t.SeatOf(account.Uid)).FirstOrDefault(x => x != null && !x.Bot);
-				seat?.Session.Send(new List<JsonObject> { Reply(99).With("5", account.Money).With("6", amount) });
-			}
 		}
 	}
 }

@@ -45,7 +45,6 @@ public class JSONObject
 		int i = keys.IndexOf(name);
 		return i < 0 ? null : list[i];
 	}
-	public bool HasField(string name) { return keys.Contains(name); }
 
 	public override string ToString()
 	{

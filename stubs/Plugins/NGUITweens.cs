@@ -112,8 +112,6 @@ public class TweenPosition : UITweener
 		comp.to = pos;
 		return Finish(comp, duration);
 	}
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenScale : UITweener
@@ -128,8 +126,6 @@ public class TweenScale : UITweener
 		comp.to = scale;
 		return Finish(comp, duration);
 	}
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 public class TweenRotation : UITweener
@@ -144,8 +140,6 @@ public class TweenRotation : UITweener
 		comp.to = rot.eulerAngles;
 		return Finish(comp, duration);
 	}
-	public override void SetStartToCurrentValue() { from = value.eulerAngles; }
-	public override void SetEndToCurrentValue() { to = value.eulerAngles; }
 }
 
 /// <summary>Fades a CanvasGroup where the object has one, else its Graphic's colour.</summary>
@@ -177,8 +171,6 @@ public class TweenAlpha : UITweener
 		comp.to = alpha;
 		return Finish(comp, duration);
 	}
-	public override void SetStartToCurrentValue() { from = value; }
-	public override void SetEndToCurrentValue() { to = value; }
 }
 
 /// <summary>Moves, rotates and scales an object from one transform's place to another's.</summary>
@@ -197,7 +189,6 @@ public class TweenTransform : UITweener
 		transform.localScale = Vector3.LerpUnclamped(s, to.localScale, f);
 		transform.rotation = Quaternion.Slerp(r, to.rotation, f);
 	}
-	public static TweenTransform Begin(GameObject go, float duration, Transform to) { return Begin(go, duration, null, to); }
 	public static TweenTransform Begin(GameObject go, float duration, Transform from, Transform to)
 	{
 		TweenTransform comp = Begin<TweenTransform>(go, duration);

@@ -39,7 +39,6 @@ namespace UnityEngine
 		public static Action<LogType, string> Sink = (t, m) => { if (t == LogType.Error || t == LogType.Exception) Console.Error.WriteLine(m); };
 		public static void Log(object message) { Sink(LogType.Log, message?.ToString()); }
 		public static void Log(object message, Object context) { Log(message); }
-		public static void LogFormat(string format, params object[] args) { Log(string.Format(format, args)); }
 		public static void LogWarning(object message) { Sink(LogType.Warning, message?.ToString()); }
 		public static void LogError(object message) { Sink(LogType.Error, message?.ToString()); }
 		public static void LogException(Exception e)
@@ -93,12 +92,8 @@ namespace UnityEngine
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(FilePath, JsonSerializer.Serialize(Values));
 		}
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); Save(); }
-		public static void DeleteAll() { Values.Clear(); Save(); }
 		public static void SetString(string key, string value) { Set(key, value); }
 		public static void SetInt(string key, int value) { Set(key, value); }
-		public static void SetFloat(string key, float value) { Set(key, value); }
 		public static string GetString(string key, string defaultValue = "")
 		{
 			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.String ? v.GetString() : defaultValue;
@@ -106,10 +101,6 @@ namespace UnityEngine
 		public static int GetInt(string key, int defaultValue = 0)
 		{
 			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number && v.TryGetInt32(out int i) ? i : defaultValue;
-		}
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			return Values.TryGetValue(key, out JsonElement v) && v.ValueKind == JsonValueKind.Number ? v.GetSingle() : defaultValue;
 		}
 	}
 
@@ -149,12 +140,6 @@ namespace UnityEngine
 		/// <summary>Presses a key for the next frame (the stand-in's keyboard).</summary>
 		public static void PressKey(KeyCode key) { keysDown.Add(key); }
 		public static bool GetKeyDown(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKey(KeyCode key) { return keysDown.Contains(key); }
-		public static bool GetKeyUp(KeyCode key) { return false; }
-		public static bool GetMouseButtonDown(int button) { return false; }
-		public static bool GetMouseButton(int button) { return false; }
-		public static Vector3 mousePosition { get { return Vector3.zero; } }
-		public static int touchCount { get { return 0; } }
 	}
 
 	[AttributeUsage(AttributeTargets.Field)] public sealed class SerializeField : Attribute { }
@@ -196,7 +181,6 @@ namespace UnityEngine
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return new Sprite { texture = texture, rect = rect, name = texture?.name ?? "" }; }
 	}
 	public class AudioClip : Object { public float length; }
-	public class Material : Object { }
 	public class Font : Object { }
 
 	public static class Resources
@@ -353,7 +337,6 @@ namespace UnityEngine
 	public sealed class AudioSource : Behaviour
 	{
 		public AudioClip clip;
-		public float volume = 1f;
 		public bool loop, mute, playOnAwake = true;
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = clip != null; }

@@ -59,7 +59,6 @@ namespace UnityEngine.SceneManagement
 	public struct Scene
 	{
 		public string name;
-		public bool isLoaded { get { return true; } }
 	}
 	public enum LoadSceneMode { Single, Additive }
 	public static class SceneManager
@@ -75,7 +74,6 @@ namespace UnityEngine.SceneManagement
 			return op;
 		}
 		public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
-		public static Scene GetActiveScene() { return new Scene { name = Engine.ActiveScene }; }
 	}
 }
 
@@ -91,16 +89,11 @@ namespace UnityEngine.EventSystems
 		public virtual bool IsActive() { return isActiveAndEnabled; }
 	}
 	public class BaseEventData { }
-	public enum InputButton { Left, Right, Middle }
 	public class PointerEventData : BaseEventData
 	{
 		public Vector2 position;
 		public Vector2 delta;
-		public GameObject pointerPress;
-		public GameObject pointerDrag;
-		public GameObject pointerEnter;
 		public Camera pressEventCamera;
-		public int clickCount = 1;
 		public PointerEventData(EventSystem eventSystem) { }
 	}
 	public interface IEventSystemHandler { }
@@ -163,24 +156,17 @@ namespace UnityEngine.UI
 	{
 		public Color color = Color.white;
 		public bool raycastTarget = true;
-		public Material material;
 		public RectTransform rectTransform { get { return (RectTransform)transform; } }
-		public virtual void SetAllDirty() { }
-		public virtual void SetVerticesDirty() { }
-		public void CrossFadeAlpha(float alpha, float duration, bool ignoreTimeScale) { color.a = alpha; }
 	}
 	public class MaskableGraphic : Graphic { }
 
-	public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
 	public class Text : MaskableGraphic
 	{
 		string value = "";
 		public virtual string text { get { return value; } set { this.value = value ?? ""; } }
 		public int fontSize = 14;
 		public Font font;
-		public FontStyle fontStyle;
 		public TextAnchor alignment;
-		public bool supportRichText = true;
 		public bool resizeTextForBestFit;
 		public int resizeTextMinSize = 10;
 		public int resizeTextMaxSize = 40;
@@ -208,16 +194,9 @@ namespace UnityEngine.UI
 	public class Image : MaskableGraphic
 	{
 		public enum Type { Simple, Sliced, Tiled, Filled }
-		public enum FillMethod { Horizontal, Vertical, Radial90, Radial180, Radial360 }
 		public Sprite sprite;
-		public Sprite overrideSprite;
 		public Type type;
-		public FillMethod fillMethod;
 		public float fillAmount = 1f;
-		public bool fillClockwise = true;
-		public int fillOrigin;
-		public bool preserveAspect;
-		public void SetNativeSize() { }
 	}
 	public class RawImage : MaskableGraphic { public Texture texture; }
 
