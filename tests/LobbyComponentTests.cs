@@ -34,11 +34,7 @@ public class LobbyComponentTests
 			Add<MsgComponet>("MsgRow").setDataListMsg(new MsgModel { Id = 1, Sender = "Admin", Msg = "Chào bạn" });
 			Add<EventCellCompoment>("EventRow").setDataEvent(new EventModel { Id = 2, Comment = "Sự kiện", Date = "18/12" });
 			Add<CashOutCompoment>("CashOutRow").setDataCashOut(new CashOutModel { Id = 3, Name = "Thẻ 100K", Price = 1500000 });
-			var history = new GameObject("HistoryRow");
-			history.AddComponent<UIWidgets.ImageAdvanced>();
-			history.AddComponent<TaiXiuHistoryItem>().setHistoryTaiXiu(1);
 			string screen = game.Screen;
-			Assert.Contains("HistoryRow [image Dot_Black]", screen);
 			Assert.Contains("MsgRow/Sender \"Admin\"", screen);
 			Assert.Contains("MsgRow/Msg \"Chào bạn\"", screen);
 			Assert.Contains("EventRow/ImgNew", screen);

@@ -36,7 +36,7 @@ public class TaiXiuTests
 			Assert.Equal(start + 2400, BaseGameController.myPlayer.Money);
 			Assert.Equal(new[] { "dice1", "dice2", "dice3" }, Enumerable.Range(1, 3).Select(i => Terminal.Find("Tai Xiu/Dice" + i).GetComponent<Image>().sprite.name));
 			Assert.Contains("Tai Xiu/WinXiu", game.Screen);
-			game.Until(() => game.Screen.Contains("Tai Xiu/HistoryList/ItemHistoryXD(Clone)"));
+			game.Until(() => game.Screen.Contains("Tai Xiu/HistoryList/ItemHistoryXD(Clone) [image Dot_White]"));
 
 			game.Call("Tai Xiu", "TaiXiuController", "PopupAction", "2");
 			game.Until(() => game.Screen.Contains("Tai Xiu/PopupHistory/ListHistory/HistoryItem(Clone)/Result \"1#2#3\""));
