@@ -15,11 +15,8 @@ namespace UnityEngine
 		public static float unscaledTime { get; private set; }
 		public static float deltaTime { get; private set; }
 		public static float unscaledDeltaTime { get; private set; }
-		public static float smoothDeltaTime { get { return deltaTime; } }
-		public static float fixedDeltaTime = 0.02f;
 		public static float timeScale = 1f;
 		public static int frameCount { get; private set; }
-		public static float realtimeSinceStartup { get { return unscaledTime; } }
 		internal static void Advance(float step)
 		{
 			frameCount++;
@@ -49,18 +46,12 @@ namespace UnityEngine
 	}
 
 	public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
-	public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android, WebGLPlayer }
 
 	public static class Application
 	{
 		public static string version = "1.0";
 		public static NetworkReachability internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-		public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool isMobilePlatform { get { return false; } }
-		public static int targetFrameRate = -1;
-		public static bool runInBackground;
-		public static string persistentDataPath { get { return PlayerPrefs.Folder; } }
 		public static void Quit() { Engine.QuitRequested = true; }
 		public static void OpenURL(string url) { Debug.Log("OpenURL " + url); }
 	}
@@ -120,16 +111,12 @@ namespace UnityEngine
 				return File.ReadAllText(path).Trim();
 			}
 		}
-		public static string deviceModel { get { return "Stand-in"; } }
-		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
 	}
 
 	public static class Screen
 	{
 		public static int width = 1280;
 		public static int height = 720;
-		public static int sleepTimeout;
-		public static float dpi { get { return 96f; } }
 	}
 
 	public enum KeyCode { None = 0, Backspace = 8, Return = 13, Escape = 27, Space = 32, Mouse0 = 323 }
@@ -151,8 +138,6 @@ namespace UnityEngine
 	public sealed class TextAreaAttribute : Attribute { public TextAreaAttribute() { } public TextAreaAttribute(int min, int max) { } }
 	public sealed class ContextMenu : Attribute { public ContextMenu(string name) { } }
 	public sealed class RequireComponent : Attribute { public RequireComponent(Type type) { } }
-	public sealed class ExecuteInEditMode : Attribute { }
-	public sealed class DisallowMultipleComponent : Attribute { }
 	public sealed class AddComponentMenu : Attribute { public AddComponentMenu(string menu) { } }
 
 	public class Texture : Object { public int width, height; }
@@ -161,7 +146,6 @@ namespace UnityEngine
 		Color[] pixels = new Color[0];
 		public Texture2D() { }
 		public Texture2D(int width, int height) { this.width = width; this.height = height; pixels = new Color[width * height]; }
-		public bool LoadImage(byte[] data) { return data != null && data.Length > 0; }
 		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
 		{
 			var block = new Color[blockWidth * blockHeight];
@@ -216,7 +200,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd) { return new AnimationCurve(); }
-		public float Evaluate(float time) { return time; }
 	}
 
 	public class Renderer : Component
@@ -264,7 +247,6 @@ namespace UnityEngine
 	public class YieldInstruction { }
 	public sealed class WaitForSeconds : YieldInstruction { internal float seconds; public WaitForSeconds(float seconds) { this.seconds = seconds; } }
 	public sealed class WaitForSecondsRealtime : YieldInstruction { internal float seconds; public WaitForSecondsRealtime(float seconds) { this.seconds = seconds; } }
-	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public abstract class CustomYieldInstruction { public abstract bool keepWaiting { get; } }
 	public sealed class WaitUntil : CustomYieldInstruction
 	{
@@ -324,15 +306,10 @@ namespace UnityEngine
 	{
 		public float alpha = 1f;
 		public bool interactable = true;
-		public bool blocksRaycasts = true;
 	}
-	public enum RenderMode { ScreenSpaceOverlay, ScreenSpaceCamera, WorldSpace }
 	public sealed class Canvas : Behaviour
 	{
 		public int sortingOrder;
-		public RenderMode renderMode;
-		public bool overrideSorting;
-		public float scaleFactor = 1f;
 	}
 	public sealed class AudioSource : Behaviour
 	{

@@ -100,8 +100,6 @@ namespace UnityEngine.EventSystems
 	public interface IPointerClickHandler : IEventSystemHandler { void OnPointerClick(PointerEventData eventData); }
 	public interface IPointerDownHandler : IEventSystemHandler { void OnPointerDown(PointerEventData eventData); }
 	public interface IPointerUpHandler : IEventSystemHandler { void OnPointerUp(PointerEventData eventData); }
-	public interface IPointerEnterHandler : IEventSystemHandler { void OnPointerEnter(PointerEventData eventData); }
-	public interface IPointerExitHandler : IEventSystemHandler { void OnPointerExit(PointerEventData eventData); }
 	public interface IBeginDragHandler : IEventSystemHandler { void OnBeginDrag(PointerEventData eventData); }
 	public interface IDragHandler : IEventSystemHandler { void OnDrag(PointerEventData eventData); }
 	public interface IEndDragHandler : IEventSystemHandler { void OnEndDrag(PointerEventData eventData); }
@@ -203,7 +201,6 @@ namespace UnityEngine.UI
 	public class Selectable : UIBehaviour
 	{
 		public bool interactable = true;
-		public Graphic targetGraphic;
 		public virtual void Select() { EventSystem.current.SetSelectedGameObject(gameObject); }
 	}
 
@@ -235,7 +232,6 @@ namespace UnityEngine.UI
 	}
 	public class ToggleGroup : UIBehaviour
 	{
-		public bool allowSwitchOff;
 		internal void NotifyToggleOn(Toggle t)
 		{
 			foreach (Toggle other in FindObjectsOfType<Toggle>())
@@ -263,25 +259,17 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public float normalizedValue
-		{
-			get { return maxValue == minValue ? 0 : (current - minValue) / (maxValue - minValue); }
-			set { this.value = minValue + (maxValue - minValue) * value; }
-		}
 	}
 
 	public class Scrollbar : Selectable { public float value; public float size; }
 
 	public class InputField : Selectable
 	{
-		public enum ContentType { Standard, Autocorrected, IntegerNumber, DecimalNumber, Alphanumeric, Name, EmailAddress, Password, Pin, Custom }
 		public class OnChangeEvent : UnityEvent<string> { }
 		public class SubmitEvent : UnityEvent<string> { }
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
 		public SubmitEvent onEndEdit = new SubmitEvent();
-		public ContentType contentType;
 		public int characterLimit;
-		public Text textComponent;
 		public Graphic placeholder;
 		string value = "";
 		public string text
@@ -296,23 +284,16 @@ namespace UnityEngine.UI
 				onValueChanged.Invoke(v);
 			}
 		}
-		public bool isFocused { get { return EventSystem.current.currentSelectedGameObject == gameObject; } }
-		public void ActivateInputField() { Select(); }
-		public void DeactivateInputField() { }
 	}
 
 	public class ScrollRect : UIBehaviour
 	{
 		public class ScrollRectEvent : UnityEvent<Vector2> { }
 		public RectTransform content;
-		public RectTransform viewport;
 		public bool horizontal = true, vertical = true;
-		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 		public Vector2 normalizedPosition = Vector2.zero;
-		public float horizontalNormalizedPosition { get { return normalizedPosition.x; } set { normalizedPosition = new Vector2(value, normalizedPosition.y); } }
 		public float verticalNormalizedPosition { get { return normalizedPosition.y; } set { normalizedPosition = new Vector2(normalizedPosition.x, value); } }
-		public void StopMovement() { velocity = Vector2.zero; }
 	}
 
 	public struct UIVertex
@@ -320,8 +301,6 @@ namespace UnityEngine.UI
 		public Vector3 position;
 		public Vector3 normal;
 		public Color32 color;
-		public Vector2 uv0;
-		public static UIVertex simpleVert { get { return new UIVertex { color = Color.white }; } }
 	}
 
 
@@ -331,7 +310,6 @@ namespace UnityEngine.UI
 		readonly List<UIVertex> stream = new List<UIVertex>();
 		public VertexHelper() { }
 		public VertexHelper(Mesh mesh) { stream.AddRange(mesh.vertices); }
-		public int currentVertCount { get { return stream.Count; } }
 		public void GetUIVertexStream(List<UIVertex> output) { output.Clear(); output.AddRange(stream); }
 		public void AddUIVertexTriangleStream(List<UIVertex> verts) { stream.Clear(); stream.AddRange(verts); }
 		public void Clear() { stream.Clear(); }
@@ -383,17 +361,5 @@ namespace UnityEngine.UI
 	}
 	public class Outline : Shadow { }
 
-	public class LayoutGroup : UIBehaviour { }
-	public class HorizontalOrVerticalLayoutGroup : LayoutGroup { public float spacing; public bool childForceExpandWidth, childForceExpandHeight; }
-	public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class VerticalLayoutGroup : HorizontalOrVerticalLayoutGroup { }
-	public class GridLayoutGroup : LayoutGroup { public Vector2 cellSize; public Vector2 spacing; }
-	public class ContentSizeFitter : UIBehaviour { }
 	public class LayoutElement : UIBehaviour { public float preferredWidth = -1, preferredHeight = -1, minWidth = -1, minHeight = -1; }
-	public class Mask : UIBehaviour { public bool showMaskGraphic = true; }
-	public static class LayoutRebuilder
-	{
-		public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot) { }
-		public static void MarkLayoutForRebuild(RectTransform rect) { }
-	}
 }
