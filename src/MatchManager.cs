@@ -54,9 +54,9 @@ public class MatchManager
             XocdiaComponent = new XocDiaComponent();
             XocdiaComponent.pasterDataMatch(response);
         }
-        else if (IsPlaying && GetPlayerByUid(BaseGameController.myPlayer.Uid).Cards.Length > 0)
+        else if (IsPlaying && GetPlayerByUid(BaseGameController.myPlayer.Uid) is UserModel me && me.Cards.Length > 0)
         {
-            PasterDataMatchJoined(GetPlayerByUid(BaseGameController.myPlayer.Uid).Cards, response);
+            PasterDataMatchJoined(me.Cards, response);
         }
     }
 

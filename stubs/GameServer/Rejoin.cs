@@ -66,11 +66,12 @@ namespace GameServer
 					.With("y", p.LastDiscard == 0 ? "" : p.LastDiscard.ToString()).With("u", "");
 			}
 			BetState b = t.Bets;
-			reply.With("11", Cards(back.Hand)).With("minOnBet", ToCall(t, back)).With("maxOnBet", back.Account.Money);
+			long toCall = ToCall(t, back);
+			reply.With("11", Cards(back.Hand)).With("minOnBet", toCall).With("maxOnBet", back.Account.Money);
 			int n = t.Seats.Count;
 			if (t.Zone == 3)
 				reply.With("poker", new JsonObject { ["a"] = t.Seats[b.Dealer % n].Account.Uid, ["b"] = t.Seats[(b.Dealer + 1) % n].Account.Uid, ["c"] = t.Seats[(b.Dealer + 2) % n].Account.Uid,
-					["d"] = Cards(b.Board), ["e"] = b.Pot, ["g"] = ToCall(t, back), ["h"] = back.Account.Money });
+					["d"] = Cards(b.Board), ["e"] = b.Pot, ["g"] = toCall, ["h"] = back.Account.Money });
 			return reply;
 		}
 	}

@@ -118,7 +118,7 @@ namespace GameServer
 			Table t = quick
 				? TablesOf(zone, 1).Where(x => x.Players < x.Capacity && !x.Playing).OrderByDescending(x => x.Players).FirstOrDefault()
 				: Tables.FirstOrDefault(x => x.Id.ToString() == matchId);
-			Seat back = t?.SeatOf(s.Account.Uid)?.Away == true ? t.SeatOf(s.Account.Uid) : null;
+			Seat back = t?.SeatOf(s.Account.Uid) is Seat mine && mine.Away ? mine : null;
 			if (old != null && back == null) Leave(old, old.SeatOf(s.Account.Uid));
 			if (t == null) return Refuse(mid, "Bàn chơi không tồn tại.");
 			bool newGame = false;

@@ -13,7 +13,6 @@ namespace UnityEngine
 {
 	public class HostData
 	{
-		public string gameType;
 		public string gameName;
 	}
 
@@ -31,7 +30,7 @@ namespace UnityEngine
 		public static void RequestHostList(string gameTypeName)
 		{
 			polled = Lines().Select(l => l.Split('\t')).Where(h => h[1] == gameTypeName)
-				.Select(h => new HostData { gameType = h[1], gameName = h[2] }).ToArray();
+				.Select(h => new HostData { gameName = h[2] }).ToArray();
 		}
 		public static HostData[] PollHostList() { return polled; }
 		/// <summary>The registered hosts of the programs still running.</summary>
