@@ -75,6 +75,7 @@ public class StartAndLoginTests
 			game.Call("LoginScene", "LoginController", "RegisterAccountAction");
 			game.UntilNotification("Mật khẩu nhập lại không đúng.");
 
+			game.Type("LoginScene/TxtRegUserName", "demo");
 			game.Type("LoginScene/TxtRegRePass", "secret");
 			game.Call("LoginScene", "LoginController", "RegisterAccountAction");
 			game.Until(() => BaseGameController.appConfig.CapCha != "");
@@ -84,8 +85,19 @@ public class StartAndLoginTests
 			game.Type("LoginScene/PopupCapCha/TxtCapCha", "0000" == code ? "1111" : "0000");
 			game.Call("LoginScene", "LoginController", "CapChaAction");
 			game.UntilNotification("Mã nhập không đúng.");
-
 			game.Type("LoginScene/PopupCapCha/TxtCapCha", code);
+			game.Call("LoginScene", "LoginController", "CapChaAction");
+			game.UntilNotification("Tên đăng nhập đã tồn tại.");
+
+			// Pressed again right after closing the first notification: the captcha popup's own Dialog, a new code.
+			game.Click("NotificationOutGame(Clone)/Dialog/btnClose");
+			game.Type("LoginScene/TxtRegUserName", "alice");
+			BaseGameController.appConfig.CapCha = "";
+			game.Call("LoginScene", "LoginController", "RegisterAccountAction");
+			Assert.Contains("LoginScene/PopupCapCha/Dialog", game.Screen);
+			game.Until(() => BaseGameController.appConfig.CapCha != "");
+			Assert.Equal("Vui lòng nhập mã bảo mật " + BaseGameController.appConfig.CapCha + " để tiếp tục", game.Text("LoginScene/PopupCapCha/LblCapCha"));
+			game.Type("LoginScene/PopupCapCha/TxtCapCha", BaseGameController.appConfig.CapCha);
 			game.Call("LoginScene", "LoginController", "CapChaAction");
 			game.UntilScene("HomeScene");
 			Assert.Contains("HomeScene/PlayerUI/UserName \"alice\"", game.Screen);

@@ -346,8 +346,8 @@ namespace UnityEngine
 					yield return f;
 		}
 		/// <summary>Points each null serialized Unity-object field at the scene object of its name (in
-		/// a prefab or a placeholder prefab's copy, its own object), or at a blank placeholder named
-		/// after it.</summary>
+		/// a prefab, a placeholder prefab's copy or a placeholder, its own object), or at a blank
+		/// placeholder named after it.</summary>
 		internal static void Wire(Component c)
 		{
 			Type type = c.GetType();
@@ -373,7 +373,7 @@ namespace UnityEngine
 			bool isGo = type == typeof(GameObject);
 			if (isGo || typeof(Component).IsAssignableFrom(type))
 			{
-				GameObject root = owner.transform.root.gameObject;
+				GameObject root = owner.gameObject.placeholder ? owner.gameObject : owner.transform.root.gameObject;
 				IEnumerable<GameObject> candidates = owner.gameObject.isAsset || root.placeholder ? Subtree(root) : AllObjects();
 				GameObject found = candidates.FirstOrDefault(g => g.name == name && !g.placeholder && g != owner.gameObject);
 				if (found != null)
