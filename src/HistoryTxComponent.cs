@@ -70,10 +70,10 @@ public class HistoryTxComponent : MonoBehaviour
             PotDat.sprite = bgXiu;
         }
 
+        PotVe.transform.gameObject.SetActive(true);
         if(_data.Pot == 0)
         {
-            // PotVe is only hidden here and never reactivated. Any Pot other than 0 or 1 is shown
-            // as "Xỉu".
+            // Any Pot other than 0 or 1 is shown as "Xỉu".
             PotVe.transform.gameObject.SetActive(false);
         }
         else if (_data.Pot == 1)

@@ -241,6 +241,7 @@ public class LoginController : BaseGameController
 
     public void LoginWithFbAction()
     {
+        IsRegisterAction = false;
         var perms = new List<string>() { "public_profile", "email", "user_friends" };
         FB.LogInWithReadPermissions(perms, AuthCallback);
         showProgressLoading("Đang tải dữ liệu...");
@@ -327,6 +328,7 @@ public class LoginController : BaseGameController
     {
        
         IsQuickPlayAction = true;
+        IsRegisterAction = false;
         isFbLogin = false;
         if (appConfig.FirstAppRunning)
         {

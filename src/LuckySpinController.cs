@@ -75,7 +75,6 @@ public class LuckySpinController : BaseGameController
                 return;
             }
 
-            spinWheel = UnityEngine.Random.Range(0,3);
             Spin.GetComponent<LuckySpinWheel>().startWheel(60*spinWheel);
             spinRemain -= 1;
             txtNumbSpin.text = spinRemain.ToString();
@@ -100,12 +99,12 @@ public class LuckySpinController : BaseGameController
         switch (int.Parse(Mid))
         {
           case 1810:
-                break;
           case 1811:
                 {
                     UnityMainThreadDispatcher.Instance().Enqueue(() =>
                     {
                         spinRemain = Int16.Parse(response["round"].ToString());
+                        spinWheel = int.Parse(response["wheel"].ToString());
                         txtNumbSpin.text = spinRemain.ToString();
                     });
                     break;

@@ -28,7 +28,7 @@ public class LuckySpinWheel : MonoBehaviour
         isWheel = true;
 
         TweenRotation twR = this.gameObject.AddComponent<TweenRotation>();
-        twR.from = new Vector3(0, 0, this.gameObject.transform.localRotation.z);
+        twR.from = new Vector3(0, 0, this.gameObject.transform.localEulerAngles.z);
         twR.to = new Vector3(0, 0, 360 * numbCycle + angle);
         twR.duration = duration;
         twR.animationCurve = twRotation.animationCurve;

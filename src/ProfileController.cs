@@ -63,7 +63,7 @@ public class ProfileController : BaseGameController
 			userModel.UserName = response["username"].ToString();
 			userModel.Level = int.Parse(response["level"].ToString());
 			userModel.Experience = int.Parse(response["exp"].ToString());
-			userModel.Sex = response["mid"].ToString();
+			userModel.Sex = response["sex"].ToString();
 			UnityMainThreadDispatcher.Instance().Enqueue(delegate
 			{
 				setData(userModel);
@@ -75,6 +75,7 @@ public class ProfileController : BaseGameController
 	{
 		setText(UserName, userModel.UserName);
 		setText(Money, userModel.Money.ToString());
+		setText(Level, userModel.Level.ToString());
 		setText(Experience, userModel.Experience.ToString());
 		// Empty or missing fields show the placeholder text instead of a blank label.
 		string text = (textIsEmpty(userModel.PhoneNumber) ? "Chưa cập nhật" : userModel.PhoneNumber);

@@ -98,13 +98,12 @@ public class RoomController : BaseGameController
 	IEnumerator PrepareLoadScene()
     {
         yield return new WaitForSeconds(1f);
-        Task.Run(() =>
         {
             Debug.Log("PrepareLoadScene");
             string name = MPHelper.getNameScenePlay(appConfig.gameID);
             loadSceneAsync = SceneManager.LoadSceneAsync(name);
             loadSceneAsync.allowSceneActivation = false;
-        }, 0);
+        }
         yield return new WaitForSeconds(1f);
         Debug.Log("PrepareLoadScene" + loadSceneAsync.progress);
     }

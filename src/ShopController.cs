@@ -41,7 +41,7 @@ public class ShopController : MonoBehaviour {
             StartCoroutine (LoadShopUI (2, ShopCellCardIAP));
             setButtonSelect (2);
         } else if (isSmsOn) {
-            StartCoroutine (LoadShopUI (1, ShopCellCardIAP));
+            StartCoroutine (LoadShopUI (1, ShopCell));
             setButtonSelect (1); //selected second button
         }
 

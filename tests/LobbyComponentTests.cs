@@ -42,6 +42,11 @@ public class LobbyComponentTests
 			Assert.Contains("EventRow/TxtDate \"18/12\"", screen);
 			Assert.Contains("CashOutRow/Name \"Thẻ 100K\"", screen);
 			Assert.Contains("CashOutRow/Price \"1.5M\"", screen);
+
+			demo.Level = 5;
+			Add<ProfileController>("ProfileCard");
+			game.Until(() => game.Screen.Contains("ProfileCard/Level \"5\""));
+			Assert.Contains("ProfileCard/Sex \"1\"", game.Screen);
 		}
 	}
 

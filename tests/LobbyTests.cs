@@ -196,12 +196,13 @@ public class LobbyTests
 	}
 
 	[Fact]
-	public void LuckySpinShowsSpinsLeftTurnsTheWheelAndCreditsThePrize()
+	public void LuckySpinShowsSpinsLeftTurnsTheWheelToTheServersPrizeAndCreditsIt()
 	{
 		using (var game = new Game())
 		{
 			Account demo = game.Server.FindAccount("user:demo");
 			demo.Spins = 1;
+			demo.Wheel = 4;
 			game.Login("demo", "123456");
 			game.Click("HomeScene/vongquay");
 			game.UntilScene("LuckySpinScene");
@@ -209,7 +210,7 @@ public class LobbyTests
 			game.Click("LuckySpinScene/btnspin");
 			Assert.Contains("LuckySpinScene/txtNumbSpin \"0\"", game.Screen);
 			game.Until(() => demo.Spins == 0);
-			Assert.Contains(demo.Money - 100000, new long[] { 1000, 5000, 10000 });
+			Assert.Equal(150000, demo.Money);
 			game.Click("LuckySpinScene/btnspin");
 			game.UntilNotification("Bạn đã hết lượt quay.");
 		}

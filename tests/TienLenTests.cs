@@ -38,9 +38,11 @@ public class TienLenTests
 
 			game.Call("TienLen", "PlayTienLenController", "goToScecen", "RoomScene");
 			game.UntilScene("RoomScene");
+			game.Wait(2.5f);
 			game.Call("RoomScene", "RoomController", "QuickPlayAction");
 			game.UntilScene("TienLen");
 			game.Until(() => game.Screen.Contains("TienLen/Seat1/UserName \"demo\""));
+			Assert.Empty(Engine.Exceptions);
 		}
 	}
 

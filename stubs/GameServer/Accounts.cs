@@ -25,6 +25,8 @@ namespace GameServer
 		public string Birthday = "";
 		public int Win, Lose;
 		public int Spins = 3;
+		/// <summary>The prize (index into Prizes) that the next spin wins: the server chooses it.</summary>
+		public int Wheel = Random.Shared.Next(3);
 		public readonly HashSet<int> Friends = new HashSet<int>();
 	}
 
@@ -96,7 +98,7 @@ namespace GameServer
 				case 1204: return One(Friend(s, req));
 				case 1001: return One(ShopList());
 				case 1002: return One(Refuse(1002, "Nạp thẻ không thành công: thẻ chưa được thanh toán."));
-				case 1811: return One(Reply(1811).With("round", s.Account.Spins));
+				case 1811: return One(Reply(1811).With("round", s.Account.Spins).With("wheel", s.Account.Wheel));
 				case 1810: return One(SpinPrize(s, req));
 				case 1105 when Str(req, "zone_id") == "18": return One(JoinTaiXiu(s));
 				case 1105: case 96: return One(Join(s, req, mid));

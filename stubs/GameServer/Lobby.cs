@@ -1,5 +1,5 @@
 // Stand-in for the game server's lobby: table lists, profiles and their edits, friends, ranking,
-// the shop (every payment answers unpaid) and the lucky spin.
+// the shop (every payment answers unpaid) and the lucky spin (the server chooses each prize).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -130,10 +130,11 @@ namespace GameServer
 		{
 			Account a = s.Account;
 			if (a.Spins <= 0) return Refuse(1810, "Bạn đã hết lượt quay.");
-			if (!long.TryParse(Str(req, "30"), out long prize) || !Prizes.Contains(prize)) return Refuse(1810, "Phần thưởng không hợp lệ.");
+			if (Str(req, "30") != Prizes[a.Wheel].ToString()) return Refuse(1810, "Phần thưởng không hợp lệ.");
 			a.Spins--;
-			a.Money += prize;
-			return Reply(1810).With("money", a.Money).With("round", a.Spins);
+			a.Money += Prizes[a.Wheel];
+			a.Wheel = random.Next(3);
+			return Reply(1810).With("money", a.Money).With("round", a.Spins).With("wheel", a.Wheel);
 		}
 	}
 }
