@@ -222,6 +222,7 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 		UserModel _myplayer = _MatchManager.GetPlayerByUid (myPlayer.Uid);
 		if (_myplayer == null) {
 			MPHelper.DebugLog ("UpdateMyPlayerStatus: ==>>> nulll " + _MatchManager.ListPlayer.Count);
+			return;
 		}
 		if (_MatchManager.GameId == 17) {
 			
@@ -501,10 +502,10 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 							} else if (_newOwner.Uid != _MatchManager.OwnerID) {
 								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + textTemp + ".");
 							}
+							if(_MatchManager.GameId != 1){
+								_MatchManager.OwnerID = newOwner;
+							}
 						});	
-						if(_MatchManager.GameId != 1){
-							_MatchManager.OwnerID = newOwner;
-						}
 					}
 				}
 

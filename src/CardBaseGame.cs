@@ -9,8 +9,8 @@ public abstract class CardBaseGame : BaseGameController
 {
     protected MatchManager _MatchManager;
 
-    private GameObject notification;
-    private GameObject LoadingIngame;
+    [SerializeField] private GameObject notification;
+    [SerializeField] private GameObject LoadingIngame;
 
     protected bool isPlaying;
     protected string cardData;

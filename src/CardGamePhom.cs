@@ -132,7 +132,7 @@ public class CardGamePhom : CardGame
 			GameObject nextPlayer = GetPlayerById (nextTurnID);
 
 			string[] spriteIds = getSpriteId (cardData);
-			if (player == null || spriteIds == null) {
+			if (player == null || nextPlayer == null || spriteIds == null) {
 				return;
 			}
 
@@ -428,8 +428,7 @@ public class CardGamePhom : CardGame
 				SceneManager.LoadScene ("RoomScene");
 			} else {
 				GameObject player = GetPlayerById (id);
-				CardPlayer cardPlayer = player.GetComponent<CardPlayer>();
-				cardPlayer.OutGame ();
+				if (player != null) player.GetComponent<CardPlayer>().OutGame ();
 
 				int newOwnerId = int.Parse(response ["newOwner"].ToString());
 				if(newOwnerId > 0) {
@@ -458,9 +457,8 @@ public class CardGamePhom : CardGame
 	}
 
 	protected override void MATCH_READY(IDictionary response) {
-		currentTurnId = int.Parse (response ["uid"].ToString());
-
 		UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+			currentTurnId = int.Parse (response ["uid"].ToString());
 			ActionReady (true);
 		});
 	}
@@ -470,10 +468,10 @@ public class CardGamePhom : CardGame
 		IList _order = (IList)response ["order"];
 
 		_MatchManager.MatchNumb = int.Parse (response["matchNum"].ToString());
-		currentTurnId = int.Parse (response ["begin_uid"].ToString());
-		cardData = response ["11"].ToString ();
 
 		UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+			currentTurnId = int.Parse (response ["begin_uid"].ToString());
+			cardData = response ["11"].ToString ();
 			StartCoroutine (get_poker ());
 		});
 	}
@@ -494,6 +492,7 @@ public class CardGamePhom : CardGame
 		UnityMainThreadDispatcher.Instance ().Enqueue (delegate {
 			currentTurnId = _turnModel.currID;
 			cardData = _turnModel.cards;
+			nextTurnID = _turnModel.nextId;
 
 			if (_turnModel.isGiveUp) {
 				ActionAn(true);
@@ -565,7 +564,7 @@ public class CardGamePhom : CardGame
 			ActionDanh (true);
 		}
 			
-		bool show = true;
+		bool show = _endModel.toiList.Count == 0;
 
         for (int i = 0; i < _endModel.ListPlayerResult.Count; i++) {
 			EndResultModel _endResult = _endModel.ListPlayerResult [i];
@@ -695,10 +694,10 @@ public class CardGamePhom : CardGame
 				int _masterID = int.Parse (response ["a"].ToString ());
 				_MatchManager.MatchNumb = int.Parse (response ["f"].ToString ());
 				IList _order = (IList)response ["d"];
-				cardData = response ["b"].ToString ();
-				currentTurnId = int.Parse (response ["c"].ToString ());
 
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+					cardData = response ["b"].ToString ();
+					currentTurnId = int.Parse (response ["c"].ToString ());
 					MPSoundManager.getInstance ().PlaySound ("chiabai");
 					StartCoroutine (get_poker ());
 				});
@@ -706,12 +705,12 @@ public class CardGamePhom : CardGame
 			break;
 		case 95:
 			Task.Run (delegate () {
-				cardData = response ["a"].ToString ();
-				currentTurnId = int.Parse (response ["3"].ToString ());
-				nextTurnID = int.Parse (response ["b"].ToString ());
 				int _extra = int.Parse (response ["c"].ToString ());
 
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+					cardData = response ["a"].ToString ();
+					currentTurnId = int.Parse (response ["3"].ToString ());
+					nextTurnID = int.Parse (response ["b"].ToString ());
 					ActionDanh (true);
 					currentTurnId = nextTurnID;
 					if (currentTurnId == MyCardPlayer.Id) {
@@ -725,10 +724,9 @@ public class CardGamePhom : CardGame
 			Task.Run (delegate () {
 				PhomAnBaiModel anBaiModel = new PhomAnBaiModel ();
 				anBaiModel.PasterDataModel (response);
-				currentTurnId = anBaiModel.uidFight;
-				cardData = anBaiModel.card;
-
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+					currentTurnId = anBaiModel.uidFight;
+					cardData = anBaiModel.card;
 					ActionAn (true);
 				});
 			}, 0);
@@ -737,10 +735,9 @@ public class CardGamePhom : CardGame
 			Task.Run (delegate () {
 				PhomBocBaiModel bocBaiModel = new PhomBocBaiModel ();
 				bocBaiModel.PasterDataModel (response);
-				currentTurnId = bocBaiModel.uid;
-				cardData = bocBaiModel.card;
-
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
+					currentTurnId = bocBaiModel.uid;
+					cardData = bocBaiModel.card;
 					ActionBocBai (true);
 				});
 			}, 0);

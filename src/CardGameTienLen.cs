@@ -509,7 +509,7 @@ public class CardGameTienLen : CardGame
 			else
 			{
 				var playerObject = GetPlayerById(id);
-				playerObject.GetComponent<CardPlayer>().OutGame();
+				if (playerObject != null) playerObject.GetComponent<CardPlayer>().OutGame();
 				int newOwnerId = int.Parse(response["newOwner"].ToString());
 				if (newOwnerId > 0)
 				{
@@ -542,9 +542,9 @@ public class CardGameTienLen : CardGame
 	protected override void MATCH_READY(IDictionary response)
 	{
 		// currentTurnId is reused to carry the ready player's uid into ActionReady.
-		currentTurnId = int.Parse(response["uid"].ToString());
 		UnityMainThreadDispatcher.Instance().Enqueue(delegate
 		{
+			currentTurnId = int.Parse(response["uid"].ToString());
 			ActionReady(true);
 		});
 	}
@@ -557,10 +557,10 @@ public class CardGameTienLen : CardGame
 		int id = int.Parse(response["uid"].ToString());
 		IList order = (IList)response["order"];
 		_MatchManager.MatchNumb = int.Parse(response["matchNum"].ToString());
-		currentTurnId = int.Parse(response["begin_uid"].ToString());
-		cardData = response["11"].ToString();
 		UnityMainThreadDispatcher.Instance().Enqueue(delegate
 		{
+			currentTurnId = int.Parse(response["begin_uid"].ToString());
+			cardData = response["11"].ToString();
 			StartCoroutine(get_poker());
 		});
 	}
@@ -674,7 +674,6 @@ public class CardGameTienLen : CardGame
 			ActionDanh(true);
 		}
 		bool show = _endModel.toiList.Count > 0 ? false : true;
-		show = true;
 		for (int i = 0; i < _endModel.ListPlayerResult.Count; i++)
 		{
 			EndResultModel _endResult = _endModel.ListPlayerResult[i];

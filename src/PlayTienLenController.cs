@@ -286,7 +286,7 @@ public class PlayTienLenController : BaseGamePlayController<IngamePlayerControll
 			
 			if (_turnModel.isGiveUp) {				
 				MPSoundManager.getInstance().PlaySound("fold");
-				currPlayerTurn.PlayerUI.GetComponent<IngamePlayerController>().UpdateBetStatus(5);
+				if (currPlayerTurn != null) currPlayerTurn.PlayerUI.GetComponent<IngamePlayerController>().UpdateBetStatus(5);
 			}
 
 			if (_turnModel.isNewRound) {
@@ -346,7 +346,7 @@ public class PlayTienLenController : BaseGamePlayController<IngamePlayerControll
 							_endModel.lastCards, _listCardPlaying,
 							currPlayerTurn2.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
 					}
-					else {
+					else if (currPlayerTurn2 != null) {
 						CenterPlayingCard.GetComponent<CenterCardPlaying>().SetPlayingCard(
 							_endModel.lastCards, null,
 							currPlayerTurn2.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
@@ -389,6 +389,7 @@ public class PlayTienLenController : BaseGamePlayController<IngamePlayerControll
 			for (int i = 0; i < _endModel.ListPlayerResult.Count; i++) {
 				EndResultModel _endResult = _endModel.ListPlayerResult[i];
 				UserModel _userModel = _MatchManager.GetPlayerByUid((int)_endResult.uid);
+				if (_userModel == null) continue;
 
 				Debug.Log("cards: " + _endResult.cards);
 				if (_endResult.uid == myPlayer.Uid) {
@@ -425,6 +426,7 @@ public class PlayTienLenController : BaseGamePlayController<IngamePlayerControll
 			for (int i = 0; i < _endModel.ListPlayerResult.Count; i++) {
 				EndResultModel _endResult = _endModel.ListPlayerResult[i];
 				UserModel _userModel = _MatchManager.GetPlayerByUid((int)_endResult.uid);
+				if (_userModel == null) continue;
 
 				Debug.Log("cards: " + _endResult.cards);
 				if (_endResult.uid == myPlayer.Uid) {

@@ -138,7 +138,7 @@ public class SamLocController : BaseGamePlayController<IngamePlayerController>
 			{
 				UserModel _samCallPlayer = _MatchManager.GetPlayerByUid(_MatchManager.TienLenComponent.samCallId);
 				BaoSamText.SetActive(true);
-				TxtBaoSam.text = "Người chơi " + _samCallPlayer.UserName + " đã báo sâm";
+				if (_samCallPlayer != null) TxtBaoSam.text = "Người chơi " + _samCallPlayer.UserName + " đã báo sâm";
 			}
 		}
         if (listRespone.Count > 0)
@@ -300,7 +300,7 @@ public class SamLocController : BaseGamePlayController<IngamePlayerController>
 
             CounterTime.SetActive(false);
             BaoSamText.SetActive(true);
-            TxtBaoSam.text = "Người chơi " + playerSam.UserName + " đã báo sâm";
+            if (playerSam != null) TxtBaoSam.text = "Người chơi " + playerSam.UserName + " đã báo sâm";
 
             for (int i = 0; i < _MatchManager.ListPlayer.Count; i++)
             {
@@ -506,7 +506,7 @@ public class SamLocController : BaseGamePlayController<IngamePlayerController>
 		if (_turnModel.isGiveUp)
 		{
             MPSoundManager.getInstance().PlaySound("fold");
-            if(!currPlayerTurn.SamAlert)
+            if(currPlayerTurn != null && !currPlayerTurn.SamAlert)
             {
                 currPlayerTurn.PlayerUI.GetComponent<IngamePlayerController>().UpdateBetStatus(5);
             }
@@ -585,6 +585,7 @@ public class SamLocController : BaseGamePlayController<IngamePlayerController>
 		{
 			EndResultModel _endResult = _endModel.ListPlayerResult[i];
 			UserModel _userModel = _MatchManager.GetPlayerByUid((int)_endResult.uid);
+			if (_userModel == null) continue;
             Debug.Log("cards: " + _endResult.cards);
             if (_endResult.uid == BaseGameController.myPlayer.Uid)
             {

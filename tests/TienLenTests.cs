@@ -73,6 +73,12 @@ public class TienLenTests
 		return System.Array.IndexOf(Screen().ListPlayerUI, player.PlayerUI) + 1;
 	}
 
+	/// <summary>Sends an entry to me at the table, as the server pushes it.</summary>
+	static void Push(Table table, JsonObject entry)
+	{
+		table.SeatOf(BaseGameController.myPlayer.Uid).Session.Send(new List<JsonObject> { entry });
+	}
+
 	static List<int> Hand(Table table) { return table.SeatOf(BaseGameController.myPlayer.Uid).Hand; }
 	static GameObject Card(int value) { return MyHand().ListCard.First(c => c.GetComponent<CardController>()._cardValue == value); }
 
@@ -170,8 +176,16 @@ public class TienLenTests
 			Assert.Contains("TienLen/Seat1/TxtWinMoney(Clone) \"-300\"", screen);
 			Assert.Contains("TienLen/Seat1/Cong(Clone)", screen);
 			game.Until(() => Screen()._MatchManager.OwnerID == bots[0].Account.Uid && !BaseGameController.myPlayer.Owner);
+			game.Until(() => game.Screen.Contains("\"Bạn đã mất quyền chủ bàn.\""));
 			game.Wait(6);
 			Assert.Empty(MyHand().ListCard);
+
+			// An end whose results name a player who has left the table.
+			Account gone = game.Server.CreateAccount("user:gone", "gone", "x");
+			Push(table, new JsonObject { ["mid"] = 1114, ["code"] = 1, ["uidWin"] = BaseGameController.myPlayer.Uid, ["perfectType"] = -1, ["results"] = new JsonArray(
+				new JsonObject { ["uid"] = gone.Uid, ["cards"] = "", ["money"] = -100 },
+				new JsonObject { ["uid"] = BaseGameController.myPlayer.Uid, ["cards"] = "", ["money"] = 100 }) });
+			game.Until(() => game.Screen.Contains("TienLen/Seat1/TxtWinMoney(Clone) \"+100\""));
 		}
 	}
 
@@ -185,6 +199,16 @@ public class TienLenTests
 			game.Call("SamLoc", "SamLocController", "BaoSamAction");
 			game.Until(() => game.Text("SamLoc/TxtBaoSam") == "Người chơi demo đã báo sâm");
 			Assert.Equal(BaseGameController.myPlayer.Uid, table.SamCallUid);
+
+			// A Sam call and a pass by a player who has left the table, then an end that names him.
+			int gone = game.Server.CreateAccount("user:gone", "gone", "x").Uid;
+			Push(table, new JsonObject { ["mid"] = 1104, ["code"] = 1, ["callSam"] = true, ["currID"] = gone, ["nextId"] = gone });
+			Push(table, new JsonObject { ["mid"] = 1104, ["code"] = 1, ["isGiveUp"] = true, ["currID"] = gone, ["nextId"] = BaseGameController.myPlayer.Uid });
+			Push(table, new JsonObject { ["mid"] = 1114, ["code"] = 1, ["uidWin"] = BaseGameController.myPlayer.Uid, ["perfectType"] = -1, ["results"] = new JsonArray(
+				new JsonObject { ["uid"] = gone, ["cards"] = "", ["money"] = -100 },
+				new JsonObject { ["uid"] = BaseGameController.myPlayer.Uid, ["cards"] = "", ["money"] = 100 }) });
+			game.Until(() => game.Screen.Contains("SamLoc/Seat1/TxtWinMoney(Clone) \"+100\""));
+			Assert.Empty(Engine.Exceptions);
 		}
 		using (var game = new Game())
 		{
