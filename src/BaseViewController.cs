@@ -644,10 +644,13 @@ public class BaseViewController : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null) yield break;
+        Texture2D texture = www.texture;
+        www.Dispose();
         // Takes a square of side min(width, height) from the texture's bottom-left corner. An
         // 800x600 image gives its left 600x600 region.
-        int size = www.texture.width < www.texture.height ? www.texture.width : www.texture.height;
-        image.sprite = Sprite.Create(www.texture, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
+        int size = texture.width < texture.height ? texture.width : texture.height;
+        image.sprite = Sprite.Create(texture, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
     }
 
 }

@@ -158,7 +158,9 @@ public class ChipController : MonoBehaviour
 		ChipController.CurrentChip = 5;
 		if (!(ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() == null))
 		{
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
 			ChipController.CurrentChipObject = chipPurple;
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
 		}
 	}
 
@@ -167,7 +169,9 @@ public class ChipController : MonoBehaviour
 		ChipController.CurrentChip = 6;
 		if (!(ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() == null))
 		{
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
 			ChipController.CurrentChipObject = chipBlack;
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
 		}
 	}
 

@@ -73,6 +73,7 @@ public class Corners : BaseMeshEffect
 
         }
         
+        helper.Clear();
         helper.AddUIVertexTriangleStream(vertexList);
     }
 
@@ -159,7 +160,7 @@ public class Corners : BaseMeshEffect
         // GetPixels returns rows from the bottom, left to right, so index i matches the row and
         // column derived inside the loop.
         Color[] pixelarr = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
-        Texture2D tex = new Texture2D(h, w);
+        Texture2D tex = new Texture2D(w, h);
         for (int i = 0; i < (w * h); i++)
         {
             int row = Mathf.FloorToInt((float)i / (float)w);

@@ -18,7 +18,7 @@ public class DialogManager : MonoBehaviour {
 	public Button btn2;
 
 	public void showDialog(bool show){
-        if (!gameObject.activeSelf)
+        if (!gameObject.activeSelf && !show)
         {
             return;
         }

@@ -18,7 +18,7 @@ public class LoadingController : MonoBehaviour
     {
         if (show)
         {
-
+            StopAllCoroutines();
 
             this.GetComponent<CanvasGroup>().alpha = 0;
             TweenAlpha twA = TweenAlpha.Begin(this.gameObject, 0.1f, 1);

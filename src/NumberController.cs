@@ -32,7 +32,7 @@ public class NumberController : MonoBehaviour {
         signalNumber.GetComponent<Image>().sprite = signalSprite;
         signalNumber.transform.SetParent(gameObject.transform);
         char number;
-        string chars = additiveValue.ToString();
+        string chars = additiveValue.ToString("0");
         for (int i = 0; i < chars.Length; ++i)
         {
             number = chars[i];

@@ -66,6 +66,11 @@ public class LobbyComponentTests
 			game.Wait(1);
 			Assert.Equal(0f, popup.transform.localScale.x, 3);
 
+			var dialog = Add<DialogManager>("HiddenDialog");
+			dialog.gameObject.SetActive(false);
+			dialog.showDialog(true);
+			Assert.True(dialog.gameObject.activeSelf);
+
 			var parent = Add<TabContentParentManager>("Contents");
 			var contents = new[] { "Content0", "Content1" }.Select(n =>
 			{

@@ -55,6 +55,13 @@ public class RemainingComponentTests
 		Assert.Equal(Color.clear.a, texture.GetPixel(99, 0).a);
 		Assert.Equal(1f, texture.GetPixel(50, 50).a);
 		Assert.Equal(1f, texture.GetPixel(10, 85).a);
+		// A 4-wide, 2-high source cut to a disc around its middle keeps its shape.
+		var wide = new Texture2D(4, 2);
+		for (int x = 0; x < 4; x++) for (int y = 0; y < 2; y++) wide.SetPixel(x, y, Color.white);
+		Texture2D disc = Corners.CalculateTexture(2, 4, 1.5f, 1.5f, 0.5f, wide);
+		Assert.Equal((4, 2), (disc.width, disc.height));
+		Assert.Equal(1f, disc.GetPixel(2, 1).a);
+		Assert.Equal(Color.clear.a, disc.GetPixel(0, 0).a, 3);
 
 		var chat = new GameObject("Chat").AddComponent<FixChat>();
 		((RectTransform)chat.textChat.transform).sizeDelta = new Vector2(310, 40);

@@ -41,7 +41,10 @@ public class XocDiaTests
 			game.Until(() => game.Text("XocDia/Pot1/Playermoney") == "0" && game.Text("XocDia/Seat1/Money") == MPHelper.FormatMoney(start));
 			Assert.Equal(0, Mine(table, 1));
 
+			game.Call("XocDia/ChipViews", "ChipController", "setChip5", "true");
+			Assert.DoesNotContain("XocDia/ChipViews/chipGreen/Selected", game.Screen);
 			game.Call("XocDia/ChipViews", "ChipController", "setChip1", "true");
+			Assert.DoesNotContain("XocDia/ChipViews/chipPurple/Selected", game.Screen);
 			game.Click("XocDia/BtnDatCuoc2");
 			game.Call("XocDia", "PlayXocDiaViewController", "DoubleBetAction");
 			game.Until(() => Mine(table, 2) == 200 && game.Text("XocDia/Pot2/Playermoney") == "200");

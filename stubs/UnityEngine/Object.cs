@@ -196,6 +196,7 @@ namespace UnityEngine
 		{
 			foreach (Coroutine c in coroutines) if (c.stack.Count > 0 && c.stack.ToArray().Last() == routine) c.done = true;
 		}
+		public void StopAllCoroutines() { foreach (Coroutine c in coroutines) c.done = true; }
 		public void Invoke(string methodName, float time) { Engine.Invoke(this, methodName, time, -1f); }
 		public void CancelInvoke() { Engine.CancelInvoke(this, null); }
 		public void CancelInvoke(string methodName) { Engine.CancelInvoke(this, methodName); }
