@@ -311,7 +311,7 @@ public class CardFull : MonoBehaviour {
             if (vecter3.y == 0) {
                 return 0;
             }
-            return 90;
+            return vecter3.y > 0 ? 90 : 270;
         }
         float angleTemp = RadianToAngle(Mathf.Atan(vecter3.y / vecter3.x));
         if (vecter3.x < 0) {

@@ -974,6 +974,10 @@ public class CardLayout : MonoBehaviour
 
             }
         }
+        for (; index < cardsLength; index++)
+        {
+            AddCardToRow(cards[index]);
+        }
     }
 
     public void SetCardsPositionDefault()

@@ -267,20 +267,21 @@ public class CardPlayer : MonoBehaviour {
 	}
 
 	private IEnumerator setAvatar(string url) {
+		int id = Id;
 		WWW www = new WWW(url);
 		yield return www;
+		if (id != Id) yield break;
 		// A 200×150 image gives size 150, a circle of radius 75 centred at (75, 75).
 		int size = www.texture.width < www.texture.height ? www.texture.width : www.texture.height;
 		Texture2D texture = CalculateTexture(size, size, size / 2f, size / 2f, size / 2f, www.texture);
 		Avatar.sprite = Sprite.Create(texture, new Rect(0, 0, size, size), new Vector2(0.5f, 0.5f));
-		// Add throws if the URL is already a key.
-		CacheAvatar.Add(url, Avatar.sprite);
+		CacheAvatar[url] = Avatar.sprite;
 	}
 
 	/// <summary>
 	/// Walks the square in row-major order: with w = 100, i = 250 gives row x = 2 and column y =
 	/// 50. With r = 50 and centre (50, 50), (50−50)² + (2−50)² = 2304 ≤ 2500, so that pixel keeps
-	/// source_pix[250]. Pixels outside the circle become transparent.
+	/// the source's pixel in row 2, column 50. Pixels outside the circle become transparent.
 	/// </summary>
 	Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex) {
 		Color[] source_pix = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
@@ -289,7 +290,7 @@ public class CardPlayer : MonoBehaviour {
 			int x = Mathf.FloorToInt(i / w);
 			int y = Mathf.FloorToInt(i - (x*w));
 			if (r*r >= (y-cx)*(y-cx)+(x-cy)*(x-cy)) {
-	        	texture.SetPixel(y, x, source_pix[i]);
+	        	texture.SetPixel(y, x, source_pix[x * sourceTex.width + y]);
 			} else {
 				texture.SetPixel(y, x, Color.clear);
 			}

@@ -157,8 +157,8 @@ public class Corners : BaseMeshEffect
 
     public static Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
     {
-        // GetPixels returns rows from the bottom, left to right, so index i matches the row and
-        // column derived inside the loop.
+        // GetPixels returns rows from the bottom, left to right, so the source pixel at a row and
+        // column is at row * source width + column.
         Color[] pixelarr = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
         Texture2D tex = new Texture2D(w, h);
         for (int i = 0; i < (w * h); i++)
@@ -169,7 +169,7 @@ public class Corners : BaseMeshEffect
             // otherwise, which cuts the texture to a disc.
             if (r * r >= (col - cx) * (col - cx) + (row - cy) * (row - cy))
             {
-                tex.SetPixel(col, row, pixelarr[i]);
+                tex.SetPixel(col, row, pixelarr[row * sourceTex.width + col]);
             }
             else
             {

@@ -89,6 +89,7 @@ public class IngamePlayerController : MonoBehaviour
     {
         WWW www = new WWW(url);
         yield return www;
+        if (www.error != null || MPHelper.GetAvatarUrl(_userData.Avatar) != url) yield break;
         Avatar.texture = www.texture;
         CacheAvatar.Clear();
         CacheAvatar.Add(url, www.texture);

@@ -28,7 +28,7 @@ public class MyTweenTransform : UITweener
 
         if (from != null)
         {
-            mTrans.localPosition = from.localPosition * (1f - factor) + localPos * factor;
+            mTrans.localPosition = from.localPosition * (1f - factor) + to.localPosition * factor;
             mTrans.localScale = from.localScale * (1f - factor) + to.localScale * factor;
             mTrans.localRotation = Quaternion.Slerp(from.localRotation, to.localRotation, factor);
         }
@@ -42,7 +42,7 @@ public class MyTweenTransform : UITweener
 
     static public MyTweenTransform Begin(GameObject go, float duration, Transform to)
     {
-        return Begin(go, duration, null, to);
+        return Begin(go, duration, to.localPosition, to.localScale, to.localRotation);
     }
     static public MyTweenTransform Begin(GameObject go, float duration, Transform from, Transform to)
     {

@@ -134,7 +134,7 @@ public class OnhandCardController : MonoBehaviour
     {
         Debug.Log("chia bài cho mình: " + cardsValue);
         CaculatorCardView();
-        string[] cards = cardsValue.Split('#');
+        string[] cards = cardsValue.Split(new char[] { '#' }, System.StringSplitOptions.RemoveEmptyEntries);
         Debug.Log("Chia bài: " + cards.Length);
         // Slots use the index within the string, not the hand count: 13 cards give center 6, so
         // card 0 goes to x = -6 × 0.7 × width and card 12 to +6 × 0.7 × width. A skipped duplicate
@@ -284,8 +284,6 @@ public class OnhandCardController : MonoBehaviour
             GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
-            ListCard.Add(cardView);
-            ListCard.Add(cardView);
             ListCard.Add(cardView);
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.GetComponent<CardController>().DrawCardToHand(this.gameObject, "-1", new Vector2(width, height));
@@ -1180,7 +1178,7 @@ public class OnhandCardController : MonoBehaviour
     {
         Debug.Log("Phom Add New Card: " + cardsValue);
         CaculatorCardView();
-        string[] cards = cardsValue.Split('#');
+        string[] cards = cardsValue.Split(new char[] { '#' }, System.StringSplitOptions.RemoveEmptyEntries);
         Debug.Log("Chia bài: " + cards.Length);
         GameObject _lastCard = ListCard[ListCard.Count - 1];
         Vector3 _lastCardPos = _lastCard.transform.localPosition;
@@ -1367,8 +1365,8 @@ public class OnhandCardController : MonoBehaviour
                     CardController _cardController = cardView.GetComponent<CardController>();
                     RectTransform _rect = cardView.GetComponent<RectTransform>();
                     Rect _rect2 = _rect.rect;
-                    _rect2.center = new Vector2(_rect.position.x, _rect.position.y);
                     _rect2.size = new Vector2(_rect.sizeDelta.x / 2, _rect.sizeDelta.y);
+                    _rect2.center = new Vector2(_rect.position.x, _rect.position.y);
                     if (_rect2.Contains(_cardChange.transform.position))
                     {
                         Debug.Log("=====> swapCard: " + _cardController._cardValue);

@@ -58,12 +58,17 @@ public class TienLenTests
 			game.Until(() => table.Playing && Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
 			var mine = table.SeatOf(BaseGameController.myPlayer.Uid).Hand.Select(c => "c" + c).OrderBy(x => x);
 			Assert.Equal(mine, Game.Faces("TienLen/Seat1/OnHandCardView").OrderBy(x => x));
-			game.Until(() => Game.Faces("TienLen/Seat2/OnHandCardView").Any());
+			game.Until(() => Game.Faces("TienLen/Seat2/OnHandCardView").Count() == 13);
 			Assert.All(Game.Faces("TienLen/Seat2/OnHandCardView"), face => Assert.Equal("back", face));
+			Assert.Equal(13, Terminal.Find("TienLen/Seat2/OnHandCardView").GetComponent<OnhandCardController>().ListCard.Count);
 			string begin = "TienLen/Seat" + SeatIndex(table, table.BeginUid);
 			float left = Game.TurnTimer(begin);
 			game.Wait(0.5f);
 			Assert.InRange(Game.TurnTimer(begin), 0.01f, left - 0.01f);
+			// A deal string that ends with its separator deals the same hand.
+			MyHand().ClearOnHandCard();
+			MyHand().DrawCard(Screen().CenterCard, string.Join("#", table.SeatOf(BaseGameController.myPlayer.Uid).Hand) + "#");
+			game.Until(() => Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
 		}
 	}
 
