@@ -171,8 +171,8 @@ public class BacayViewController : BaseGamePlayController<BacayPlayControler>
                     _MatchManager.ResortPlayerWithOrder(listUserIngame);
                     _MatchManager.IsPlaying = true;
                     _MatchManager.curTurnId = int.Parse(response["uid"].ToString());
-                    MinBet = int.Parse(response["28"].ToString());
-                    MaxBet = int.Parse(response["29"].ToString());
+                    MinBet = long.Parse(response["28"].ToString());
+                    MaxBet = long.Parse(response["29"].ToString());
                     IList betMoneyList = (IList)response["33"];
                     updateBetMoney(betMoneyList);
 

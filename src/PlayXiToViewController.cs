@@ -606,10 +606,12 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
 							{
 								XiToNewRound (response);
 
+                                UnityMainThreadDispatcher.Instance().Enqueue(() => {
                                 if (SelectCard.activeSelf)
                                 {
                                     SelectCard.SetActive(false);
                                 }
+                                });
                             }
 							else
 							{

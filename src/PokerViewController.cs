@@ -130,20 +130,18 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
                     string cards = response["b"].ToString();
                     IList _userList = (IList)response["d"];
 
-                    _MatchManager.MatchNumb = number;
-                    _MatchManager.ResortPlayerWithOrder(_userList);
-                    _MatchManager.IsPlaying = true;
-
                     int curTurnId = int.Parse(response["e"].ToString());
-                    _MatchManager.updateDataPoker(response);
-                    MinBet = long.Parse(response["l"].ToString());
-                    MaxBet = long.Parse(response["m"].ToString());
 
                     IList betMoneyList = (IList)response["k"];
 
-                    UserModel playerTurn = _MatchManager.GetPlayerByUid(curTurnId);
-
                     UnityMainThreadDispatcher.Instance().Enqueue(() => {
+                        _MatchManager.MatchNumb = number;
+                        _MatchManager.ResortPlayerWithOrder(_userList);
+                        _MatchManager.IsPlaying = true;
+                        _MatchManager.updateDataPoker(response);
+                        MinBet = long.Parse(response["l"].ToString());
+                        MaxBet = long.Parse(response["m"].ToString());
+                        UserModel playerTurn = _MatchManager.GetPlayerByUid(curTurnId);
                         resetCardCenter();
 
                         UpdateMatchStatus(false);
@@ -255,12 +253,11 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
                                     player.PlayerUI.GetComponent<PokerPlayerControler>().OnHandCardView.GetComponent<PokerOnhandCardController>().updateTypeCard(_endUserData.CardType);
                                 }
                             }
-
-                            _MatchManager.pokerComponent.reset();
                         });
                     }
 
                     UnityMainThreadDispatcher.Instance().Enqueue(() => {
+                        _MatchManager.pokerComponent.reset();
                         StartCoroutine(UpdatePlayerEndMatch());
                         StartCoroutine(ResetMatchUI());
                         BtnXemBai.GetComponentInChildren<Text>().text = "Xem Bài";

@@ -55,7 +55,7 @@ public class PotBetController : MonoBehaviour
 			this.TotalMoney.text = MPHelper.FormatMoney (this.TotalBet);
 		}
 
-		if (PlayerBet == 0) {
+		if (PlayerBet == 0 && this.Playermoney != null) {
             switch (PotId)
             {
                 case 1:
