@@ -163,9 +163,8 @@ public class RequestDataModel
 		jsnData.AddField("b", quickPlay ? 1 : 0);
 		jsnData.AddField("3", BaseGameController.myPlayer.Uid.ToString());
 		jsnData.AddField("a", gameID.ToString());
-		// double.ToString() follows the current culture, so 1500 gives "1500", while fractional
-		// stakes may use a locale-specific decimal separator.
-		jsnData.AddField("6", money.ToString());
+		// Written with the invariant culture, so 1500 gives "1500" and 1.5 gives "1.5" on any device.
+		jsnData.AddField("6", money.ToString(System.Globalization.CultureInfo.InvariantCulture));
 		return jsnData;
 	}
     /// <summary>
@@ -373,7 +372,7 @@ public class RequestDataModel
 
     /// <summary>
     /// Same uid and "1" = 2 fields as GetNumberSpin under mid 1810, plus the amount as
-    /// culture-formatted text under "30".
+    /// invariant-culture text under "30".
     /// </summary>
     public static JSONObject GetFreeCoinSpin(double money)
     {
@@ -381,7 +380,7 @@ public class RequestDataModel
         jsnData.AddField("mid", 1810);
         jsnData.AddField("uid", BaseGameController.myPlayer.Uid.ToString());
         jsnData.AddField("1", 2);
-        jsnData.AddField("30", money.ToString());
+        jsnData.AddField("30", money.ToString(System.Globalization.CultureInfo.InvariantCulture));
         return jsnData;
     }
 
@@ -503,10 +502,9 @@ public class RequestDataModel
         for (int i = 0; i < jsonData.keys.Count; i++)
         {
             string keyValue = string.Empty;
-            // Each value is the field's JSON text, so numbers appear bare while strings arrive
-            // wrapped in double quotes. No URL encoding is applied, so any '&' or '=' inside a
-            // value stays as it is.
-            keyValue = jsonData.keys[i]+ "=" + jsonData.list[i];
+            // Strings give their own text and other values their JSON text, URL-encoded so that
+            // an '&', '=' or quote inside a value stays part of it.
+            keyValue = jsonData.keys[i]+ "=" + System.Uri.EscapeDataString(jsonData.list[i].type == JSONObject.Type.STRING ? jsonData.list[i].str : jsonData.list[i].ToString());
             if (i == 0)
             {
                 body = keyValue;
@@ -516,8 +514,8 @@ public class RequestDataModel
                 body += "&" + keyValue;
             }
         }
-        // Removes every double quote, including any inside values. This turns a PingToServer
-        // message into "mid=97" and a name field into username=abc rather than username="abc".
+        // Values are encoded above, so only a quote in a key is removed here. A PingToServer
+        // message gives "mid=97" and a name field username=abc.
         body = body.Replace("\"",string.Empty);
         return body;
     }

@@ -90,6 +90,11 @@ public class TCPConnection
 	private void onSocket_Connected (object sender, SocketAsyncEventArgs e)
 	{
 		Debug.Log ("onSocket_Connected:");
+		if (e.SocketError != SocketError.Success) {
+			Debug.Log ("Socket error:" + e.SocketError);
+			TCPConnection.instance = null;
+			return;
+		}
 		this.mStatus = TCPConnection.CONNECTED;
 		if (senderThread != null) {
 			senderThread.Abort ();
@@ -110,7 +115,7 @@ public class TCPConnection
 
 	private void SendData ()
 	{
-		while (true) {
+		while (!this.mustClose) {
 			if (mStatus == TCPConnection.CONNECTED) {
 				JSONObject bundle = new JSONObject(JSONObject.Type.ARRAY);
 				List<JSONObject> tQueueData = new List<JSONObject>();
@@ -145,6 +150,7 @@ public class TCPConnection
 			Debug.LogError ("send data ex :" + ex.ToString ());
 			this.mStatus = TCPConnection.DIS_CONNECTED;
 			this.mustClose = true;
+			this.mSocket.Close ();
 			TCPConnection.instance = null;
 			result = false;
 		}
@@ -356,19 +362,21 @@ internal class SYSAZAClientUtil
 			if (Environment.TickCount > startTickCount + timeout)
 				throw new Exception ("Timeout.");
 			try {
-				received += socket.Receive (buffer, offset + received, size - received, SocketFlags.None);
+				received += socket.Receive (buffer, offset + received, (isFirst ? 3 : size) - received, SocketFlags.None);
 				if (isFirst) {
-					if (received < 2) {
-						return 0;
-					} else if (received >= 2) {
+					// The header is a byte, then the length at bytes 1 and 2, which counts the zip
+					// flag and the data after it, as ReceiveData reads it.
+					if (received < 3) {
+						continue;
+					} else if (received >= 3) {
 						byte[] msgLength = new byte[2];
-						msgLength [0] = buffer [0];
-						msgLength [1] = buffer [1];
-						size = SYSAZAClientUtil.byteArrayToShort (msgLength) + 2;
+						msgLength [0] = buffer [offset + 1];
+						msgLength [1] = buffer [offset + 2];
+						size = SYSAZAClientUtil.byteArrayToShort (msgLength) + 3;
 						if (size > buffer.Length - offset)
 							throw new Exception ("Invalid packet length.");
 					}
-					isFirst = true;
+					isFirst = false;
 				}
 			} catch (SocketException ex) {
 				if (ex.SocketErrorCode == SocketError.WouldBlock || 

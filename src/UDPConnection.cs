@@ -3,8 +3,8 @@
  * server bytes into response dictionaries. sendRequest wraps each request, applies idle and
  * throttling rules, and passes the bytes to StartSendToServer, which writes them or queues them
  * and starts setupSocket; onSocket_Connected then flushes that queue. Reading is driven from
- * outside: StartReceiveData starts one asynchronous read at a time, and its callback unpacks a
- * length-prefixed gzip reply. Every reply and every locally built error goes through
+ * outside: StartReceiveData starts one asynchronous read at a time, and its callback unpacks each
+ * whole length-prefixed gzip reply among the bytes read so far. Every reply and every locally built error goes through
  * pasterDataResponse, which pushes each entry of its res array onto GlobalData.ListRespone.
  */
 using UnityEngine;
@@ -33,7 +33,7 @@ public class UDPConnection
     protected BaseGameController gameController;
 	/// <summary>
 	/// True while a BeginRead is outstanding; it stops StartReceiveData from stacking reads and is
-	/// cleared first thing in the callback.
+	/// cleared once the callback has taken in the bytes.
 	/// </summary>
 	private bool isWaitingReviceData = false;
 	private bool socketReady;
@@ -49,9 +49,13 @@ public class UDPConnection
 	
 	private bool mCloseSocket = false;
 	/// <summary>
-	/// Set to 2 on connect; checkConnection does nothing until then.
+	/// Set to 2 on connect and back to 0 by disconnectServer; checkConnection does nothing otherwise.
 	/// </summary>
 	private int mStatus;
+	/// <summary>
+	/// Received bytes of a reply whose end has not arrived yet.
+	/// </summary>
+	private byte[] pending = new byte[0];
 	private int mRetryConnection = 0;
 	private bool mUserLogged = false;
 	private bool mIsSettupTingNetwok;
@@ -97,6 +101,8 @@ public class UDPConnection
 		this.socketReady = false;
 		this.mCloseSocket= true;
 		this.mIsSettupTingNetwok = false;
+		this.mStatus = 0;
+		this.pending = new byte[0];
 		if(this.tcpClient != null)
 		{
 			this.tcpClient.Close();
@@ -154,7 +160,7 @@ public class UDPConnection
 		// instead of queueing it again.
 		if(this.queueData.Count > 0)
 		{
-			foreach(byte[] buff in this.queueData)
+			foreach(byte[] buff in this.queueData.ToArray())
 			{
 				this.StartSendToServer(buff);
 			}
@@ -323,9 +329,8 @@ public class UDPConnection
     /// <param name="ar"></param>
     private void HandleSocketReceiveData(IAsyncResult ar)
 	{
-		// Runs when the read completes, possibly off the main thread; clearing the flag first lets
-		// the next StartReceiveData begin a read.
-		this.isWaitingReviceData = false;
+		// Runs when the read completes, possibly off the main thread; the flag is cleared once the
+		// bytes are taken in, so the next StartReceiveData begins a read after that.
 		StateObject state = (StateObject) ar.AsyncState;
 		TcpClient handler = state.workSocket;
 		int bytesRead;
@@ -334,17 +339,28 @@ public class UDPConnection
 		} catch (Exception e) {
 			// The client was closed while this read was pending.
 			MPHelper.DebugLog("[UDPConnection]Read ended: " + e.Message);
+			this.isWaitingReviceData = false;
 			return;
 		}
-		// Reads under 2 bytes cannot hold the length header and are dropped.
-		if (bytesRead < 2)
-        {
-            state = null;
-            return;
-        }
-        // The whole buffer is passed on; the length header, not bytesRead, decides how much of it
-        // is used.
-        this.processResponse(state.buffer);
+		// The bytes join those left from the last read; each whole reply (its length header counts
+		// itself) is handled, and the rest waits for the next read.
+		byte[] data = new byte[this.pending.Length + bytesRead];
+		System.Buffer.BlockCopy(this.pending, 0, data, 0, this.pending.Length);
+		System.Buffer.BlockCopy(state.buffer, 0, data, this.pending.Length, bytesRead);
+		int offset = 0;
+		while (data.Length - offset >= 2)
+		{
+			int len = SYSAZAClientUtil.byteArrayToShort(new byte[] { data[offset], data[offset + 1] });
+			if (len <= 2) { offset = data.Length; break; }
+			if (data.Length - offset < len) break;
+			byte[] reply = new byte[len];
+			System.Buffer.BlockCopy(data, offset, reply, 0, len);
+			offset += len;
+			this.processResponse(reply);
+		}
+		this.pending = new byte[data.Length - offset];
+		System.Buffer.BlockCopy(data, offset, this.pending, 0, this.pending.Length);
+		this.isWaitingReviceData = false;
 	}
     /// <summary>
     /// Giải nén dữ liệu trả về

@@ -247,6 +247,12 @@ public class TienLenTests
 
 			game.Call("TienLen/PopupChatInGame", "ChatInGameController", "ChatEmojiAction", "3");
 			game.Until(() => game.Screen.Contains("ChatEmojiItem(Clone) [image emoticon3]"));
+
+			// A long message: its reply takes more than one socket read.
+			string text = string.Concat(Enumerable.Range(0, 250).Select(i => System.Guid.NewGuid().ToString("N")));
+			game.Type("TienLen/PopupChatInGame/_txtChat", text);
+			game.Call("TienLen/PopupChatInGame", "ChatInGameController", "SendChatAction");
+			game.Until(() => game.Screen.Contains("/MsgChat \"" + text + "\""));
 		}
 	}
 
