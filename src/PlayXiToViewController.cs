@@ -607,10 +607,10 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
 								XiToNewRound (response);
 
                                 UnityMainThreadDispatcher.Instance().Enqueue(() => {
-                                if (SelectCard.activeSelf)
-                                {
-                                    SelectCard.SetActive(false);
-                                }
+                                    if (SelectCard.activeSelf)
+                                    {
+                                        SelectCard.SetActive(false);
+                                    }
                                 });
                             }
 							else

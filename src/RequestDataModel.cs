@@ -514,9 +514,6 @@ public class RequestDataModel
                 body += "&" + keyValue;
             }
         }
-        // Values are encoded above, so only a quote in a key is removed here. A PingToServer
-        // message gives "mid=97" and a name field username=abc.
-        body = body.Replace("\"",string.Empty);
         return body;
     }
     /// <summary>

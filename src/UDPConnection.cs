@@ -4,8 +4,8 @@
  * throttling rules, and passes the bytes to StartSendToServer, which writes them or queues them
  * and starts setupSocket; onSocket_Connected then flushes that queue. Reading is driven from
  * outside: StartReceiveData starts one asynchronous read at a time, and its callback unpacks each
- * whole length-prefixed gzip reply among the bytes read so far. Every reply and every locally built error goes through
- * pasterDataResponse, which pushes each entry of its res array onto GlobalData.ListRespone.
+ * whole length-prefixed gzip reply among the bytes read so far. Every reply and every locally
+ * built error goes through pasterDataResponse, which pushes each entry of its res array onto GlobalData.ListRespone.
  */
 using UnityEngine;
 using System.Collections;

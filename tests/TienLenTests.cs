@@ -67,7 +67,7 @@ public class TienLenTests
 			Assert.InRange(Game.TurnTimer(begin), 0.01f, left - 0.01f);
 			// A deal string that ends with its separator deals the same hand.
 			MyHand().ClearOnHandCard();
-			MyHand().DrawCard(Screen().CenterCard, string.Join("#", table.SeatOf(BaseGameController.myPlayer.Uid).Hand) + "#");
+			MyHand().DrawCard(Screen().CenterCard, string.Join("#", Hand(table)) + "#");
 			game.Until(() => Game.Faces("TienLen/Seat1/OnHandCardView").Count() == 13 && !OnhandCardController.IsChiaBai);
 		}
 	}
@@ -289,7 +289,7 @@ public class TienLenTests
 			lock (game.Server)
 			{
 				demo.Money += 23400;
-				table.SeatOf(demo.Uid).Session.Send(new List<JsonObject> { new JsonObject { ["mid"] = 99, ["code"] = 1, ["5"] = demo.Money, ["6"] = 23400 } });
+				Push(table, new JsonObject { ["mid"] = 99, ["code"] = 1, ["5"] = demo.Money, ["6"] = 23400 });
 			}
 			game.UntilNotification("Bạn đã nạp 23.4KXu thành công. Số dư hiện tại là 123.4KXu");
 			Assert.Equal(123400, BaseGameController.myPlayer.Money);
