@@ -29,7 +29,7 @@ public class CashOutCompoment : MonoBehaviour
 
     public void setDataCashOut(CashOutModel userData)
     {
-        var EventItemAssign = ImgBG.GetComponent<ListViewImagesComponent>();
+        var imageView = ImgBG.GetComponent<ListViewImagesComponent>();
         Debug.Log("url image: "+ userData.Url);
 
         // The image is fetched only on a local-area network connection. Otherwise the image keeps
@@ -37,12 +37,12 @@ public class CashOutCompoment : MonoBehaviour
         if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
         {
        
-        var ListItem = new ListViewImagesItem();
+        var imageItem = new ListViewImagesItem();
 
-        ListItem.Url = userData.Url;
-            ListItem.Height = EventItemAssign.Image.rectTransform.sizeDelta.y;
+        imageItem.Url = userData.Url;
+            imageItem.Height = imageView.Image.rectTransform.sizeDelta.y;
 
-            EventItemAssign.SetData(ListItem);
+            imageView.SetData(imageItem);
 
         }
 

@@ -63,19 +63,19 @@ public class FriendsComponent : MonoBehaviour
 
     public void setDataListFrends(FriendModel userData, int TypeTab)
     {
-        var EventItemAssign = Avatar.GetComponent<ListViewImagesComponent>();
+        var avatarView = Avatar.GetComponent<ListViewImagesComponent>();
         if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
         {
-            var ListItem = new ListViewImagesItem();
+            var avatarItem = new ListViewImagesItem();
 
-            ListItem.Url = userData.Avatar;
-            ListItem.Height = 70f;
+            avatarItem.Url = userData.Avatar;
+            avatarItem.Height = 70f;
 
-            EventItemAssign.SetData(ListItem);
+            avatarView.SetData(avatarItem);
 
         }
 
-        UserName.text = (userData.UserName);
+        UserName.text = userData.UserName;
         Level.text = "Level " + userData.Level;
         Money.text = MPHelper.FormatMoney(userData.Money);
         Id = userData.Id;

@@ -18,6 +18,6 @@ public class HistoryController : MonoBehaviour
 
 	public void onClick()
 	{
-		popupKetQua.SetActive(value: true);
+		popupKetQua.SetActive(true);
 	}
 }

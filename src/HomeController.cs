@@ -196,7 +196,7 @@ public class HomeController : BaseGameController
         SceneManager.LoadSceneAsync("RoomScene");
     }
 
-    private IEnumerator SelectGame2(int GameID)
+    private IEnumerator SelectGameDelayed(int GameID)
     {
         bool check = appConfig.checkGameID(GameID);
         Debug.Log("check Game id" + check + "===" + GameID);
@@ -234,7 +234,7 @@ public class HomeController : BaseGameController
         }
         isSelectGame = true;
         _btnGameSelect = EventSystem.current.currentSelectedGameObject;
-        StartCoroutine(SelectGame2(GameID));
+        StartCoroutine(SelectGameDelayed(GameID));
     }
 
     public override void pasterDataResponse(IDictionary response)

@@ -156,10 +156,6 @@ public class LoginController : BaseGameController
     }
     public void RegisterViewAction()
     {
-        Vector3 LoginPos = LoginView.transform.localPosition;
-        Vector3 RegisterPos = RegisterView.transform.localPosition;
-        LoginPos = new Vector3(-Screen.width*1.5f, LoginPos.y, LoginPos.z);
-        RegisterPos = new Vector3(0, RegisterPos.y, RegisterPos.z);
         TweenPosition _twPos = TweenPosition.Begin(LoginView, 0.4f, new Vector3(-1400f,0f,0f));
         _twPos.onFinished.Clear();
         TweenPosition _twPos2 = TweenPosition.Begin(RegisterView, 0.4f, Vector3.zero);
@@ -217,10 +213,6 @@ public class LoginController : BaseGameController
     }
     public void BackLoginView()
     {
-        Vector3 LoginPos = LoginView.transform.localPosition;
-        Vector3 RegisterPos = RegisterView.transform.localPosition;
-        LoginPos = new Vector3(0, LoginPos.y, LoginPos.z);
-        RegisterPos = new Vector3(Screen.width * 1.5f, RegisterPos.y, RegisterPos.z);
         TweenPosition _twPos = TweenPosition.Begin(LoginView, 0.4f, Vector3.zero);
         _twPos.onFinished.Clear();
         TweenPosition _twPos2 = TweenPosition.Begin(RegisterView, 0.4f, new Vector3(1400f, 0f, 0f));
@@ -229,10 +221,6 @@ public class LoginController : BaseGameController
 
     public void BackMainView()
     {
-        Vector3 MainPos = MainView.transform.localPosition;
-        Vector3 RegisterPos = RegisterView.transform.localPosition;
-        MainPos = new Vector3(0, MainPos.y, MainPos.z);
-        RegisterPos = new Vector3(Screen.width * 1.5f, RegisterPos.y, RegisterPos.z);
         TweenPosition _twPos = TweenPosition.Begin(MainView, 0.4f, Vector3.zero);
         _twPos.onFinished.Clear();
         TweenPosition _twPos2 = TweenPosition.Begin(LoginView, 0.4f, new Vector3(1400f, 0f, 0f));
@@ -270,10 +258,6 @@ public class LoginController : BaseGameController
     public void Win52MainViewDangNhapAction()
     {
         LoginView.SetActive(true);
-        Vector3 MainPos = MainView.transform.localPosition;
-        Vector3 LoginPos = LoginView.transform.localPosition;
-        MainPos = new Vector3(-Screen.width * 1.5f, MainPos.y, MainPos.z);
-        LoginPos = new Vector3(0, LoginPos.y, LoginPos.z);
         TweenPosition _twPos = TweenPosition.Begin(MainView, 0.4f, new Vector3(-1400f, 0f, 0f));
         _twPos.onFinished.Clear();
         TweenPosition _twPos2 = TweenPosition.Begin(LoginView, 0.4f, Vector3.zero);
@@ -287,10 +271,6 @@ public class LoginController : BaseGameController
 
     public void Win52LoginViewRegisterAction()
     {
-        Vector3 MainPos = MainView.transform.localPosition;
-        Vector3 RegisterPos = RegisterView.transform.localPosition;
-        MainPos = new Vector3(-Screen.width * 1.5f, MainPos.y, MainPos.z);
-        RegisterPos = new Vector3(0, RegisterPos.y, RegisterPos.z);
         TweenPosition _twPos = TweenPosition.Begin(MainView, 0.4f, new Vector3(-1400f, 0f, 0f));
         _twPos.onFinished.Clear();
         TweenPosition _twPos2 = TweenPosition.Begin(RegisterView, 0.4f, Vector3.zero);

@@ -33,7 +33,7 @@ public class LuckySpinWheel : MonoBehaviour
         twR.duration = duration;
         twR.animationCurve = twRotation.animationCurve;
         twR.onFinished.Clear();
-        EventDelegate.Add(twR.onFinished, new EventDelegate.Callback(finishWheel));
+        EventDelegate.Add(twR.onFinished, finishWheel);
     }
 
     void finishWheel()

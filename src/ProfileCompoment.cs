@@ -123,28 +123,26 @@ public class ProfileCompoment : MonoBehaviour
 
 	public static JSONObject GetMakeFriend (int Id, bool makefriends, Text Banbe)
 	{
-		JSONObject detach = new JSONObject (JSONObject.Type.OBJECT);
-		detach.AddField ("mid", 1204);
-		detach.AddField ("dest_uid", Id);
+		JSONObject request = new JSONObject (JSONObject.Type.OBJECT);
+		request.AddField ("mid", 1204);
+		request.AddField ("dest_uid", Id);
 		if (makefriends == true) {
-			detach.AddField ("1", "add");
+			request.AddField ("1", "add");
 			Banbe.text = "Hủy kết bạn";
-			makefriends = false;
 		} else {
-			detach.AddField ("1", "remove");
+			request.AddField ("1", "remove");
 			Banbe.text = "Kết bạn";
-			makefriends = true;
 		}
-		return detach;
+		return request;
 	}
 
 	public JSONObject GetKickPlayer ()
 	{
-		JSONObject detach = new JSONObject (JSONObject.Type.OBJECT);
-		detach.AddField ("mid", 1117);
-		detach.AddField ("uid", _userData.Uid);
-		detach.AddField ("match_id", _matchID);
-		return detach;
+		JSONObject request = new JSONObject (JSONObject.Type.OBJECT);
+		request.AddField ("mid", 1117);
+		request.AddField ("uid", _userData.Uid);
+		request.AddField ("match_id", _matchID);
+		return request;
 	}
 
 	public void KickPlayer ()

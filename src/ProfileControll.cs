@@ -46,7 +46,7 @@ public class ProfileControll : BaseGameController
 		{
 			Destroy (popupChanegePass);	
 		}
-		popupChanegePass = Instantiate (GameUIInstance.GetPopupChangePassword ())as GameObject;
+		popupChanegePass = Instantiate (GameUIInstance.GetPopupChangePassword ());
 		popupChanegePass.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 		var submit_ = popupChanegePass.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().btn2.GetComponent<Button>();
 		submit_.onClick.AddListener(() => SubmitPassword(popupChanegePass));
@@ -65,7 +65,7 @@ public class ProfileControll : BaseGameController
 		{
 			
 			GameUIInstance.InitInstance ();
-			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ())as GameObject;
+			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ());
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText("Mật khẩu cũ không được để trống");
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 			return;
@@ -73,13 +73,13 @@ public class ProfileControll : BaseGameController
 		else if (passnew.Length == 0) {
 			
 			GameUIInstance.InitInstance ();
-			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ())as GameObject;
+			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ());
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText("Mật khẩu không được để trống");
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 			return;
 		} else if (!repass.Equals(passnew)) {
 			GameUIInstance.InitInstance ();
-			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ())as GameObject;
+			var notification=Instantiate(GameUIInstance.GetNotificationOutGame ());
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText("Mật khẩu không giống nhau");
 			notification.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 			return;
@@ -115,7 +115,7 @@ public class ProfileControll : BaseGameController
 	public void SelectEditPhone()
 	{ 
 		GameUIInstance.InitInstance ();
-		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile())as GameObject;
+		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile());
 		popupEdit.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 
 		popupEdit.GetComponent<CanvasManager>().Dialog.GetComponent<EditProfileController>().Tilet.text = "NHẬP SỐ ĐIỆN THOẠI";
@@ -134,7 +134,7 @@ public class ProfileControll : BaseGameController
 	public void SelectEditEmail()
 	{ 
 		GameUIInstance.InitInstance ();
-		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile())as GameObject;
+		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile());
 		popupEdit.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 
 		popupEdit.GetComponent<CanvasManager>().Dialog.GetComponent<EditProfileController>().Tilet.text = "NHẬP EMAIL";
@@ -153,7 +153,7 @@ public class ProfileControll : BaseGameController
 	public void SelectEditBirthday()
 	{ 
  		GameUIInstance.InitInstance ();
-		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile())as GameObject;
+		var popupEdit=Instantiate(GameUIInstance.GetPopupEditProfile());
 		popupEdit.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
 
 		popupEdit.GetComponent<CanvasManager>().Dialog.GetComponent<EditProfileController>().Tilet.text = "NHẬP NGÀY SINH";

@@ -52,9 +52,7 @@ public class ProfileController : BaseGameController
 		// 1210. int.Parse throws if mid or the numeric fields are not numbers.
 		if (response["code"] != null)
 		{
-			string text = response["mid"].ToString();
-			int num = int.Parse(text);
-			if (num != 1210)
+			if (int.Parse(response["mid"].ToString()) != 1210)
 			{
 				return;
 			}
@@ -64,7 +62,7 @@ public class ProfileController : BaseGameController
 			userModel.Level = int.Parse(response["level"].ToString());
 			userModel.Experience = int.Parse(response["exp"].ToString());
 			userModel.Sex = response["sex"].ToString();
-			UnityMainThreadDispatcher.Instance().Enqueue(delegate
+			UnityMainThreadDispatcher.Instance().Enqueue(() =>
 			{
 				setData(userModel);
 			});
@@ -78,14 +76,10 @@ public class ProfileController : BaseGameController
 		setText(Level, userModel.Level.ToString());
 		setText(Experience, userModel.Experience.ToString());
 		// Empty or missing fields show the placeholder text instead of a blank label.
-		string text = (textIsEmpty(userModel.PhoneNumber) ? "Chưa cập nhật" : userModel.PhoneNumber);
-		string text2 = (textIsEmpty(userModel.EmailAdress) ? "Chưa cập nhật" : userModel.EmailAdress);
-		string text3 = (textIsEmpty(userModel.Birthday) ? "Chưa cập nhật" : userModel.Birthday);
-		string text4 = (textIsEmpty(userModel.Sex) ? "Chưa cập nhật" : userModel.Sex);
-		setText(PhoneNumber, text);
-		setText(EmailAdress, text2);
-		setText(Birthday, text3);
-		setText(Sex, text4);
+		setText(PhoneNumber, textIsEmpty(userModel.PhoneNumber) ? "Chưa cập nhật" : userModel.PhoneNumber);
+		setText(EmailAdress, textIsEmpty(userModel.EmailAdress) ? "Chưa cập nhật" : userModel.EmailAdress);
+		setText(Birthday, textIsEmpty(userModel.Birthday) ? "Chưa cập nhật" : userModel.Birthday);
+		setText(Sex, textIsEmpty(userModel.Sex) ? "Chưa cập nhật" : userModel.Sex);
 	}
 
 	private Text getText(GameObject gameObject)

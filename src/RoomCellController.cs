@@ -53,8 +53,7 @@ public class RoomCellController : MonoBehaviour {
 			this.PlayerImage.SetActive (false);
 			this.PlayerText.SetActive (true);
 			this.NumbPlayer.text = MatchData.NumberPlayer.ToString () + "/" + MatchData.Capacity.ToString ();
-			float _temValue = (float)(MatchData.NumberPlayer) * 1f / (float)(MatchData.Capacity) * 1f ;
-			this.SliderPlayer.value = _temValue;
+			this.SliderPlayer.value = (float)MatchData.NumberPlayer / MatchData.Capacity;
 		}
 	}
 

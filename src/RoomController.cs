@@ -69,7 +69,7 @@ public class RoomController : BaseGameController
 		StartCoroutine (LoadWaitingRoom ());
 		if(myPlayer.IsOutGame)
 		{
-			var Popup =Instantiate(GameUIInstance.GetPopup())as GameObject;
+			var Popup =Instantiate(GameUIInstance.GetPopup());
 			Popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().setNotificationText("Bạn bị kick ra vì hết tiền, bạn có muốn nạp thêm tiền không?");
 			Popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
 		    var CloseBtn= Popup.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().btn1.GetComponent<Button>();
@@ -210,7 +210,7 @@ public class RoomController : BaseGameController
 
 			for (int i = 0; i < ListMatch.Count; i++) {
 				RoomModel _matchData = ListMatch [i];
-				GameObject _matchCell = Instantiate (_MatchCellCached) as GameObject;
+				GameObject _matchCell = Instantiate (_MatchCellCached);
 				_matchCell.GetComponent<TableCellItemController> ().LoadDataMatch (_matchData);
 				_matchCell.transform.SetParent (ListMatchUI.transform);
 				_matchCell.transform.localScale = new Vector3 (1f, 1f, 1f);
@@ -269,8 +269,8 @@ public class RoomController : BaseGameController
 						_matchModel.pasterDataMatch ((string)_listResponse[i]);
 						ListMatch.Add (_matchModel);
 					}
-                        ListMatch = ListMatch.OrderBy(go => go.MinBet).ToList();
-                        ListMatch = ListMatch.OrderByDescending(go => go.NumberPlayer).ToList();
+                        ListMatch = ListMatch.OrderBy(match => match.MinBet).ToList();
+                        ListMatch = ListMatch.OrderByDescending(match => match.NumberPlayer).ToList();
                         UnityMainThreadDispatcher.Instance ().Enqueue (() =>
 					{
 						StartCoroutine(LoadUIListMatch ());

@@ -142,7 +142,7 @@ public class ShopController : MonoBehaviour {
             if (BaseGameController.ListShop[i].Type == type) {
                 for (int j = 0; j < BaseGameController.ListShop[i].ListShopModel.Count; j++) {
 
-                    var _shopcellUI = (GameObject) Instantiate (_ShopCell, _ShopCell.transform.position, Quaternion.identity);
+                    var _shopcellUI = Instantiate (_ShopCell, _ShopCell.transform.position, Quaternion.identity);
 
                     _shopcellUI.GetComponent<ShopCellCompoment> ().setDataShop (BaseGameController.ListShop[i].ListShopModel[j]);
                     _shopcellUI.transform.SetParent (ListShopUI.transform);
@@ -163,13 +163,13 @@ public class ShopController : MonoBehaviour {
     /// </summary>
     /// <param name="type">Type.</param>
     public void SelectItemList (int type) {
-        GameObject currentselet = EventSystem.current.currentSelectedGameObject;
-        var GetItemSelect = currentselet.GetComponent<ShopCellCompoment> ();
+        GameObject currentSelect = EventSystem.current.currentSelectedGameObject;
+        var itemSelect = currentSelect.GetComponent<ShopCellCompoment> ();
         switch (type) {
             case 1://sim
                 {
                     //hiện popup yêu cầu người dùng xác nhận sim của cần đang là viettel hay không
-                    CheckViettelSim (type, GetItemSelect);
+                    CheckViettelSim (type, itemSelect);
                     
                 }
                 break;
@@ -181,7 +181,7 @@ public class ShopController : MonoBehaviour {
                 break;
             case 3://IAP
                 {
-                    ShopIAP (GetItemSelect);
+                    ShopIAP (itemSelect);
                 }
                 break;
         }
@@ -220,7 +220,7 @@ public class ShopController : MonoBehaviour {
         }
     }
     void CheckViettelSim (int type, ShopCellCompoment itemSelect) {
-        var popupShop = Instantiate (GameUIInstance.GetPopup ()) as GameObject;
+        var popupShop = Instantiate (GameUIInstance.GetPopup ());
         popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText ("SIM bạn có phải mạng Viettel không?");
         popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
         Button tempButton = popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().btn1.GetComponent<Button> ();
@@ -240,7 +240,7 @@ public class ShopController : MonoBehaviour {
         if (popupmoney != null) {
             Destroy (popupmoney);
         }
-        popupmoney = Instantiate (GameUIInstance.GetPopUpCard ()) as GameObject;
+        popupmoney = Instantiate (GameUIInstance.GetPopUpCard ());
         popupmoney.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
         Button tempButton = popupmoney.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().btn2.GetComponent<Button> ();
         tempButton.onClick.AddListener (delegate {
@@ -267,14 +267,14 @@ public class ShopController : MonoBehaviour {
         int type = popupmoney.GetComponent<CanvasManager> ().Dialog.GetComponent<MoneyController> ().IdCard;
         if (pin.Length == 0) {
             GameUIInstance.InitInstance ();
-            var popupShop = Instantiate (GameUIInstance.GetNotificationOutGame ()) as GameObject;
+            var popupShop = Instantiate (GameUIInstance.GetNotificationOutGame ());
             popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText ("Mã thẻ không hợp lệ");
             popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
             return;
         }
         if (seri.Length == 0) {
             GameUIInstance.InitInstance ();
-            var popupShop = Instantiate (GameUIInstance.GetNotificationOutGame ()) as GameObject;
+            var popupShop = Instantiate (GameUIInstance.GetNotificationOutGame ());
             popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText ("Số serial thẻ không hợp lệ");
             popupShop.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
             return;

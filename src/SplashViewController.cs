@@ -28,7 +28,7 @@ public class SplashViewController : BaseGameController {
             
             string msg = "Không có kết nối internet, vui lòng kiểm tra lại kết nối mạng.";
             UnityMainThreadDispatcher.Instance ().Enqueue (() => {
-                var popup = Instantiate (GameUIInstance.GetNotificationOutGame ()) as GameObject;
+                var popup = Instantiate (GameUIInstance.GetNotificationOutGame ());
                 popup.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().setNotificationText (msg);
                 popup.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().showDialog (true);
                 popup.GetComponent<CanvasManager> ().Dialog.GetComponent<DialogManager> ().btnClose.onClick.AddListener (() => {

@@ -51,8 +51,7 @@ public class TableCellItemController : MonoBehaviour
 				}
 			} else {
 				this.NumbPlayer.text = MatchData.NumberPlayer.ToString () + "/" + MatchData.Capacity.ToString ();
-				float _temValue = (float)(MatchData.NumberPlayer) * 1f / (float)(MatchData.Capacity) * 1f;
-				this.sliderPlayer.value = _temValue;
+				this.sliderPlayer.value = (float)MatchData.NumberPlayer / MatchData.Capacity;
 			}
 		}
 }

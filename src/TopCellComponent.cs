@@ -40,9 +40,9 @@ public class TopCellComponent : MonoBehaviour {
 		{
             Sprite sprRank = Resources.Load<Sprite>("Image/top/bg_id_top");
             ImgRank.GetComponent<Image>().sprite = sprRank;
-			if(userData.Type==2){
+			if(userData.Type==(int)TopType.TypeLevel){
                 imgStar = Resources.Load<Sprite>("Image/top/gr_4_star");
-			}else if(userData.Type==1){
+			}else if(userData.Type==(int)TopType.TypeMoney){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_money_1");
 			}
             ImgStar.GetComponent<Image>().sprite = imgStar; 
@@ -52,9 +52,9 @@ public class TopCellComponent : MonoBehaviour {
 		{
             Sprite sprRank = Resources.Load<Sprite>("Image/top/bg_id_top");
             ImgRank.GetComponent<Image>().sprite = sprRank;
-			if(userData.Type==2){
+			if(userData.Type==(int)TopType.TypeLevel){
                 imgStar = Resources.Load<Sprite>("Image/top/gr_3_star");
-			}else if(userData.Type==1){
+			}else if(userData.Type==(int)TopType.TypeMoney){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_money_1");
 			}
             ImgStar.GetComponent<Image>().sprite = imgStar; 
@@ -63,9 +63,9 @@ public class TopCellComponent : MonoBehaviour {
         
 		else if(userData.Rank==3)
 		{
-			if(userData.Type==2){
+			if(userData.Type==(int)TopType.TypeLevel){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_star_yellow");
-			}else if(userData.Type==1){
+			}else if(userData.Type==(int)TopType.TypeMoney){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_money_1");
 			}
             ImgStar.GetComponent<Image>().sprite = imgStar; 
@@ -75,9 +75,9 @@ public class TopCellComponent : MonoBehaviour {
          
         else
         {
-			if(userData.Type==2){
+			if(userData.Type==(int)TopType.TypeLevel){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_star_black");
-			}else if(userData.Type==1){
+			}else if(userData.Type==(int)TopType.TypeMoney){
                 imgStar = Resources.Load<Sprite>("Image/top/ico_money_2");
 			}
             ImgStar.GetComponent<Image>().sprite = imgStar; 
@@ -85,14 +85,14 @@ public class TopCellComponent : MonoBehaviour {
 			ImgRank.SetActive(false);
 			TxtRank.color=Color.gray;
 		}
-        var item = Avatar.GetComponent<ListViewImagesComponent>();
+        var avatarView = Avatar.GetComponent<ListViewImagesComponent>();
 		if (Application.internetReachability == NetworkReachability.ReachableViaLocalAreaNetwork)
 		{
-            var dp = new ListViewImagesItem();
-			dp.Url = userData.Avatar;
-			dp.Height = 70f;
-			item.SetData(dp);
-			StartCoroutine(Load(item));
+            var avatarItem = new ListViewImagesItem();
+			avatarItem.Url = userData.Avatar;
+			avatarItem.Height = 70f;
+			avatarView.SetData(avatarItem);
+			StartCoroutine(Load(avatarView));
 		}
 		UserName.text = userData.UserName;
         TxtRank.text = userData.Rank.ToString();

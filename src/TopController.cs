@@ -83,22 +83,22 @@ public class TopController : BaseGameController {
         // The selected tab gets a fully opaque background and one text color, and every other tab
         // gets a transparent background and a second text color.
         for (int i = 0; i < BtnTypes.Length; i++) {
-            GameObject _button_button = BtnTypes[i];
-            if (_button_button== _button) {
-                Image _image = _button_button.GetComponent<Image>();
+            GameObject _tab = BtnTypes[i];
+            if (_tab == _button) {
+                Image _image = _tab.GetComponent<Image>();
                 Color _color = _image.color;
                 _color.a = 1;
                 _image.color = _color;
-                Text[] _texts = _button_button.GetComponentsInChildren<Text>();
+                Text[] _texts = _tab.GetComponentsInChildren<Text>();
                 for (int j = 0; j < _texts.Length; j++) {
                     _texts[j].color = new Color(244.0f / 255.0f, 248.0f / 255.0f, 0.0f / 255.0f, 1.0f);
                 }
             }else {
-                Image _image = _button_button.GetComponent<Image>();
+                Image _image = _tab.GetComponent<Image>();
                 Color _color = _image.color;
                 _color.a = 0;
                 _image.color = _color;
-                Text[] _texts = _button_button.GetComponentsInChildren<Text>();
+                Text[] _texts = _tab.GetComponentsInChildren<Text>();
                 for (int j = 0; j < _texts.Length; j++) {
                     _texts[j].color = new Color(0f / 255.0f, 237.0f / 255.0f, 248.0f / 255.0f, 1.0f);
                 }
@@ -113,7 +113,7 @@ public class TopController : BaseGameController {
         }
         for (int i = 0; i < _ListTopUser.Count; i++) {
             
-            var _topcellUI = (GameObject)Instantiate(TopCell, TopCell.transform.position, Quaternion.identity);
+            var _topcellUI = Instantiate(TopCell, TopCell.transform.position, Quaternion.identity);
             TopCellComponent topcellComponent = _topcellUI.GetComponent<TopCellComponent>();
             topcellComponent.setDataTopUser(_ListTopUser[i]);
             // SetParent keeps the world transform by default, which can change the local scale
@@ -131,16 +131,16 @@ public class TopController : BaseGameController {
     }
     public void SelectItemList() {
         GameObject EventButton = EventSystem.current.currentSelectedGameObject;
-        TopCellComponent sampleButton = EventButton.GetComponent<TopCellComponent>();
+        TopCellComponent topCell = EventButton.GetComponent<TopCellComponent>();
         // The reply to this profile request arrives later in pasterDataResponse under its own mid.
-        UDPConnection.getInstance().sendRequest(RequestDataModel.GetProfile(sampleButton.Id));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.GetProfile(topCell.Id));
     }
 
     public void ShowProfile(ProfileModel profileModel) {
         GameUIInstance.InitInstance();
-        var popupchangepass = Instantiate(GameUIInstance.GetPopupUserProfile());
-        popupchangepass.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
-        popupchangepass.GetComponent<CanvasManager>().Dialog.GetComponent<ProfileCompoment>().setDataProfile(profileModel);
+        var popupProfile = Instantiate(GameUIInstance.GetPopupUserProfile());
+        popupProfile.GetComponent<CanvasManager>().Dialog.GetComponent<DialogManager>().showDialog(true);
+        popupProfile.GetComponent<CanvasManager>().Dialog.GetComponent<ProfileCompoment>().setDataProfile(profileModel);
     }
 
     /// <summary>
@@ -183,14 +183,14 @@ public class TopController : BaseGameController {
                     // Both lists are cleared before the rebuild, so each reply replaces the
                     // ranking instead of adding to it.
                     _ListTopUser.Clear();
-                    IList List = (IList)response["list"];
-                    for (int i = 0; i < List.Count; i++) {
-                        IDictionary _top = (IDictionary)List[i];
+                    IList list = (IList)response["list"];
+                    for (int i = 0; i < list.Count; i++) {
+                        IDictionary _top = (IDictionary)list[i];
                         TopUserModel _topuser = new TopUserModel();
                         _topuser.PasterDataInGame(_top,(int)CurrentType);
                         _ListTopUser.Add(_topuser);
                     }
-                    ListUser = ListUser.OrderByDescending(go => go.NumberPlayer).ToList();
+                    ListUser = ListUser.OrderByDescending(room => room.NumberPlayer).ToList();
                     UnityMainThreadDispatcher.Instance().Enqueue(() => {
                         StartCoroutine(LoadTopUserUI());
                     });
