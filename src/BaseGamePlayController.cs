@@ -202,7 +202,7 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 	}
 
 	public void ShowNotificatonOnGame(string content) {
-		GameObject noti =  (GameObject)GameObject.Instantiate(notification, notification.transform.position, Quaternion.identity); 
+		GameObject noti =  GameObject.Instantiate(notification, notification.transform.position, Quaternion.identity); 
 		noti.SetActive (true);
 		noti.transform.SetParent(notification.transform.parent.transform);
 		noti.GetComponent<NotificationController> ().ChangeContent (content);
@@ -320,10 +320,10 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 		break;
 		case 1117: 
 			Task.Run (() => {
-				string textTemp = "chủ bàn";
+				string ownerTitle = "chủ bàn";
 				if (_MatchManager.GameId == 1)
 				{
-					textTemp = "CHƯƠNG";
+					ownerTitle = "CHƯƠNG";
 				}
 				int newOwner = int.Parse (response["newOwner"].ToString());
 				int uidKick = int.Parse (response["uid"].ToString ());
@@ -348,28 +348,22 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 								showNotificationmsg("Bạn đã bị đuổi vì không bắt đầu trận đấu.");
 								myPlayer.Owner = false;
 							}else if(_newOwner.Uid == myPlayer.Uid && !myPlayer.Owner){
-								showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
+								showNotificationmsg("Bạn trở thành "+ownerTitle+" mới.");
 								myPlayer.Owner = true;
 							}else if(_newOwner.Uid != _MatchManager.OwnerID){
-								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + textTemp + ".");
+								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 							}	
 							_MatchManager.RemovePlayerOut(_playerKick);							
 						}else{
 							_playerKick.PlayerUI.GetComponent<IngamePlayerController> ().UpdateData (_playerKick);
 							if(_playerKick.Uid == myPlayer.Uid){
-								showNotificationmsg("Bạn đã mất quyền "+textTemp+" vì không bắt đầu trận đấu.");
+								showNotificationmsg("Bạn đã mất quyền "+ownerTitle+" vì không bắt đầu trận đấu.");
 								myPlayer.Owner = false;
 							}else if(_newOwner.Uid == myPlayer.Uid && !myPlayer.Owner){
-								if(_MatchManager.GameId == 1)
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}else
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}
+								showNotificationmsg("Bạn trở thành "+ownerTitle+" mới.");
 								myPlayer.Owner = true;
 							}else if(_newOwner.Uid != _MatchManager.OwnerID){
-								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + textTemp + ".");
+								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 							}
 						}
 						_MatchManager.OwnerID = newOwner;
@@ -394,20 +388,18 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 			break;
 		case 1103: 
 			Task.Run (() => {
-				string textTemp = "chủ bàn";
+				string ownerTitle = "chủ bàn";
 				if (_MatchManager.GameId == 1)
 				{
-					textTemp = "CHƯƠNG";
+					ownerTitle = "CHƯƠNG";
 				}
 				int uidQuit = int.Parse (response ["uid"].ToString ());
 				if (uidQuit == myPlayer.Uid) {
 					UnityMainThreadDispatcher.Instance ().Enqueue (() => {
 						if (response ["30"] != null) {
-							long moneyNew = long.Parse (response ["30"].ToString ());
-							myPlayer.Money = moneyNew;
+							myPlayer.Money = long.Parse (response ["30"].ToString ());
 						} else {
-							long cash = long.Parse (response ["8"].ToString ());
-							myPlayer.Money = cash;
+							myPlayer.Money = long.Parse (response ["8"].ToString ());
 						}
 						UnityEngine.SceneManagement.SceneManager.LoadScene ("RoomScene");
 					});
@@ -436,19 +428,13 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 							_newOwner.PlayerUI.GetComponent<IngamePlayerController> ().UpdateData (_newOwner);
 							_playerKick.PlayerUI.GetComponent<IngamePlayerController> ().UpdateData (_playerKick);
 							if (_playerKick.Uid == myPlayer.Uid) {
-								showNotificationmsg ("Bạn đã mất quyền " + textTemp + " vì không bắt đầu trận đấu.");
+								showNotificationmsg ("Bạn đã mất quyền " + ownerTitle + " vì không bắt đầu trận đấu.");
 								myPlayer.Owner = false;
 							} else if (_newOwner.Uid == myPlayer.Uid && !myPlayer.Owner) {
-								if(_MatchManager.GameId == 1)
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}else
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}
+								showNotificationmsg("Bạn trở thành "+ownerTitle+" mới.");
 								myPlayer.Owner = true;
 							} else if (_newOwner.Uid != _MatchManager.OwnerID) {
-								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + textTemp + ".");
+								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 							}
 
 							UpdateMyPlayerStatus (_MatchManager);
@@ -464,10 +450,10 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 		case 1114:
 		case 112: //Thong bao tran dau bat dau
 			Task.Run (() => {		
-				string textTemp = "chủ bàn";
+				string ownerTitle = "chủ bàn";
 				if (_MatchManager.GameId == 1)
 				{
-					textTemp = "CHƯƠNG";
+					ownerTitle = "CHƯƠNG";
 				}				
 				if (_MatchManager.GameId == 17 || _MatchManager.GameId == 10)
 					return;
@@ -488,19 +474,13 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 							_newOwner.Ready = true;
 							_newOwner.Owner = true;
 							if (_MatchManager.OwnerID == myPlayer.Uid && _newOwner.Uid != myPlayer.Uid) {
-								ShowNotificatonOnGame ("Bạn đã mất quyền "+textTemp+".");		
+								ShowNotificatonOnGame ("Bạn đã mất quyền "+ownerTitle+".");		
 								myPlayer.Owner = false;
 							} else if (_newOwner.Uid == myPlayer.Uid && !myPlayer.Owner) {
-								if(_MatchManager.GameId == 1)
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}else
-								{
-									showNotificationmsg("Bạn trở thành "+textTemp+" mới.");
-								}
+								showNotificationmsg("Bạn trở thành "+ownerTitle+" mới.");
 								myPlayer.Owner = true;
 							} else if (_newOwner.Uid != _MatchManager.OwnerID) {
-								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + textTemp + ".");
+								ShowNotificatonOnGame ("Người chơi " + _newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 							}
 							if(_MatchManager.GameId != 1){
 								_MatchManager.OwnerID = newOwner;
@@ -642,9 +622,8 @@ public class BaseGamePlayController<T> : BaseGameController where T : IngamePlay
 	public IEnumerator ShowWinMoney(long moneyWin, GameObject _gameObject, float delay){
 		yield return new WaitForSeconds(delay);
 		UnityEngine.Debug.Log("win money:  " + moneyWin);
-		string pathtMoneylodePref = "prefab/money_text";
-		GameObject moneyPref = Resources.Load (pathtMoneylodePref) as GameObject;
-		GameObject money = (GameObject)GameObject.Instantiate(moneyPref, _gameObject.transform.position, Quaternion.identity); 
+		GameObject moneyPref = Resources.Load ("prefab/money_text") as GameObject;
+		GameObject money = GameObject.Instantiate(moneyPref, _gameObject.transform.position, Quaternion.identity); 
 		money.name = "money_text";
 		money.SetActive(true);
 		money.transform.SetParent(_gameObject.transform);

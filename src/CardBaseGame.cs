@@ -137,7 +137,7 @@ public abstract class CardBaseGame : BaseGameController
 
     public void ShowNotificatonOnGame(string content)
     {
-        GameObject newMessage = (GameObject)Instantiate(notification, notification.transform.position, Quaternion.identity);
+        GameObject newMessage = Instantiate(notification, notification.transform.position, Quaternion.identity);
         newMessage.SetActive(true);
         newMessage.transform.SetParent(notification.transform.parent.transform);
         newMessage.GetComponent<NotificationController>().ChangeContent(content);

@@ -78,7 +78,7 @@ public abstract class CardGame : CardBaseGame {
     protected virtual void BeforeStart() {
         BtnReady.gameObject.SetActive(!MyCardPlayer.ImgCrown.activeSelf);
         BtnStart.gameObject.SetActive(MyCardPlayer.ImgCrown.activeSelf);
-        BtnReady.GetComponent<Button>().interactable = true;
+        BtnReady.interactable = true;
     }
 
     protected virtual void GameStart() {

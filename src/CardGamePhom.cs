@@ -41,8 +41,7 @@ public class CardGamePhom : CardGame
 	protected override void FirstDrawCard() {
 		FastDrawCard ();
 
-		int turnId = currentTurnId;
-		SetCountingDownForPlayerId (turnId, true, 20f);
+		SetCountingDownForPlayerId (currentTurnId, true, 20f);
 	}
 
 	// Event callback
@@ -104,7 +103,7 @@ public class CardGamePhom : CardGame
 			CardPlayer cardPlayer = player.GetComponent<CardPlayer> ();
 			cardPlayer.ImgReady.SetActive (true);
 			if (cardPlayer.Id == MyCardPlayer.Id) {
-				BtnReady.GetComponent<Button> ().interactable = false;
+				BtnReady.interactable = false;
 			}
 
 			MPSoundManager.getInstance ().PlaySound ("ready");
@@ -269,7 +268,6 @@ public class CardGamePhom : CardGame
 			}
 
 			cardData = _MatchManager.TienLenComponent.lastCards;
-			spriteIds = getSpriteId (cardData);
 			_MatchManager.TienLenComponent.cards = string.Empty;
 			_MatchManager.TienLenComponent.lastCards = string.Empty;
 		}
@@ -352,7 +350,7 @@ public class CardGamePhom : CardGame
 	}
 
 	protected override void KICK_OUT (IDictionary response) {
-		string textTemp = "chủ bàn";
+		string ownerTitle = "chủ bàn";
 
 		int id = int.Parse (response ["uid"].ToString());
 		int newOwnerId = int.Parse (response ["newOwner"].ToString ());
@@ -374,14 +372,14 @@ public class CardGamePhom : CardGame
 
 				if (kickCardPlayer.Id == MyCardPlayer.Id) {
 					// Show notify
-					showNotificationmsg("Bạn đã mất quyền " + textTemp + " vì không bắt đầu trận đấu.");
+					showNotificationmsg("Bạn đã mất quyền " + ownerTitle + " vì không bắt đầu trận đấu.");
 				}
 
 				// Show button and image
 				if(newOwnerCardPlayer.Id == MyCardPlayer.Id && !MyCardPlayer.ImgCrown.activeSelf) {
-					showNotificationmsg("Bạn trở thành " + textTemp + " mới.");
+					showNotificationmsg("Bạn trở thành " + ownerTitle + " mới.");
 				} else if(newOwnerCardPlayer.Id != currentOwnerId) {
-					ShowNotificatonOnGame("Người chơi " + newOwnerCardPlayer.UserName + " đã trở thành " + textTemp + ".");
+					ShowNotificatonOnGame("Người chơi " + newOwnerCardPlayer.UserName + " đã trở thành " + ownerTitle + ".");
 				}
 				newOwnerCardPlayer.ImgCrown.SetActive(true);
 				newOwnerCardPlayer.ImgReady.SetActive(true);
@@ -412,7 +410,7 @@ public class CardGamePhom : CardGame
 	}
 
 	protected override void MATCH_CANCEL(IDictionary response) {
-		string textTemp = "chủ bàn";
+		string ownerTitle = "chủ bàn";
 
 		int id = int.Parse (response ["uid"].ToString());
 
@@ -439,9 +437,9 @@ public class CardGamePhom : CardGame
 					CardPlayer newOwnerCardPlayer = newOwnerPlayer.GetComponent<CardPlayer> ();
 					// Show button and image
 					if(newOwnerCardPlayer.Id == MyCardPlayer.Id && !MyCardPlayer.ImgCrown.activeSelf) {
-						showNotificationmsg("Bạn trở thành " + textTemp + " mới.");
+						showNotificationmsg("Bạn trở thành " + ownerTitle + " mới.");
 					} else if(newOwnerCardPlayer.Id != currentOwnerId) {
-						ShowNotificatonOnGame("Người chơi " + newOwnerCardPlayer.UserName + " đã trở thành " + textTemp + ".");
+						ShowNotificatonOnGame("Người chơi " + newOwnerCardPlayer.UserName + " đã trở thành " + ownerTitle + ".");
 					}
 					newOwnerCardPlayer.ImgCrown.SetActive(true);
 					newOwnerCardPlayer.ImgReady.SetActive(true);
@@ -464,9 +462,6 @@ public class CardGamePhom : CardGame
 	}
 
 	protected override void GET_POKER(IDictionary response) {
-		int _masterID = int.Parse (response ["uid"].ToString());
-		IList _order = (IList)response ["order"];
-
 		_MatchManager.MatchNumb = int.Parse (response["matchNum"].ToString());
 
 		UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
@@ -688,12 +683,10 @@ public class CardGamePhom : CardGame
 		base.pasterDataResponse (response);
 
 		switch (int.Parse (response ["mid"].ToString ())) {
-		case 94:
+		case (int)ActionTypes.ACTION_GAME_CHIA_BAI:
 			Debug.Log ("GET_POKER_NEW: ");
 			Task.Run (delegate () {
-				int _masterID = int.Parse (response ["a"].ToString ());
 				_MatchManager.MatchNumb = int.Parse (response ["f"].ToString ());
-				IList _order = (IList)response ["d"];
 
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
 					cardData = response ["b"].ToString ();
@@ -703,10 +696,8 @@ public class CardGamePhom : CardGame
 				});
 			}, 0);
 			break;
-		case 95:
+		case (int)ActionTypes.ACTION_GAME_PHOM_DANH:
 			Task.Run (delegate () {
-				int _extra = int.Parse (response ["c"].ToString ());
-
 				UnityMainThreadDispatcher.Instance ().Enqueue (delegate () {
 					cardData = response ["a"].ToString ();
 					currentTurnId = int.Parse (response ["3"].ToString ());
@@ -720,7 +711,7 @@ public class CardGamePhom : CardGame
 				});
 			}, 0);
 			break;
-		case 92:
+		case (int)ActionTypes.ACTION_GAME_PHOM_ANBAI:
 			Task.Run (delegate () {
 				PhomAnBaiModel anBaiModel = new PhomAnBaiModel ();
 				anBaiModel.PasterDataModel (response);
@@ -731,7 +722,7 @@ public class CardGamePhom : CardGame
 				});
 			}, 0);
 			break;
-		case 93:
+		case (int)ActionTypes.ACTION_GAME_PHOM_BOCBAI:
 			Task.Run (delegate () {
 				PhomBocBaiModel bocBaiModel = new PhomBocBaiModel ();
 				bocBaiModel.PasterDataModel (response);

@@ -142,7 +142,7 @@ public class CardGameTienLen : CardGame
 			cardPlayer.ImgReady.SetActive(true);
 			if (cardPlayer.Id == MyCardPlayer.Id)
 			{
-				BtnReady.GetComponent<Button>().interactable = false;
+				BtnReady.interactable = false;
 			}
 			MPSoundManager.getInstance ().PlaySound("ready");
 		}
@@ -421,7 +421,7 @@ public class CardGameTienLen : CardGame
 	/// </summary>
 	protected override void KICK_OUT(IDictionary response)
 	{
-		const string textTemp = "chủ bàn";
+		const string ownerTitle = "chủ bàn";
 		int id = int.Parse(response["uid"].ToString());
 		int newOwnerId = int.Parse(response["newOwner"].ToString());
 		UnityMainThreadDispatcher.Instance().Enqueue(delegate
@@ -440,17 +440,17 @@ public class CardGameTienLen : CardGame
 				playerKick.ImgReady.SetActive(false);
 				if (playerKick.Id == MyCardPlayer.Id)
 				{
-					showNotificationmsg("Bạn đã mất quyền " + textTemp + " vì không bắt đầu trận đấu.");
+					showNotificationmsg("Bạn đã mất quyền " + ownerTitle + " vì không bắt đầu trận đấu.");
 				}
 				// The local player is told only if they did not already show the crown; anyone
 				// else's promotion is announced only when it differs from the stored owner.
 				if (newOwner.Id == MyCardPlayer.Id && !MyCardPlayer.ImgCrown.activeSelf)
 				{
-					showNotificationmsg("Bạn trở thành " + textTemp + " mới.");
+					showNotificationmsg("Bạn trở thành " + ownerTitle + " mới.");
 				}
 				else if (newOwner.Id != currentOwnerId)
 				{
-					ShowNotificatonOnGame("Người chơi " + newOwner.UserName + " đã trở thành " + textTemp + ".");
+					ShowNotificatonOnGame("Người chơi " + newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 				}
 				newOwner.ImgCrown.SetActive(true);
 				newOwner.ImgReady.SetActive(true);
@@ -490,7 +490,7 @@ public class CardGameTienLen : CardGame
 	/// </summary>
 	protected override void MATCH_CANCEL(IDictionary response)
 	{
-		const string textTemp = "chủ bàn";
+		const string ownerTitle = "chủ bàn";
 		int id = int.Parse(response["uid"].ToString());
 		UnityMainThreadDispatcher.Instance().Enqueue(delegate
 		{
@@ -521,11 +521,11 @@ public class CardGameTienLen : CardGame
 					CardPlayer newOwner = playerNewOwner.GetComponent<CardPlayer>();
 					if (newOwner.Id == MyCardPlayer.Id && !MyCardPlayer.ImgCrown.activeSelf)
 					{
-						showNotificationmsg("Bạn trở thành " + textTemp + " mới.");
+						showNotificationmsg("Bạn trở thành " + ownerTitle + " mới.");
 					}
 					else if (newOwner.Id != currentOwnerId)
 					{
-						ShowNotificatonOnGame("Người chơi " + newOwner.UserName + " đã trở thành " + textTemp + ".");
+						ShowNotificatonOnGame("Người chơi " + newOwner.UserName + " đã trở thành " + ownerTitle + ".");
 					}
 					newOwner.ImgCrown.SetActive(true);
 					newOwner.ImgReady.SetActive(true);
@@ -554,8 +554,6 @@ public class CardGameTienLen : CardGame
 	/// </summary>
 	protected override void GET_POKER(IDictionary response)
 	{
-		int id = int.Parse(response["uid"].ToString());
-		IList order = (IList)response["order"];
 		_MatchManager.MatchNumb = int.Parse(response["matchNum"].ToString());
 		UnityMainThreadDispatcher.Instance().Enqueue(delegate
 		{
@@ -673,7 +671,7 @@ public class CardGameTienLen : CardGame
 			currentTurnId = (int)_endModel.uidWin;
 			ActionDanh(true);
 		}
-		bool show = _endModel.toiList.Count > 0 ? false : true;
+		bool show = _endModel.toiList.Count == 0;
 		for (int i = 0; i < _endModel.ListPlayerResult.Count; i++)
 		{
 			EndResultModel _endResult = _endModel.ListPlayerResult[i];

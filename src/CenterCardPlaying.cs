@@ -32,7 +32,7 @@ public class CenterCardPlaying : MonoBehaviour
             startPos = new Vector3(100, 0, 0);
         }
 
-        GameObject cardPlay = (GameObject)Instantiate(_TienLenCardPlaying);
+        GameObject cardPlay = Instantiate(_TienLenCardPlaying);
 
         cardPlay.transform.SetParent(gameObject.transform);
 
@@ -85,7 +85,7 @@ public class CenterCardPlaying : MonoBehaviour
         ListCardPlay.Clear();
     }
 
-    IEnumerator RemoveCardTLMN2()
+    IEnumerator RemoveCardTLMNDelayed()
     {
         yield return new WaitForSeconds(1);
 
@@ -98,7 +98,7 @@ public class CenterCardPlaying : MonoBehaviour
 
     public void RemoveCardTLMN()
     {
-        StartCoroutine(RemoveCardTLMN2());
+        StartCoroutine(RemoveCardTLMNDelayed());
     }
 
 }

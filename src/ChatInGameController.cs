@@ -61,7 +61,7 @@ public class ChatInGameController : MonoBehaviour
 
     public void UpdateChat(RoomChatModel chatdata)
     {
-        GameObject chatItem = (GameObject)Instantiate(RoomChatItem, RoomChatItem.transform.position, Quaternion.identity);
+        GameObject chatItem = Instantiate(RoomChatItem, RoomChatItem.transform.position, Quaternion.identity);
         chatItem.GetComponent<RoomChatItemController>().SetDataChat2(chatdata);
         chatItem.transform.SetParent(ListChat.transform);
         chatItem.transform.localScale = new Vector3(1f, 1f, 1f);

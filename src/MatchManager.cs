@@ -48,7 +48,7 @@ public class MatchManager
             player.PasterDataJoined(data);
             ListPlayer.Add(player);
         }
-        ResortPlayerWithOrder(ListPlayer.Select(p => (object)p.Uid).ToList());
+        ResortPlayerWithOrder(ListPlayer.Select(p => p.Uid).ToList());
         if (response["10"] != null)
         {
             XocdiaComponent = new XocDiaComponent();

@@ -132,13 +132,13 @@ public class PhomCardController : CardController {
 				Debug.Log ("PhomCardByType");
 		
 				// For example, 26 gives 0, which becomes 13, and with IsPhom set it becomes -7.
-				int voicetype = _cardValue % 13;
-				if (voicetype == 0) {
-						voicetype += 13;
+				int rank = _cardValue % 13;
+				if (rank == 0) {
+						rank += 13;
 				}
 				//decrese 20 if its in list have phom
 				if (IsPhom)
-						voicetype -= 20;
-				return voicetype;
+						rank -= 20;
+				return rank;
 		}
 }

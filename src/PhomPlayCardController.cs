@@ -15,17 +15,16 @@ public class PhomPlayCardController : MonoBehaviour {
 	}
 	public GameObject AddPlayerCard(GameObject card)
 	{
-		GameObject Card=(GameObject)UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
+		GameObject Card=UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
 		float cardPosx =ListCard.Count*Cardwidth*0.7f+startX;
 		Card.transform.SetParent(this.gameObject.transform);
 		Card.transform.localScale=new Vector3(1f,1f,1f);
 		Vector3 _localCardNewpos = new Vector3(cardPosx, 0, 0);
 
-		RectTransform transform = Card.GetComponent<RectTransform> ();
-		transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+		RectTransform cardRect = Card.GetComponent<RectTransform> ();
+		cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 		Card.GetComponent<Image>().raycastTarget =false;
 		ListCard.Add(Card);
-		Card.GetComponent<Image>().raycastTarget =false;
 		TweenPosition _twPos= TweenPosition.Begin(Card,0.2f,_localCardNewpos);
 		_twPos.onFinished.Clear ();
 		GameObject.Destroy(card);
@@ -33,7 +32,7 @@ public class PhomPlayCardController : MonoBehaviour {
 	}
 	public GameObject AddOtherPlayerCard(string card,Vector3 startPos,GameObject cardInstance)
 	{
-		GameObject cardView=GameObject.Instantiate(cardInstance) as GameObject;
+		GameObject cardView=GameObject.Instantiate(cardInstance);
 		cardView.SetActive(true);
 		cardView.transform.SetParent(this.gameObject.transform);
 		cardView.transform.localScale=new Vector3(1,1,1);
@@ -44,8 +43,8 @@ public class PhomPlayCardController : MonoBehaviour {
 		float cardPosx =ListCard.Count*Cardwidth*0.7f+startX;
 		Vector3 _localCardNewpos = new Vector3(cardPosx, 0, 0);
 
-		RectTransform transform = cardView.GetComponent<RectTransform> ();
-		transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+		RectTransform cardRect = cardView.GetComponent<RectTransform> ();
+		cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 		ListCard.Add(cardView);
 		TweenPosition _twPos= TweenPosition.Begin(cardView,0.3f,_localCardNewpos);
 		_twPos.onFinished.Clear();
@@ -103,14 +102,13 @@ public class PhomPlayCardController : MonoBehaviour {
 		for(int i=0;i<_phomCards.Count;i++)
 		{
 			GameObject card=_phomCards[i];
-			GameObject Card=(GameObject)UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
+			GameObject Card=UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
 			Vector3 _cardPos =new Vector3((i-mid)*0.7f*Cardwidth,0,0);
 			Card.transform.SetParent(this.gameObject.transform);
 			Card.transform.localScale=new Vector3(1f,1f,1f);
-			Vector3 _localCardNewpos = _cardPos;
 
-			RectTransform transform = Card.GetComponent<RectTransform> ();
-			transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+			RectTransform cardRect = Card.GetComponent<RectTransform> ();
+			cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 			Card.GetComponent<Image>().raycastTarget =false;
 			ListCard.Add(Card);
 
@@ -120,7 +118,7 @@ public class PhomPlayCardController : MonoBehaviour {
 			_outline.enabled=false;
 			Card.GetComponent<PhomCardController>().BoderRed.SetActive(true);
 
-			TweenPosition _twPos= TweenPosition.Begin(Card,0.2f,_localCardNewpos);
+			TweenPosition _twPos= TweenPosition.Begin(Card,0.2f,_cardPos);
 			_twPos.onFinished.Clear();
 			GameObject.Destroy(card);
 
@@ -135,14 +133,14 @@ public class PhomPlayCardController : MonoBehaviour {
 		int mid =_listCard.Length/2;
 		for(int i=0;i<_listCard.Length;i++)
 		{
-			GameObject Card=(GameObject)UnityEngine.GameObject.Instantiate(cardInstance,startPos, Quaternion.identity);
+			GameObject Card=UnityEngine.GameObject.Instantiate(cardInstance,startPos, Quaternion.identity);
 			Card.transform.SetParent(this.gameObject.transform);
 			Card.SetActive(true);
 			Card.GetComponent<CardController>().OpenCard(_listCard[i]);
 			Card.transform.localScale=new Vector3(1f,1f,1f);
 
-			RectTransform transform = Card.GetComponent<RectTransform> ();
-			transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+			RectTransform cardRect = Card.GetComponent<RectTransform> ();
+			cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 			Card.GetComponent<Image>().raycastTarget =false;
 			Vector3 _cardPos =new Vector3((i-mid)*0.7f*Cardwidth,0,0);
 			ListCard.Add(Card);
@@ -166,14 +164,14 @@ public class PhomPlayCardController : MonoBehaviour {
 		float _firstPos=_gameObject.transform.localPosition.x;
 		for(int i=0;i<_listCard.Length;i++)
 		{
-			GameObject Card=(GameObject)UnityEngine.GameObject.Instantiate(cardInstance,startPos, Quaternion.identity);
+			GameObject Card=UnityEngine.GameObject.Instantiate(cardInstance,startPos, Quaternion.identity);
 			Card.transform.SetParent(this.gameObject.transform);
 			Card.SetActive(true);
 			Card.GetComponent<CardController>().OpenCard(_listCard[i]);
 			Card.transform.localScale=new Vector3(1f,1f,1f);
 
-			RectTransform transform = Card.GetComponent<RectTransform> ();
-			transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+			RectTransform cardRect = Card.GetComponent<RectTransform> ();
+			cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 			Card.GetComponent<Image>().raycastTarget =false;
 			Vector3 _cardPos =new Vector3(_firstPos+(i+1)*0.7f*Cardwidth,0,0);
 			ListCard.Add(Card);
@@ -193,18 +191,17 @@ public class PhomPlayCardController : MonoBehaviour {
 	public void AddPhomGuiCard(List<GameObject> _phomCards)
 	{
 		GameObject _gameObject=ListCard[ListCard.Count-1];
-		float _firstPos=_gameObject.transform.localPosition.x; ;
+		float _firstPos=_gameObject.transform.localPosition.x;
 		for(int i=0;i<_phomCards.Count;i++)
 		{
 			GameObject card=_phomCards[i];
-			GameObject Card=(GameObject)UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
+			GameObject Card=UnityEngine.GameObject.Instantiate(card,card.transform.position, Quaternion.identity);
 			Vector3 _cardPos =new Vector3(_firstPos+(i+1)*0.7f*Cardwidth,0,0);
 			Card.transform.SetParent(this.gameObject.transform);
 			Card.transform.localScale=new Vector3(1f,1f,1f);
-			Vector3 _localCardNewpos = _cardPos;
 
-			RectTransform transform = Card.GetComponent<RectTransform> ();
-			transform.sizeDelta = new Vector2(Cardwidth, CardHeight);
+			RectTransform cardRect = Card.GetComponent<RectTransform> ();
+			cardRect.sizeDelta = new Vector2(Cardwidth, CardHeight);
 			Card.GetComponent<Image>().raycastTarget =false;
 			ListCard.Add(Card);
 
@@ -214,7 +211,7 @@ public class PhomPlayCardController : MonoBehaviour {
 			_outline.enabled=false;
 			Card.GetComponent<PhomCardController>().BoderYellow.SetActive(true);
 
-			TweenPosition _twPos= TweenPosition.Begin(Card,0.2f,_localCardNewpos);
+			TweenPosition _twPos= TweenPosition.Begin(Card,0.2f,_cardPos);
 			_twPos.onFinished.Clear();
 			GameObject.Destroy(card);
 
@@ -253,14 +250,14 @@ public class PhomPlayCardController : MonoBehaviour {
 		string[] stringSeparators = new string[] { "#" };
 		string[] _listCard = cards.Split (stringSeparators, System.StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < _listCard.Length; i++) {
-			GameObject Card = (GameObject)UnityEngine.GameObject.Instantiate (cardInstance, new Vector3(0,0,0), Quaternion.identity);
+			GameObject Card = UnityEngine.GameObject.Instantiate (cardInstance, new Vector3(0,0,0), Quaternion.identity);
 			Card.transform.SetParent (this.gameObject.transform);
 			Card.SetActive (true);
 			Card.GetComponent<CardController> ().OpenCard (_listCard [i]);
 			Card.transform.localScale = new Vector3 (1, 1, 1);
 
-			RectTransform transform = Card.GetComponent<RectTransform> ();
-			transform.sizeDelta = new Vector2 (Cardwidth, CardHeight);
+			RectTransform cardRect = Card.GetComponent<RectTransform> ();
+			cardRect.sizeDelta = new Vector2 (Cardwidth, CardHeight);
 			Card.GetComponent<Image> ().raycastTarget = false;
 			Vector3 _cardPos = new Vector3 (0, 0, 0);
 			ListCard.Add (Card);

@@ -463,7 +463,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
         }
     }
 
-    IEnumerator TienLenShowLoading(string msg) {
+    IEnumerator PhomShowLoading(string msg) {
         yield return new WaitForSeconds(0.15F);
         if (sendData) {
             showProgressLoadingIngame(msg);
@@ -481,13 +481,13 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
             return;
         }
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Đánh bài"));
+        StartCoroutine(PhomShowLoading("Đánh bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomDanhBai(_MatchManager.Match_id, cards));
     }
 
     void RutBaiAction() {
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Rút bài"));
+        StartCoroutine(PhomShowLoading("Rút bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomBocBai(_MatchManager.Match_id));
     }
 
@@ -509,19 +509,19 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
             return;
         }
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Hạ bài"));
+        StartCoroutine(PhomShowLoading("Hạ bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomHaBai(_MatchManager.Match_id, cards));
     }
 
     void HaBaiEmty() {
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Hạ bài"));
+        StartCoroutine(PhomShowLoading("Hạ bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomHaBai(_MatchManager.Match_id, string.Empty));
     }
 
     void AnBaiAction() {
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Ăn bài"));
+        StartCoroutine(PhomShowLoading("Ăn bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomAnBai(_MatchManager.Match_id));
     }
 
@@ -600,7 +600,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
     }
     void PhomUAction() {
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Ù"));
+        StartCoroutine(PhomShowLoading("Ù"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomU(_MatchManager.Match_id));
     }
 
@@ -612,7 +612,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
             return;
         }
         sendData = true;
-        StartCoroutine(TienLenShowLoading("Gửi bài"));
+        StartCoroutine(PhomShowLoading("Gửi bài"));
         UDPConnection.getInstance().sendRequest(RequestDataModel.PhomGuiBai(_MatchManager.Match_id, cards));
     }
 
@@ -658,10 +658,9 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
             curPlayerStatus = PhomStatus.DanhBai;
             UpdatePhomPlayerStatus();
         } else {
-            var EatCards1 = curPlayer.PlayerUI.GetComponent<PhomPlayerController>().PhomEatCardView;
-            EatCards1.GetComponent<PhomPlayCardController>().ResetCards();
+            var EatCards = curPlayer.PlayerUI.GetComponent<PhomPlayerController>().PhomEatCardView;
+            EatCards.GetComponent<PhomPlayCardController>().ResetCards();
             for (int n = 0; n < _habaiModel.listPhom.Count; n++) {
-                string cards = _habaiModel.listPhom[n];
                 _listPhomUI.GetComponent<EndPhomCardController>().AddPhomCardOtherPlayer(_habaiModel.listPhom[n], n, CenterCard, _onhandCard.transform.position);
             }
         }
@@ -784,7 +783,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                     _CardPlay.GetComponent<PhomCardController>().reset();
                 } else {
                     var PhomPlayCardView = currPlayerTurn.PlayerUI.GetComponent<PhomPlayerController>().PhomPlayCardView;
-                    var CardTmp1 = PhomPlayCardView.GetComponent<PhomPlayCardController>().AddOtherPlayerCard(_endModel.lastCard, currPlayerTurn.PlayerUI.GetComponent<PhomPlayerController>().OnHandCardView.transform.position, CenterCard);
+                    PhomPlayCardView.GetComponent<PhomPlayCardController>().AddOtherPlayerCard(_endModel.lastCard, currPlayerTurn.PlayerUI.GetComponent<PhomPlayerController>().OnHandCardView.transform.position, CenterCard);
                 }
             }
         }
@@ -800,7 +799,6 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                 }
             } else {
                 for (int i = 0; i < _endModel.listPhom.Count; i++) {
-                    string cards = _endModel.listPhom[i];
                     _listPhomUI.GetComponent<EndPhomCardController>().AddPhomCardOtherPlayer(_endModel.listPhom[i], i, CenterCard, _onhandCard.transform.position);
                 }
             }

@@ -337,19 +337,19 @@ public class PlayTienLenController : BaseGamePlayController<IngamePlayerControll
 			currPlayerTurn.PlayerUI.GetComponent<IngamePlayerController>().PlayerThingking(false);
 			if (_endModel.lastCards.Length > 0) {
 				if (_endModel.uidTurn > 0) {
-					UserModel currPlayerTurn2 = _MatchManager.GetPlayerByUid(_endModel.uidTurn);
+					UserModel lastTurnPlayer = _MatchManager.GetPlayerByUid(_endModel.uidTurn);
 					if (_endModel.uidTurn == myPlayer.Uid) {
-						List<GameObject> _listCardPlaying = currPlayerTurn2.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView
+						List<GameObject> _listCardPlaying = lastTurnPlayer.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView
 							.GetComponent<OnhandCardController>().GetListCardPlay(_endModel.lastCards);
 
 						CenterPlayingCard.GetComponent<CenterCardPlaying>().SetPlayingCard(
 							_endModel.lastCards, _listCardPlaying,
-							currPlayerTurn2.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
+							lastTurnPlayer.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
 					}
-					else if (currPlayerTurn2 != null) {
+					else if (lastTurnPlayer != null) {
 						CenterPlayingCard.GetComponent<CenterCardPlaying>().SetPlayingCard(
 							_endModel.lastCards, null,
-							currPlayerTurn2.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
+							lastTurnPlayer.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.transform.position);
 					}
 				}
 				else if (_endModel.uidWin == myPlayer.Uid) {

@@ -30,7 +30,7 @@ public class TienLenCardPlaying : MonoBehaviour
 		string[] delimiter = new string[1] { "#" };
 		string[] cardPlaying = cardsValue.Split (delimiter, System.StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < cardPlaying.Length; i++) {
-			GameObject card = (GameObject)Instantiate (Card, Card.transform.position, Quaternion.identity);
+			GameObject card = Instantiate (Card, Card.transform.position, Quaternion.identity);
 			card.transform.SetParent (this.gameObject.transform);
 			card.SetActive (true);
 			card.GetComponent<CardController> ().OpenCard (cardPlaying [i]);
@@ -52,7 +52,7 @@ public class TienLenCardPlaying : MonoBehaviour
 	public void FadeCard ()
 	{
 		for (int i = 0; i < ListCard.Count; i++) {
-			GameObject card = (GameObject)ListCard [i];
+			GameObject card = ListCard [i];
 			card.GetComponent<CardController> ().FadeCard ();
 		}
 	}
