@@ -349,8 +349,7 @@ public class BaseViewController : MonoBehaviour
 	public void moveBy(float duration, Vector3 deltaPosition, UITweener.Method ease)
 	{
 		Vector3 pos = getPosition();
-		Vector3 po;
-		po = new Vector3();
+		Vector3 po = new Vector3();
 		po.x = pos.x + deltaPosition.x;
 		po.y = pos.y + deltaPosition.y;
 		po.z = pos.z + deltaPosition.z;
@@ -364,8 +363,7 @@ public class BaseViewController : MonoBehaviour
         pos.x = getCenterRect();
         pos.y = getMidRect();
 
-        Vector3 de;
-        de = new Vector3();
+        Vector3 de = new Vector3();
         de.x = position.x - pos.x;
         de.y = position.y - pos.y;
         de.z = position.z - pos.z;
@@ -391,8 +389,7 @@ public class BaseViewController : MonoBehaviour
 	public void scaleBy(float duration, Vector3 deltaScale, UITweener.Method ease)
 	{
 		Vector3 scale = getScale();
-		Vector3 sca;
-		sca = new Vector3();
+		Vector3 sca = new Vector3();
 		// Multiplies each axis, so (2,2,1) doubles x and y and leaves z as it was.
 		sca.x = scale.x * deltaScale.x;
 		sca.y = scale.y * deltaScale.y;
@@ -413,8 +410,7 @@ public class BaseViewController : MonoBehaviour
 	public void rotationBy(float duration, Vector3 deltaRotation, UITweener.Method ease)
 	{
 		Vector3 rotation = getRotation();
-		Vector3 rot;
-		rot = new Vector3();
+		Vector3 rot = new Vector3();
 		// Adds to eulerAngles as Unity reports them, which can differ in form from the angles that
 		// were set (for example 0..360 rather than negative values).
 		rot.x = rotation.x + deltaRotation.x;
@@ -438,8 +434,7 @@ public class BaseViewController : MonoBehaviour
 	public void moveBy(float duration, ValueAnimator.Ease ease, Vector3 deltaPosition)
 	{
 		Vector3 pos = getPosition();
-		Vector3 po;
-		po = new Vector3();
+		Vector3 po = new Vector3();
 		po.x = pos.x + deltaPosition.x;
 		po.y = pos.y + deltaPosition.y;
 		po.z = pos.z + deltaPosition.z;
@@ -600,11 +595,11 @@ public class BaseViewController : MonoBehaviour
             }
         }
 
-        public static float LINEAR(int a, float b, float c, int d)
+        public static float LINEAR(int frame, float begin, float move, int frames)
         {
             // Linear ease. Example: frame 8 of 16 with begin 0 and change 100 gives 100*8/16 + 0 =
             // 50.
-            return c * a / d + b;
+            return move * frame / frames + begin;
         }
     }
 

@@ -16,7 +16,7 @@ public class ButtonController : MonoBehaviour {
 		}
 		if(gameObject.name=="sound_button"){
 			
-			Sprite my_sprite = new Sprite();
+			Sprite my_sprite;
 			
 			if(PlayerPrefs.GetInt("sound",1) == 0){
 				PlayerPrefs.SetInt ("sound",1);

@@ -96,9 +96,9 @@ public class ChipController : MonoBehaviour
 		{
 			return;
 		}
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 		ChipController.CurrentChipObject = chipBlue;
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 	}
 
 	public void setChip2(bool isChecked)
@@ -112,9 +112,9 @@ public class ChipController : MonoBehaviour
 		{
 			return;
 		}
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 		ChipController.CurrentChipObject = chipGreen;
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 	}
 
 	public void setChip3(bool isChecked)
@@ -128,9 +128,9 @@ public class ChipController : MonoBehaviour
 		{
 			return;
 		}
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 		ChipController.CurrentChipObject = chipYellow;
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 	}
 
 	public void setChip4(bool isChecked)
@@ -144,9 +144,9 @@ public class ChipController : MonoBehaviour
 		{
 			return;
 		}
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 		ChipController.CurrentChipObject = chipRed;
-		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+		ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 	}
 
 	public void setChip5(bool isChecked)
@@ -156,22 +156,22 @@ public class ChipController : MonoBehaviour
 			return;
 		}
 		ChipController.CurrentChip = 5;
-		if (!(ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() == null))
+		if (ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() != null)
 		{
-			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 			ChipController.CurrentChipObject = chipPurple;
-			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 		}
 	}
 
 	public void setChip6(bool isChecked)
 	{
 		ChipController.CurrentChip = 6;
-		if (!(ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() == null))
+		if (ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>() != null)
 		{
-			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: false);
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(false);
 			ChipController.CurrentChipObject = chipBlack;
-			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(isSelect: true);
+			ChipController.CurrentChipObject.GetComponent<XocDiaChipItem>().SetSelectChip(true);
 		}
 	}
 

@@ -80,27 +80,26 @@ public class Corners : BaseMeshEffect
     [ContextMenu("Apply Corners")]
     public void ApplyCorners()
     {
-        RectTransform rectt_drag = GetComponent<RectTransform>();
-        // Here height holds the rect's width, which is the texture's column count, and width holds
-        // its row count; both are cut to whole pixels.
-        int height = (int)rectt_drag.rect.width;
-        int width = (int)rectt_drag.rect.height;
-        Texture2D tex = new Texture2D(height, width);
+        RectTransform rectTransform = GetComponent<RectTransform>();
+        // The texture's columns and rows, cut to whole pixels.
+        int cols = (int)rectTransform.rect.width;
+        int rows = (int)rectTransform.rect.height;
+        Texture2D tex = new Texture2D(cols, rows);
 
-        for (int i = 0; i < (width * height); i++)
+        for (int i = 0; i < (rows * cols); i++)
         {
             // Walks the pixels in row-major order from the bottom: row is i divided by the column
             // count, and col is the remainder.
-            int row = Mathf.FloorToInt((float)i / (float)height);
-            int col = Mathf.FloorToInt((float)i - ((float)row * height));
+            int row = Mathf.FloorToInt((float)i / (float)cols);
+            int col = Mathf.FloorToInt((float)i - ((float)row * cols));
 
             // Top-left test: the pixel lies in the r-by-r square at the top-left and is kept only
             // if it is within r of the point (r, rows - r). Example with 100 rows and r 20: (0,99)
             // gives 400 + 361 = 761 > 400 and is cleared, while (10,85) gives 100 + 25 = 125 and
             // is kept. Where corners overlap, the earlier branch wins.
-            if (col < top_left && (row > width - top_left))
+            if (col < top_left && (row > rows - top_left))
             {
-                if (top_left * top_left >= (top_left - col) * (top_left - col) + (width - top_left - row) * (width - top_left - row))
+                if (top_left * top_left >= (top_left - col) * (top_left - col) + (rows - top_left - row) * (rows - top_left - row))
                 {
                     tex.SetPixel(col, row, color);
                 }
@@ -109,9 +108,9 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)height - top_right && row > width - top_right)
+            else if (col > (float)cols - top_right && row > rows - top_right)
             {
-                if (top_right * top_right >= (height - top_right - col) * (height - top_right - col) + (width - top_right - row) * (width - top_right - row))
+                if (top_right * top_right >= (cols - top_right - col) * (cols - top_right - col) + (rows - top_right - row) * (rows - top_right - row))
                 {
                     tex.SetPixel(col, row, color);
                 }
@@ -131,9 +130,9 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)height - bot_right && row < bot_right)
+            else if (col > (float)cols - bot_right && row < bot_right)
             {
-                if (bot_right * bot_right >= (height - bot_right - col) * (height - bot_right - col) + (bot_right - row) * (bot_right - row))
+                if (bot_right * bot_right >= (cols - bot_right - col) * (cols - bot_right - col) + (bot_right - row) * (bot_right - row))
                 {
                     tex.SetPixel(col, row, color);
                 }
@@ -152,7 +151,7 @@ public class Corners : BaseMeshEffect
         // old contents.
         tex.Apply();
         // The sprite covers the whole texture with a centred pivot.
-        GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, (float)height, (float)width), new Vector2(0.5f, 0.5f));
+        GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, (float)cols, (float)rows), new Vector2(0.5f, 0.5f));
     }
 
     public static Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
@@ -184,22 +183,22 @@ public class Corners : BaseMeshEffect
 
     public static Texture2D CornersTexture(float top_left, float top_right, float bot_right, float bot_left, Texture2D sourceTex)
     {
-        int height = sourceTex.width;
-        int width = sourceTex.height;
+        int cols = sourceTex.width;
+        int rows = sourceTex.height;
         // The source is read in the same bottom-up, row-major order as the loop's index, so
         // pieceColor[i] is the pixel at (col, row). The mask tests then match ApplyCorners, but
         // they keep the source colours instead of one fill colour.
-        Color[] pieceColor = sourceTex.GetPixels(0, 0, height, width);
-        Texture2D tex = new Texture2D(height, width);
+        Color[] pieceColor = sourceTex.GetPixels(0, 0, cols, rows);
+        Texture2D tex = new Texture2D(cols, rows);
 
-        for (int i = 0; i < (width * height); i++)
+        for (int i = 0; i < (rows * cols); i++)
         {
-            int row = Mathf.FloorToInt((float)i / (float)height);
-            int col = Mathf.FloorToInt((float)i - ((float)row * height));
+            int row = Mathf.FloorToInt((float)i / (float)cols);
+            int col = Mathf.FloorToInt((float)i - ((float)row * cols));
 
-            if (col < top_left && (row > width - top_left))
+            if (col < top_left && (row > rows - top_left))
             {
-                if (top_left * top_left >= (top_left - col) * (top_left - col) + (width - top_left - row) * (width - top_left - row))
+                if (top_left * top_left >= (top_left - col) * (top_left - col) + (rows - top_left - row) * (rows - top_left - row))
                 {
                     tex.SetPixel(col, row, pieceColor[i]);
                 }
@@ -208,9 +207,9 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)height - top_right && row > width - top_right)
+            else if (col > (float)cols - top_right && row > rows - top_right)
             {
-                if (top_right * top_right >= (height - top_right - col) * (height - top_right - col) + (width - top_right - row) * (width - top_right - row))
+                if (top_right * top_right >= (cols - top_right - col) * (cols - top_right - col) + (rows - top_right - row) * (rows - top_right - row))
                 {
                     tex.SetPixel(col, row, pieceColor[i]);
                 }
@@ -230,9 +229,9 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)height - bot_right && row < bot_right)
+            else if (col > (float)cols - bot_right && row < bot_right)
             {
-                if (bot_right * bot_right >= (height - bot_right - col) * (height - bot_right - col) + (bot_right - row) * (bot_right - row))
+                if (bot_right * bot_right >= (cols - bot_right - col) * (cols - bot_right - col) + (bot_right - row) * (bot_right - row))
                 {
                     tex.SetPixel(col, row, pieceColor[i]);
                 }

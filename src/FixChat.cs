@@ -21,12 +21,10 @@ public class FixChat : MonoBehaviour
 		float height = rectTransform.rect.height;
 		Debug.Log(width);
 		Debug.Log(height);
-		float num = width / 31f;
-		Debug.Log(num);
-		LayoutElement component = paddingLeft.GetComponent<LayoutElement>();
-		component.preferredWidth = num;
-		component = paddingRight.GetComponent<LayoutElement>();
-		component.preferredWidth = num;
+		float padding = width / 31f;
+		Debug.Log(padding);
+		paddingLeft.GetComponent<LayoutElement>().preferredWidth = padding;
+		paddingRight.GetComponent<LayoutElement>().preferredWidth = padding;
 	}
 
 	private void Update()

@@ -17,11 +17,11 @@ public class HieuUngController : MonoBehaviour
 
 	public void showHU()
 	{
-		hu.SetActive(value: true);
+		hu.SetActive(true);
 	}
 
 	public void hideHU()
 	{
-		hu.SetActive(value: false);
+		hu.SetActive(false);
 	}
 }

@@ -22,7 +22,6 @@ public class ListenSliderValueChange : MonoBehaviour
 
 	public void onValueChange()
 	{
-		string text = (int)slider.value + "%";
-		GetComponent<Text>().text = text;
+		GetComponent<Text>().text = (int)slider.value + "%";
 	}
 }

@@ -21,16 +21,16 @@ public class NumberController : MonoBehaviour {
     public void Init(float value)
     {
         GetComponent<MeshRenderer>().sortingLayerName = "ParticleUp";
-        GameObject signalNumber = Instantiate(numberInstance);
-        Sprite signalSprite;
+        GameObject signNumber = Instantiate(numberInstance);
+        Sprite signSprite;
         if (value >= 0){
-            signalSprite = Resources.Load("Image/gold_number_win", typeof(Sprite)) as Sprite;
+            signSprite = Resources.Load("Image/gold_number_win", typeof(Sprite)) as Sprite;
         }else{
-            signalSprite = Resources.Load("Image/icon_minus", typeof(Sprite)) as Sprite;
+            signSprite = Resources.Load("Image/icon_minus", typeof(Sprite)) as Sprite;
         }
         var additiveValue = Mathf.Abs(value);
-        signalNumber.GetComponent<Image>().sprite = signalSprite;
-        signalNumber.transform.SetParent(gameObject.transform);
+        signNumber.GetComponent<Image>().sprite = signSprite;
+        signNumber.transform.SetParent(gameObject.transform);
         char number;
         string chars = additiveValue.ToString("0");
         for (int i = 0; i < chars.Length; ++i)

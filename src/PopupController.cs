@@ -19,11 +19,11 @@ public class PopupController : MonoBehaviour
 
 	private void OnDisable()
 	{
-		panel.SetActive(value: false);
+		panel.SetActive(false);
 	}
 
 	private void OnEnable()
 	{
-		panel.SetActive(value: true);
+		panel.SetActive(true);
 	}
 }

@@ -39,7 +39,7 @@ public class TabController : MonoBehaviour
 
 	private void Start()
 	{
-		showTab1(isChecked: true);
+		showTab1(true);
 	}
 
 	/// <summary>
@@ -69,23 +69,23 @@ public class TabController : MonoBehaviour
 		}
 		if (tab1 != null)
 		{
-			tab1.SetActive(value: false);
+			tab1.SetActive(false);
 		}
 		if (tab2 != null)
 		{
-			tab2.SetActive(value: false);
+			tab2.SetActive(false);
 		}
 		if (tab3 != null)
 		{
-			tab3.SetActive(value: false);
+			tab3.SetActive(false);
 		}
 		if (tab4 != null)
 		{
-			tab4.SetActive(value: false);
+			tab4.SetActive(false);
 		}
 		if (tab5 != null)
 		{
-			tab5.SetActive(value: false);
+			tab5.SetActive(false);
 		}
 	}
 
@@ -104,7 +104,7 @@ public class TabController : MonoBehaviour
 			}
 			if (tab1 != null)
 			{
-				tab1.SetActive(value: true);
+				tab1.SetActive(true);
 			}
 		}
 	}
@@ -120,7 +120,7 @@ public class TabController : MonoBehaviour
 			}
 			if (tab2 != null)
 			{
-				tab2.SetActive(value: true);
+				tab2.SetActive(true);
 			}
 		}
 	}
@@ -136,7 +136,7 @@ public class TabController : MonoBehaviour
 			}
 			if (tab3 != null)
 			{
-				tab3.SetActive(value: true);
+				tab3.SetActive(true);
 			}
 		}
 	}
@@ -152,7 +152,7 @@ public class TabController : MonoBehaviour
 			}
 			if (tab4 != null)
 			{
-				tab4.SetActive(value: true);
+				tab4.SetActive(true);
 			}
 		}
 	}
@@ -168,7 +168,7 @@ public class TabController : MonoBehaviour
 			}
 			if (tab5 != null)
 			{
-				tab5.SetActive(value: true);
+				tab5.SetActive(true);
 			}
 		}
 	}
