@@ -42,7 +42,7 @@ public class CardFull : MonoBehaviour {
 
 
     [ContextMenu("draw cards")]
-    public void aaa() {
+    public void DrawCards() {
         destroyAllCards();
         destroyPlayerCardsDraw();
         destroyPayerCards();
@@ -54,7 +54,7 @@ public class CardFull : MonoBehaviour {
     }
 
     [ContextMenu("Draw Cards For Player")]
-    public void bbb() {
+    public void DrawCardsForPlayer() {
         StartCoroutine(moveHand(true, () => {
             StartCoroutine(addCards(52, () => {
                 StartCoroutine(drawCardsFor(Players[0].GetComponent<CardPlayer>().CardsDraw.transform, 13, () => {
@@ -137,10 +137,10 @@ public class CardFull : MonoBehaviour {
     }
 
     public IEnumerator addCards(int cardsLength, EventDelegate.Callback onFinish) {
-        Vector3 handPos = default(Vector3);
+        Vector3 handPos = Vector3.zero;
         for (int i = 0; i < cardsLength; i++) {
             yield return new WaitForSeconds(0.01f / speed);
-            GameObject card = Instantiate(CardDefault) as GameObject;
+            GameObject card = Instantiate(CardDefault);
             card.transform.SetParent(transform);
             card.transform.localScale = CardDefault.transform.localScale;
             card.transform.localRotation = CardDefault.transform.localRotation;
@@ -231,9 +231,9 @@ public class CardFull : MonoBehaviour {
     }
 
     public void addCards(int cardsLength) {
-        Vector3 handPos = default(Vector3);
+        Vector3 handPos = Vector3.zero;
         for (int i = 0; i < cardsLength; i++) {
-            GameObject card = Instantiate(CardDefault) as GameObject;
+            GameObject card = Instantiate(CardDefault);
             card.transform.SetParent(transform);
             card.transform.localScale = CardDefault.transform.localScale;
             card.transform.localRotation = CardDefault.transform.localRotation;

@@ -126,7 +126,7 @@ public class CardLayout : MonoBehaviour
     }
 
     [ContextMenu("draw from sprite")]
-    public void aaa()
+    public void DrawFromSprite()
     {
         FastDrawCard(GetSprites(Sprites), Sprites);
     }

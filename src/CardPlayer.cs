@@ -125,7 +125,7 @@ public class CardPlayer : MonoBehaviour {
 	public void CountingDown(bool isStart, float duration) {
 		if (isStart) {
 			TimeLeft.GetComponent<Image>().fillAmount = 1;
-			TweenFillAmount twFA = TweenFillAmount.Begin(TimeLeft, duration, 0f);
+			TweenFillAmount.Begin(TimeLeft, duration, 0f);
 		} else {
 			TweenFillAmount twFA = TimeLeft.GetComponent<TweenFillAmount>();
 			if (twFA != null) {
@@ -159,8 +159,7 @@ public class CardPlayer : MonoBehaviour {
 				twS.onFinished.Clear();
 			});
 		} else {
-			TweenScale twS;
-			twS = BoxChat.GetComponent<TweenScale>();
+			TweenScale twS = BoxChat.GetComponent<TweenScale>();
 			if (twS != null) {
 				// Hiding pins the tween at zero scale and drops the pending shrink callback, so a
 				// bubble that is mid-show cannot reappear.
@@ -220,8 +219,7 @@ public class CardPlayer : MonoBehaviour {
 				twS.onFinished.Clear();
 			});
 		} else {
-			TweenScale twS;
-			twS = Lose.GetComponent<TweenScale>();
+			TweenScale twS = Lose.GetComponent<TweenScale>();
 			if (twS != null) {
 				twS.from = twS.to = new Vector3(0, 1, 1);
 				twS.onFinished.Clear();
@@ -279,20 +277,20 @@ public class CardPlayer : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Walks the square in row-major order: with w = 100, i = 250 gives row x = 2 and column y =
-	/// 50. With r = 50 and centre (50, 50), (50−50)² + (2−50)² = 2304 ≤ 2500, so that pixel keeps
-	/// the source's pixel in row 2, column 50. Pixels outside the circle become transparent.
+	/// Walks the square in row-major order: with w = 100, i = 250 gives row 2 and column 50. With
+	/// r = 50 and centre (50, 50), (50−50)² + (2−50)² = 2304 ≤ 2500, so that pixel keeps the
+	/// source's pixel in row 2, column 50. Pixels outside the circle become transparent.
 	/// </summary>
 	Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex) {
 		Color[] source_pix = sourceTex.GetPixels(0, 0, sourceTex.width, sourceTex.height);
 		Texture2D texture = new Texture2D(h, w);
 		for (int i = 0; i < h*w; i++) {
-			int x = Mathf.FloorToInt(i / w);
-			int y = Mathf.FloorToInt(i - (x*w));
-			if (r*r >= (y-cx)*(y-cx)+(x-cy)*(x-cy)) {
-	        	texture.SetPixel(y, x, source_pix[x * sourceTex.width + y]);
+			int row = Mathf.FloorToInt(i / w);
+			int col = Mathf.FloorToInt(i - (row*w));
+			if (r*r >= (col-cx)*(col-cx)+(row-cy)*(row-cy)) {
+	        	texture.SetPixel(col, row, source_pix[row * sourceTex.width + col]);
 			} else {
-				texture.SetPixel(y, x, Color.clear);
+				texture.SetPixel(col, row, Color.clear);
 			}
 		}
 		texture.Apply();
@@ -317,16 +315,16 @@ public class CardPlayer : MonoBehaviour {
 		List<GameObject> cardsDraw = GetCardsDraw();
 		// DrawMoreOneCard hands each card it finishes to the OnFinish callback, which destroys
 		// that drawn card.
-		StartCoroutine(cardLayout.DrawMoreOneCard(cardsDraw, CardLayout.GetSprites(cardLayout.Sprites), cardLayout.Sprites, new CardLayout.OnFinish(delegate(GameObject cardDraw) {
+		StartCoroutine(cardLayout.DrawMoreOneCard(cardsDraw, CardLayout.GetSprites(cardLayout.Sprites), cardLayout.Sprites, delegate(GameObject cardDraw) {
 			Destroy(cardDraw);
-		})));
+		}));
 	}
 
 	public void destroyMyCards() {
 		MyCards.GetComponent<CardLayout>().DestroyAllCards();
 	}
 
-	private static void va(GameObject cardDraw) {
+	private static void destroyDrawnCard(GameObject cardDraw) {
 		Destroy(cardDraw);
 	}
 }

@@ -36,7 +36,7 @@ public class CardTypeComponent : MonoBehaviour {
         string imgCardType = string.Empty;
         switch (type)
         {
-            case 52:
+            case CARD_BAI_CAO:
                 // Type 52 chooses its sprite from the global app config: gameID 2 gets one path
                 // and every other gameID gets the other.
                 if(BaseGameController.appConfig.gameID == 2)
@@ -44,31 +44,31 @@ public class CardTypeComponent : MonoBehaviour {
                 else
                    imgCardType = "Win52/text_bai_cao";
                 break;
-            case 53:
+            case CARDS_DOI:
                 imgCardType = "Win52/text_doi";
                 break;
-            case 54:
+            case CARDS_HAI_DOI:
                 imgCardType = "Win52/text_thu";
                 break;
-            case 55:
+            case CARDS_BO_BA:
                 imgCardType = "Win52/text_sam_co";
                 break;
-            case 56:
+            case CARDS_SANH:
                 imgCardType = "Win52/text_sanh";
                 break;
-            case 57:
+            case CARDS_DONG_CHAT:
                 imgCardType = "Win52/text_thung";
                 break;
-            case 58:
+            case CARDS_CULU:
                 imgCardType = "Win52/text_cu_lu";
                 break;
-            case 59:
+            case CARDS_TUQUY:
                 imgCardType = "Win52/text_tu_quy";
                 break;
-            case 60:
+            case CARDS_SANH_DONG_CHAT:
                 imgCardType = "Win52/text_sanh_cung_chat";
                 break;
-            case 61:
+            case CARDS_SANH_VUA:
                 imgCardType = "Win52/text_sanh_rong";
                 break;
             case 100:

@@ -164,15 +164,13 @@ public class IngamePlayerController : MonoBehaviour
 
     public virtual void UpdateBetStatusText(int betType)
     {
-        GameObject ui;
-        string up;
     }
 
     public virtual void UpdateBetStatus(int betType)
     {
         if (ImgBetType == null)
         {
-            ImgBetType = (GameObject)Instantiate(GameUIInstance.GetImgBetType(), Avatar.gameObject.transform.position, Quaternion.identity);
+            ImgBetType = Instantiate(GameUIInstance.GetImgBetType(), Avatar.gameObject.transform.position, Quaternion.identity);
             ImgBetType.transform.SetParent(this.gameObject.transform);
         }
 
@@ -213,7 +211,7 @@ public class IngamePlayerController : MonoBehaviour
                 Destroy(ImgEndGame);
             }
 
-            ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameWin(), Avatar.gameObject.transform.position, Quaternion.identity);
+            ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameWin(), Avatar.gameObject.transform.position, Quaternion.identity);
             ImgEndGame.transform.SetParent(this.gameObject.transform);
             ImgEndGame.transform.localScale = new Vector3(1f, 1f, 1f);
         }
@@ -224,7 +222,7 @@ public class IngamePlayerController : MonoBehaviour
                 Destroy(ImgEndGame);
             }
 
-            ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameLose(), Avatar.gameObject.transform.position, Quaternion.identity);
+            ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameLose(), Avatar.gameObject.transform.position, Quaternion.identity);
             ImgEndGame.transform.SetParent(this.gameObject.transform);
             ImgEndGame.transform.localScale = new Vector3(1f, 1f, 1f);
         }
@@ -240,7 +238,7 @@ public class IngamePlayerController : MonoBehaviour
                 Destroy(ImgEndGame);
             }
 
-            ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameWin(), Avatar.gameObject.transform.position, Quaternion.identity);
+            ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameWin(), Avatar.gameObject.transform.position, Quaternion.identity);
             ImgEndGame.transform.SetParent(this.gameObject.transform);
             ImgEndGame.transform.localScale = new Vector3(1f, 1f, 1f);
         }
@@ -251,7 +249,7 @@ public class IngamePlayerController : MonoBehaviour
                 Destroy(ImgEndGame);
             }
 
-            ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameLose(), Avatar.gameObject.transform.position, Quaternion.identity);
+            ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameLose(), Avatar.gameObject.transform.position, Quaternion.identity);
             ImgEndGame.transform.SetParent(this.gameObject.transform);
             ImgEndGame.transform.localScale = new Vector3(1f, 1f, 1f);
         }
@@ -265,7 +263,7 @@ public class IngamePlayerController : MonoBehaviour
 
         if (TxtWinMoney != null)
         {
-            GameObject _goTextMoney = (GameObject)Instantiate(TxtWinMoney, TxtWinMoney.transform.position, Quaternion.identity);
+            GameObject _goTextMoney = Instantiate(TxtWinMoney, TxtWinMoney.transform.position, Quaternion.identity);
             _goTextMoney.SetActive(true);
             _goTextMoney.transform.SetParent(TxtWinMoney.transform.parent);
             _goTextMoney.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -287,9 +285,8 @@ public class IngamePlayerController : MonoBehaviour
         }
         else
         {
-            var path = "prefab/money_text";
-            GameObject _objPrefab = Resources.Load(path) as GameObject;
-            GameObject _goTextMoney = (GameObject)Instantiate(_objPrefab, this.gameObject.transform.position, Quaternion.identity);
+            GameObject _objPrefab = Resources.Load("prefab/money_text") as GameObject;
+            GameObject _goTextMoney = Instantiate(_objPrefab, this.gameObject.transform.position, Quaternion.identity);
             _goTextMoney.name = "money_text";
             _goTextMoney.transform.SetParent(this.gameObject.transform);
             _goTextMoney.GetComponent<NumberController>().Init(moneyWin);
@@ -306,12 +303,12 @@ public class IngamePlayerController : MonoBehaviour
     {
         bool isEmojiChat = MPHelper.checkEmojiChat(msg);
 
-        GameObject listRoomItemPrefab;
+        GameObject chatPrefab;
         if (isEmojiChat)
         {
-            listRoomItemPrefab = Resources.Load<GameObject>("Prefab/ChatEmojiItem");
+            chatPrefab = Resources.Load<GameObject>("Prefab/ChatEmojiItem");
 
-            var mEmojiItem = (GameObject)Instantiate(listRoomItemPrefab, this.Avatar.gameObject.transform.position,
+            var mEmojiItem = Instantiate(chatPrefab, this.Avatar.gameObject.transform.position,
                 Quaternion.identity);
             mEmojiItem.transform.SetParent(this.gameObject.transform);
             mEmojiItem.transform.localScale = new Vector3(0f, 0f, 0f);
@@ -326,8 +323,8 @@ public class IngamePlayerController : MonoBehaviour
         {
             if (this.gameObject.transform.position.x < Screen.width / 2)
             {
-                listRoomItemPrefab = Resources.Load<GameObject>("Prefab/Chat Left");
-                var mItem = GameObject.Instantiate(listRoomItemPrefab);
+                chatPrefab = Resources.Load<GameObject>("Prefab/Chat Left");
+                var mItem = GameObject.Instantiate(chatPrefab);
                 mItem.transform.SetParent(this.gameObject.transform);
                 mItem.transform.localPosition = new Vector3(0f, -20f, 0f);
                 mItem.GetComponent<ChatBubbleController>().ShowChatMsg(msg);
@@ -335,8 +332,8 @@ public class IngamePlayerController : MonoBehaviour
             }
             else
             {
-                listRoomItemPrefab = Resources.Load<GameObject>("Prefab/Chat Right");
-                var mItem = GameObject.Instantiate(listRoomItemPrefab);
+                chatPrefab = Resources.Load<GameObject>("Prefab/Chat Right");
+                var mItem = GameObject.Instantiate(chatPrefab);
                 mItem.transform.SetParent(this.gameObject.transform);
                 mItem.transform.localPosition = new Vector3(0f, -20f, 0f);
                 mItem.GetComponent<ChatBubbleController>().ShowChatMsg(msg);
@@ -361,34 +358,34 @@ public class IngamePlayerController : MonoBehaviour
         switch (rank)
         {
             case 1:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameNhat(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameNhat(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 2:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameNhi(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameNhi(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 3:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBa(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBa(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 4:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBet(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBet(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
 
             case 101:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameCong(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameCong(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
 
             case 100:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameToiTrang(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameToiTrang(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
 
             default:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBet(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBet(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
         }
@@ -419,49 +416,49 @@ public class IngamePlayerController : MonoBehaviour
         switch (rank)
         {
             case 1:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameNhat(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameNhat(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 2:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameNhi(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameNhi(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 3:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBa(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBa(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 4:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBet(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBet(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 199:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameLose(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameLose(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
 
             case 200:
                 objPrefab = Resources.Load("UI/Phom/U") as GameObject;
-                ImgEndGame = (GameObject)Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
+                ImgEndGame = Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 202:
                 objPrefab = Resources.Load("UI/Phom/UDen") as GameObject;
-                ImgEndGame = (GameObject)Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
+                ImgEndGame = Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
 
             case 201:
                 objPrefab = Resources.Load("UI/Phom/UKhan") as GameObject;
-                ImgEndGame = (GameObject)Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
+                ImgEndGame = Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 203:
                 objPrefab = Resources.Load("UI/Phom/Mom") as GameObject;
-                ImgEndGame = (GameObject)Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
+                ImgEndGame = Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             case 204:
                 objPrefab = Resources.Load("UI/Phom/DenLang") as GameObject;
-                ImgEndGame = (GameObject)Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
+                ImgEndGame = Instantiate(objPrefab, Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
             default:
-                ImgEndGame = (GameObject)Instantiate(GameUIInstance.GetImgEndGameBet(),
+                ImgEndGame = Instantiate(GameUIInstance.GetImgEndGameBet(),
                     Avatar.gameObject.transform.position, Quaternion.identity);
                 break;
         }

@@ -109,7 +109,7 @@ public class OnhandCardController : MonoBehaviour
             {
                 MaxCard = 8;
             }
-            width = (_rect.sizeDelta.x / MaxCard) * 1;
+            width = _rect.sizeDelta.x / MaxCard;
             height = CardHeight * (width / Cardwidth);
             Debug.Log("card size: " + width + "  " + height);
         }
@@ -145,7 +145,7 @@ public class OnhandCardController : MonoBehaviour
             // CheckCard skips a value already in the hand, so a repeated deal message does not
             // duplicate a card.
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -180,7 +180,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -213,7 +213,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -251,7 +251,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -281,7 +281,7 @@ public class OnhandCardController : MonoBehaviour
     {
         for (int i = 0; i < NumbCard; i++)
         {
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
             ListCard.Add(cardView);
@@ -305,7 +305,7 @@ public class OnhandCardController : MonoBehaviour
     {
         for (int i = 0; i < NumbCard; i++)
         {
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
             ListCard.Add(cardView);
@@ -328,7 +328,7 @@ public class OnhandCardController : MonoBehaviour
     {
         for (int i = 0; i < NumbCard; i++)
         {
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
             ListCard.Add(cardView);
@@ -358,10 +358,10 @@ public class OnhandCardController : MonoBehaviour
     {
         for (int i = 0; i < NumbCard; i++)
         {
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
-            RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform>();
+            RectTransform _rectCard = cardView.GetComponent<RectTransform>();
             _rectCard.anchorMin = new Vector2(0, 0.5f);
             _rectCard.anchorMax = new Vector2(0, 0.5f);
             _rectCard.localScale = new Vector3(1, 1, 1);
@@ -386,7 +386,7 @@ public class OnhandCardController : MonoBehaviour
     {
         for (int i = 0; i < NumbCard; i++)
         {
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
             cardView.SetActive(true);
             ListCard.Add(cardView);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
@@ -652,7 +652,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -661,7 +661,7 @@ public class OnhandCardController : MonoBehaviour
             cardView.GetComponent<CardController>()._cardValue = short.Parse(cards[i]);
             cardView.transform.localPosition = new Vector3(0, 0, 0);
             cardView.transform.localScale = new Vector3(1, 1, 1);
-            RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform>();
+            RectTransform _rectCard = cardView.GetComponent<RectTransform>();
             _rectCard.anchorMin = new Vector2(0.5f, 0.5f);
             _rectCard.anchorMax = new Vector2(0.5f, 0.5f);
 
@@ -687,7 +687,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true); 
@@ -696,7 +696,7 @@ public class OnhandCardController : MonoBehaviour
             cardView.GetComponent<RectTransform>().sizeDelta = new Vector2(width, height);
             cardView.GetComponent<CardController>()._cardValue = short.Parse(cards[i]);
             cardView.transform.position = new Vector3(0, 0, 0);
-            RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform>();
+            RectTransform _rectCard = cardView.GetComponent<RectTransform>();
             _rectCard.anchorMin = new Vector2(0.5f, 0.5f);
             _rectCard.anchorMax = new Vector2(0.5f, 0.5f);
 
@@ -831,7 +831,7 @@ public class OnhandCardController : MonoBehaviour
             for (int i = 0; i < ListCard.Count; i++)
             {
                 var fade = true;
-                RectTransform _curTransform = ListCard[i].gameObject.GetComponent<RectTransform>();
+                RectTransform _curTransform = ListCard[i].GetComponent<RectTransform>();
                 if (!isGCard)
                 {
                     Vector3 _crLocation = _curTransform.localPosition;
@@ -842,7 +842,7 @@ public class OnhandCardController : MonoBehaviour
                     if (int.Parse(_newCards[j]) == ListCard[i].GetComponent<CardController>()._cardValue)
                     {
                         _curTransform.sizeDelta = new Vector2(108f, 128.5f);
-                        TweenTransform _twTrans = TweenTransform.Begin(ListCard[i].gameObject, 0.1f, ListCard[i].gameObject.GetComponent<RectTransform>().transform, _curTransform.transform);
+                        TweenTransform _twTrans = TweenTransform.Begin(ListCard[i], 0.1f, ListCard[i].transform, _curTransform);
                         _twTrans.onFinished.Clear();
                         ListCard[i].GetComponent<CardController>().DrawForcusCard();
                         fade = false;
@@ -952,13 +952,13 @@ public class OnhandCardController : MonoBehaviour
         {
             Vector3 _cardPos = ListCard[ListCard.Count - 1].transform.position;
             _cardPos.x = _cardPos.x + spacing;
-            RectTransform _rect = ListCard[ListCard.Count - 1].gameObject.GetComponent<RectTransform>();
-            GameObject cardView = Instantiate(card, _cardPos, Quaternion.identity) as GameObject;
+            RectTransform _rect = ListCard[ListCard.Count - 1].GetComponent<RectTransform>();
+            GameObject cardView = Instantiate(card, _cardPos, Quaternion.identity);
             cardView.transform.SetParent(gameObject.transform);
             cardView.SetActive(true);
             cardView.GetComponent<Image>().raycastTarget = IsInteractive;
             cardView.transform.localScale = new Vector3(1, 1, 1);
-            cardView.gameObject.GetComponent<RectTransform>().sizeDelta = _rect.sizeDelta;
+            cardView.GetComponent<RectTransform>().sizeDelta = _rect.sizeDelta;
             ListCard.Add(cardView);
             cardView.GetComponent<CardController>().OpenCardWithAnimation(_cards[i]);
         }
@@ -1074,16 +1074,16 @@ public class OnhandCardController : MonoBehaviour
         {
             GameObject _Card = ListCard[cardIndex - 1];
             Vector3 _CardPos = _Card.transform.localPosition;
-            int temd = 1;
+            int step = 1;
             for(int i = cardIndex; i  < ListCard.Count; i++)
             {
                 GameObject cardOnhand = ListCard[i];
-                Vector3 _cardPos = new Vector3(_CardPos.x + 0.7f * width * temd, 0, 0);
+                Vector3 _cardPos = new Vector3(_CardPos.x + 0.7f * width * step, 0, 0);
 
                 TweenPosition _twPos = TweenPosition.Begin(cardOnhand, 0.05f, _cardPos);
                 _twPos.onFinished.Clear();
                 cardOnhand.GetComponent<CardController>()._onHandPos = _cardPos;
-                temd++;
+                step++;
             }
         }
         else
@@ -1186,7 +1186,7 @@ public class OnhandCardController : MonoBehaviour
         for (int i = 0; i < cards.Length; i++)
         {
             if (CheckCard(cards[i])) continue;
-            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity) as GameObject;
+            GameObject cardView = Instantiate(card, card.transform.position, Quaternion.identity);
 
             cardView.transform.SetParent(this.gameObject.transform);
             cardView.SetActive(true);
@@ -1212,7 +1212,7 @@ public class OnhandCardController : MonoBehaviour
         GameObject _lastCard = ListCard[ListCard.Count - 1];
         Vector3 _lastCardPos = _lastCard.transform.localPosition;
 
-        GameObject cardView = Instantiate(_card, _card.transform.position, Quaternion.identity) as GameObject;
+        GameObject cardView = Instantiate(_card, _card.transform.position, Quaternion.identity);
 
         cardView.transform.SetParent(this.gameObject.transform);
 
@@ -1364,10 +1364,10 @@ public class OnhandCardController : MonoBehaviour
                 {
                     CardController _cardController = cardView.GetComponent<CardController>();
                     RectTransform _rect = cardView.GetComponent<RectTransform>();
-                    Rect _rect2 = _rect.rect;
-                    _rect2.size = new Vector2(_rect.sizeDelta.x / 2, _rect.sizeDelta.y);
-                    _rect2.center = new Vector2(_rect.position.x, _rect.position.y);
-                    if (_rect2.Contains(_cardChange.transform.position))
+                    Rect _box = _rect.rect;
+                    _box.size = new Vector2(_rect.sizeDelta.x / 2, _rect.sizeDelta.y);
+                    _box.center = new Vector2(_rect.position.x, _rect.position.y);
+                    if (_box.Contains(_cardChange.transform.position))
                     {
                         Debug.Log("=====> swapCard: " + _cardController._cardValue);
                         cardView.transform.localPosition = _onchangeController._onHandPos;

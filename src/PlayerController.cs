@@ -67,13 +67,13 @@ public class PlayerController : IngamePlayerController
 	[ContextMenu("showHU")]
 	public void showHU()
 	{
-		hu.SetActive(value: true);
+		hu.SetActive(true);
 	}
 
 	[ContextMenu("showChat")]
 	public void showChat()
 	{
-		boxChat.SetActive(value: true);
+		boxChat.SetActive(true);
 		textChat.GetComponent<Text>().text = text;
 	}
 
@@ -122,8 +122,7 @@ public class PlayerController : IngamePlayerController
 	{
 		for (int i = 0; i < _endGamedata.WinMoney.Count; i++)
 		{
-			long num = _endGamedata.WinMoney[i];
-			ShowMoney(num);
+			ShowMoney(_endGamedata.WinMoney[i]);
 			yield return new WaitForSeconds(2f);
 		}
 	}

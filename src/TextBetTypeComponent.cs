@@ -47,7 +47,7 @@ public class TextBetTypeComponent : MonoBehaviour
 		Debug.Log ("update Status bet" + betType);
 		this.GetComponent<Image> ().sprite = this.getSpriteWithName (nameBetType);
 		this.gameObject.transform.localScale = new Vector3 (0.5f, 0.5f, 0.5f);
-		TweenScale tweenPos = TweenScale.Begin (this.gameObject, 0.2f, new Vector3 (1f, 1f, 1f));
-		tweenPos.onFinished.Clear ();
+		TweenScale tweenScale = TweenScale.Begin (this.gameObject, 0.2f, new Vector3 (1f, 1f, 1f));
+		tweenScale.onFinished.Clear ();
 	}
 }
