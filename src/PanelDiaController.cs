@@ -16,11 +16,11 @@ public class PanelDiaController : MonoBehaviour
 
 	public void show()
 	{
-		base.gameObject.SetActive(value: true);
+		gameObject.SetActive(true);
 	}
 
 	public void hide()
 	{
-		base.gameObject.SetActive(value: false);
+		gameObject.SetActive(false);
 	}
 }

@@ -308,16 +308,16 @@ public class PlayLiengController : BaseGamePlayController<IngamePlayerController
                         _MatchManager.MatchNumb = int.Parse(response["matchNum"].ToString());
                         long potMoney = long.Parse(response["22"].ToString());
                         string cards = response["11"].ToString();
-                        IList _listStatut = (IList)response["33"];
+                        IList _listPlayer = (IList)response["33"];
                         int beginUid = int.Parse(response["begin_uid"].ToString());
                         MinBet = long.Parse(response["28"].ToString());
                         MaxBet = long.Parse(response["29"].ToString());
-                        for (int i = 0; i < _listStatut.Count; i++)
+                        for (int i = 0; i < _listPlayer.Count; i++)
                         {
 
-                            IDictionary _parsed = (IDictionary)_listStatut[i];
+                            IDictionary _parsed = (IDictionary)_listPlayer[i];
                             int uid = int.Parse(_parsed["uid"].ToString());
-                            long cash = long.Parse(_parsed["30"].ToString()); ;
+                            long cash = long.Parse(_parsed["30"].ToString());
                             UserModel _player = _MatchManager.GetPlayerByUid(uid); // get player by uid tu nguoi chơi trả về 
                             if (_player != null)
                             {

@@ -151,16 +151,16 @@ public class PlayPokerViewController : BaseGamePlayController<IngamePlayerContro
         // face-down cards, because the server sends only this player's cards.
         for (int i = 0; i < _MatchManager.ListPlayer.Count; i++)
         {
-            UserModel M_player = _MatchManager.ListPlayer[i];
-            if (M_player.Uid == myPlayer.Uid)
+            UserModel player = _MatchManager.ListPlayer[i];
+            if (player.Uid == myPlayer.Uid)
             {
                 Debug.Log("chia bài cho mình: " + Cards);
-                M_player.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.GetComponent<OnhandCardController>().DrawCard(CenterCard, Cards);
+                player.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.GetComponent<OnhandCardController>().DrawCard(CenterCard, Cards);
             }
             else
             {
                 Debug.Log("chia bài cho người chơi khác");
-                M_player.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.GetComponent<OnhandCardController>().DrawBlindCard(CenterCard,2);
+                player.PlayerUI.GetComponent<IngamePlayerController>().OnHandCardView.GetComponent<OnhandCardController>().DrawBlindCard(CenterCard,2);
             }
         }
     }
@@ -175,7 +175,7 @@ public class PlayPokerViewController : BaseGamePlayController<IngamePlayerContro
         if (uid == myPlayer.Uid)
         {
             BtnXemBai.GetComponent<Button>().interactable = true;
-            BtnTo.GetComponent<Button>().interactable = true;;
+            BtnTo.GetComponent<Button>().interactable = true;
             BtnUpBo.GetComponent<Button>().interactable = true;
 
             // For example, MinBet 500 makes the button read "Theo " plus the formatted 500, while
@@ -191,8 +191,8 @@ public class PlayPokerViewController : BaseGamePlayController<IngamePlayerContro
         else
         {
             BtnXemBai.GetComponent<Button>().interactable = false;
-            BtnTo.GetComponent<Button>().interactable = false; ;
-            BtnUpBo.GetComponent<Button>().interactable = false; ;
+            BtnTo.GetComponent<Button>().interactable = false;
+            BtnUpBo.GetComponent<Button>().interactable = false;
         }
     }
 
@@ -357,11 +357,11 @@ public class PlayPokerViewController : BaseGamePlayController<IngamePlayerContro
 
                         long potMoney = long.Parse(response["22"].ToString());
                         string cards = response["11"].ToString();
-                        IList update_ListPlayer = (IList)response["order"];
+                        IList orderList = (IList)response["order"];
 
                         // Seats are reordered to the server's "order" list before UpdateUI runs,
                         // so seat positions follow that order.
-                        _MatchManager.ResortPlayerWithOrder(update_ListPlayer);
+                        _MatchManager.ResortPlayerWithOrder(orderList);
                         _MatchManager.IsPlaying = true;
                         
                         UnityMainThreadDispatcher.Instance().Enqueue(() =>
@@ -470,13 +470,13 @@ public class PlayPokerViewController : BaseGamePlayController<IngamePlayerContro
                         {
                             _MatchManager.IsPlaying = false;
 
-                            IList update_ListPlayer = (IList)response["33"];
+                            IList _listPlayerEnd = (IList)response["33"];
                             // Each player's end data gets its own queued block; the variable is
                             // declared inside the loop, so each closure keeps its own entry.
-                            for (int i = 0; i < update_ListPlayer.Count; i++)
+                            for (int i = 0; i < _listPlayerEnd.Count; i++)
                             {
                                 XiToTurnUser _endUserData = new XiToTurnUser();
-                                _endUserData.PasterDataMatchEnd((IDictionary)update_ListPlayer[i]);
+                                _endUserData.PasterDataMatchEnd((IDictionary)_listPlayerEnd[i]);
 
                                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
                                 {

@@ -103,7 +103,7 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
             }
 
 
-            int temd = 0;
+            int cardsLength = 0;
             for (int i = 0; i < _MatchManager.ListPlayer.Count; i++)
             {
                 UserModel _userData = _MatchManager.ListPlayer[i];
@@ -131,7 +131,7 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
                             _userData.Cards = "-1#-1";
                         }
 
-                        temd = _userData.Cards.Length;
+                        cardsLength = _userData.Cards.Length;
 
                         if (_userData.IsFold)
                         {
@@ -176,7 +176,7 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
 
             }
 
-            MPSoundManager.getInstance().PlaySound("cardPlace1", temd, 0.2f);
+            MPSoundManager.getInstance().PlaySound("cardPlace1", cardsLength, 0.2f);
         }
 
         if (listRespone.Count > 0)
@@ -202,8 +202,8 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
     public void ToAction()
     {
         ToPopUp.SetActive(true);
-        BetCallController _BFCCPopUpController = ToPopUp.GetComponent<BetCallController>();
-        _BFCCPopUpController.setBetValue(MinBet,MaxBet,_MatchManager.MinBet);
+        BetCallController _betCallPopUp = ToPopUp.GetComponent<BetCallController>();
+        _betCallPopUp.setBetValue(MinBet,MaxBet,_MatchManager.MinBet);
 
     }
 
@@ -216,11 +216,11 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
     {
         showProgressLoadingIngame("Tố");
 
-        BetCallController _BFCCPopUpController = ToPopUp.GetComponent<BetCallController>();
+        BetCallController _betCallPopUp = ToPopUp.GetComponent<BetCallController>();
 
         ToPopUp.SetActive(false);
         
-        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(_BFCCPopUpController.Curbet, _MatchManager.Match_id, false));
+        UDPConnection.getInstance().sendRequest(RequestDataModel.XiToCallAction(_betCallPopUp.Curbet, _MatchManager.Match_id, false));
 
     }
 
@@ -652,14 +652,14 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
 
                             IList _listPlayerEnd = (IList)response["33"];
 
-                            List<XiToTurnUser> _tempList = new List<XiToTurnUser>();
+                            List<XiToTurnUser> _endUsers = new List<XiToTurnUser>();
 
                             for (int i = 0; i < _listPlayerEnd.Count; i++)
                             {
                                 XiToTurnUser _endUserData = new XiToTurnUser();
                                 _endUserData.PasterDataMatchEnd((IDictionary)_listPlayerEnd[i]);
 
-                                _tempList.Add(_endUserData);
+                                _endUsers.Add(_endUserData);
 
                                 if (_endUserData.IsFold && _endUserData.Uid == myPlayer.Uid)
                                 {
@@ -675,7 +675,7 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
                             for (int i = 0; i < _listPlayerEnd.Count; i++)
                             {
 
-                                     XiToTurnUser _endUserData = _tempList[i];
+                                     XiToTurnUser _endUserData = _endUsers[i];
 
                                 UnityMainThreadDispatcher.Instance().Enqueue(() =>
 
@@ -746,8 +746,6 @@ public class PlayXiToViewController : BaseGamePlayController<IngamePlayerControl
                 }
                 break;
         }
-
-        return;
 
     }
 

@@ -124,7 +124,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
             msg = "test text";
         }
 
-        GameObject _chatObj = (GameObject)Instantiate(DealerText, DealerText.transform.position, Quaternion.identity);
+        GameObject _chatObj = Instantiate(DealerText, DealerText.transform.position, Quaternion.identity);
 
         _chatObj.SetActive(true);
         _chatObj.GetComponent<ChatBubbleController>().ShowChatMsg(msg);
@@ -188,13 +188,13 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
     /// <param name="uid"></param>
     private void userBet(int uid, int piece, int chip)
     {
-        GameObject _resulUI = ListPotUI[piece - 1];
-        Vector3 _endposition = _resulUI.GetComponent<PotBetController>().GetRandomChipPos();
+        GameObject _pot = ListPotUI[piece - 1];
+        Vector3 _endposition = _pot.GetComponent<PotBetController>().GetRandomChipPos();
 
         GameObject _chipMove = UnityEngine.Object.Instantiate(_ChipMove);
 
-        _resulUI.GetComponent<PotBetController>().ListChips.Add(_chipMove);
-        _chipMove.transform.SetParent(_resulUI.GetComponent<PotBetController>().BetArea.transform);
+        _pot.GetComponent<PotBetController>().ListChips.Add(_chipMove);
+        _chipMove.transform.SetParent(_pot.GetComponent<PotBetController>().BetArea.transform);
         _chipMove.transform.localPosition = new Vector3(0, 0, 0);
         _chipMove.GetComponent<ChipMoveController>().setChipImage(chip, getMoneyBetWithChip(chip));
         Vector3 _startPos;
@@ -207,16 +207,16 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
         _user.PlayerUI.GetComponent<PlayerController>().UpdateMoneyPlayer(_user);
         if (uid == myPlayer.Uid)
         {
-            GameObject _cipbtnUI = ChipViews.GetComponent<ChipController>().getChipWihId(chip);
-            _startPos = _cipbtnUI.transform.position;
+            GameObject _chipUI = ChipViews.GetComponent<ChipController>().getChipWihId(chip);
+            _startPos = _chipUI.transform.position;
             _chipMove.GetComponent<ChipMoveController>().moveChipFromPointToPoint(_startPos, _endposition, uid);
-            _resulUI.GetComponent<PotBetController>().UpdateBetMoney(getMoneyBetWithChip(chip), getMoneyBetWithChip(chip));
+            _pot.GetComponent<PotBetController>().UpdateBetMoney(getMoneyBetWithChip(chip), getMoneyBetWithChip(chip));
         }
         else
         {
             _startPos = _user.PlayerUI.transform.position;
             _chipMove.GetComponent<ChipMoveController>().moveChipFromPointToPoint(_startPos, _endposition, uid);
-            _resulUI.GetComponent<PotBetController>().UpdateBetMoney(getMoneyBetWithChip(chip), 0);
+            _pot.GetComponent<PotBetController>().UpdateBetMoney(getMoneyBetWithChip(chip), 0);
 
 
         }
@@ -442,7 +442,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                     hideProgressLoading();
                     if (response["msg"] != null && response["msg"].ToString().Length > 0)
                     {
-                        string msg = (string)response["msg"].ToString();
+                        string msg = response["msg"].ToString();
                         ShowNotificatonOnGame(msg);
                     }
                 });
@@ -508,14 +508,14 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                     // update pot history
                     string result = response["11"].ToString();
                     string[] arrResult = result.Split(new string[] { "#" }, StringSplitOptions.RemoveEmptyEntries);
-                    int temd = 0;
+                    int diceSum = 0;
                     for (int i = 0; i < arrResult.Length; i++)
                     {
-                        temd += short.Parse(arrResult[i]);
+                        diceSum += short.Parse(arrResult[i]);
                     }
                     int _potUI = -1;
                     int _potUI2 = -1;
-                    switch (temd)
+                    switch (diceSum)
                     {
                         case 0:
                             _potUI = 0;
@@ -574,7 +574,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
                                 }
                             }
                         }
-                        StartCoroutine(UpdateHistoryMatch(temd));
+                        StartCoroutine(UpdateHistoryMatch(diceSum));
                     });
                     long _dealerWinMoney = long.Parse(response["winMoney"].ToString());
                     long _dealerLoseMoney = long.Parse(response["lostMoney"].ToString());
@@ -689,7 +689,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
             case 1141:
                 BeardedManStudios.Threading.Task.Run(() =>
                 {
-                    string msg = (string)response["msg"].ToString();
+                    string msg = response["msg"].ToString();
                     long money = long.Parse(response["8"].ToString());
                     int type = short.Parse(response["type"].ToString());
                     int action = short.Parse(response["1"].ToString());
@@ -866,7 +866,7 @@ public class PlayXocDiaViewController : BaseGamePlayController<IngamePlayerContr
     IEnumerator UpdateHistoryMatch(int result)
     {
         yield return new WaitForSeconds(0.5f);
-        GameObject historyItem = (GameObject)Instantiate(ItemHistoryXD, ItemHistoryXD.transform.position, Quaternion.identity);
+        GameObject historyItem = Instantiate(ItemHistoryXD, ItemHistoryXD.transform.position, Quaternion.identity);
         historyItem.transform.SetParent(HistoryList.transform);
         if (result % 2 == 0)
         {

@@ -75,7 +75,7 @@ public class PokerOnhandCardController:OnhandCardController {
 		string[] _cards = cardsValue.Split (separators, StringSplitOptions.RemoveEmptyEntries);
 		Debug.Log ("Chia bài: " + _cards);
 		for (int i = 0; i < _cards.Length; i++) {
-			GameObject cardView = (GameObject)GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
+			GameObject cardView = GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
 			cardView.transform.SetParent (this.gameObject.transform.root);
 			cardView.SetActive (true);
 			cardView.transform.localScale = new Vector3 (1, 1, 1);
@@ -102,7 +102,7 @@ public class PokerOnhandCardController:OnhandCardController {
 		string[] separators = { "#" };
 		string[] _cards = cardsValue.Split (separators, StringSplitOptions.RemoveEmptyEntries);
 		for (int i = 0; i < _cards.Length; i++) {
-			GameObject cardView = (GameObject)GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
+			GameObject cardView = GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
 			cardView.transform.SetParent (this.gameObject.transform);
 			cardView.SetActive (true);
 			cardView.GetComponent<Image> ().raycastTarget = false;
@@ -131,13 +131,13 @@ public class PokerOnhandCardController:OnhandCardController {
 		string[] separators = { "#" };
 		string[] _cards = cardsValue.Split (separators, StringSplitOptions.RemoveEmptyEntries);
 		Debug.Log ("Chia bài: " + _cards);
-		float _width = width * 1;
-		float _height = height * 1;
+		float _width = width;
+		float _height = height;
 		for (int i = 0; i < _cards.Length; i++) {
-			GameObject cardView = (GameObject)GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
+			GameObject cardView = GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
 			cardView.SetActive (true);
 			cardView.GetComponent<Image> ().raycastTarget = select;
-			RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform> ();
+			RectTransform _rectCard = cardView.GetComponent<RectTransform> ();
 			_rectCard.anchorMin = new Vector2 (0f, 0.5f);
 			_rectCard.anchorMax = new Vector2 (0f, 0.5f);
 			_rectCard.localScale = new Vector3 (1, 1, 1);
@@ -161,21 +161,21 @@ public class PokerOnhandCardController:OnhandCardController {
 	public void OpenCardBacayWhenCall(string cards, float spacing){
 		string[] separators = { "#" };
 		string[] _cards = cards.Split (separators, StringSplitOptions.RemoveEmptyEntries);
-		float _width = width * 1;
-		float _height = height * 1;
+		float _width = width;
+		float _height = height;
 		if(this.ListCard.Count == _cards.Length)
 		for (int i = 0; i < this.ListCard.Count; i++) {
 				GameObject cardView = this.ListCard [i];
 				cardView.SetActive (true);
 				cardView.GetComponent<Image> ().raycastTarget = true;
-				RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform> ();
+				RectTransform _rectCard = cardView.GetComponent<RectTransform> ();
 				_rectCard.anchorMin = new Vector2 (0f, 0.5f);
 				_rectCard.anchorMax = new Vector2 (0f, 0.5f);
 				cardView.transform.SetParent (this.gameObject.transform);
 				cardView.transform.localRotation = Quaternion.Euler (new Vector3 (0, 0,0));
-				RectTransform _rectCardSize = cardView.gameObject.GetComponent<RectTransform> ();
+				RectTransform _rectCardSize = cardView.GetComponent<RectTransform> ();
 				_rectCardSize.sizeDelta = new Vector2 (_width, _height);
-				TweenTransform _xByTransform = TweenTransform.Begin(cardView.gameObject, 0.1f,cardView.gameObject.GetComponent<RectTransform>().transform,_rectCardSize.transform);
+				TweenTransform _xByTransform = TweenTransform.Begin(cardView, 0.1f,cardView.transform,_rectCardSize);
 				_xByTransform.onFinished.Clear();
 				Vector3 _cardPos = new Vector3((float)i * spacing * _width + (_width / 2f) , 0f, 0f);
 				cardView.transform.localPosition = _cardPos;
@@ -187,13 +187,13 @@ public class PokerOnhandCardController:OnhandCardController {
 	public void OpenCardBacayEndGame(string cards, float spacing){
 		string[] separators = { "#" };
 		string[] _cards = cards.Split (separators, StringSplitOptions.RemoveEmptyEntries);
-		float _width = width * 1;
+		float _width = width;
 		if(this.ListCard.Count == _cards.Length)
 			for (int i = 0; i < this.ListCard.Count; i++) {
 				GameObject cardView = this.ListCard [i];
 				cardView.GetComponent<CardController>().OpenCardWithAnimation(_cards[i]);
 				Vector3 _cardPos = new Vector3((float)i * spacing * _width + (_width / 2f) , 0f, 0f);
-				TweenPosition pos = TweenPosition.Begin(cardView.gameObject,0.4f,_cardPos);
+				TweenPosition pos = TweenPosition.Begin(cardView,0.4f,_cardPos);
 				pos.onFinished.Clear();
 			}
 	}
@@ -211,11 +211,11 @@ public class PokerOnhandCardController:OnhandCardController {
 		string[] _cards = cardsValue.Split (separators, StringSplitOptions.RemoveEmptyEntries);
 		int temCount = this.ListCard.Count;
 		for (int i = 0; i < _cards.Length; i++) {
-			GameObject cardView = (GameObject)GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
+			GameObject cardView = GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
 			cardView.transform.SetParent (this.gameObject.transform);
 			cardView.SetActive (true);
 			cardView.GetComponent<Image> ().raycastTarget = false;
-			RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform> ();
+			RectTransform _rectCard = cardView.GetComponent<RectTransform> ();
 			_rectCard.anchorMin = new Vector2 (0f, 0.5f);
 			_rectCard.anchorMax = new Vector2 (0f, 0.5f);
 			_rectCard.localScale = new Vector3 (1, 1, 1);
@@ -233,7 +233,7 @@ public class PokerOnhandCardController:OnhandCardController {
 			for (int i = 0; i < this.ListCard.Count; i++) {
 				GameObject cardView = this.ListCard [i];
 				cardView.transform.localRotation = Quaternion.Euler (new Vector3 (0, 0,0));
-				RectTransform _rectCard = cardView.gameObject.GetComponent<RectTransform> ();
+				RectTransform _rectCard = cardView.GetComponent<RectTransform> ();
 				_rectCard.localScale =  new Vector3 (scale, scale, 1);
 				cardView.GetComponent<CardController>().OpenCardWithAnimation(_cards[i]);
 			}

@@ -31,21 +31,21 @@ public class PokerPlayerControler : IngamePlayerController
 			if (ImgEndGame != null) {
 				GameObject.Destroy (this.ImgEndGame);
 			}
-			this.ImgEndGame = (GameObject)GameObject.Instantiate(GameUIInstance.GetImgEndGameWin(),this.Avatar.gameObject.transform.position, Quaternion.identity);
+			this.ImgEndGame = GameObject.Instantiate(GameUIInstance.GetImgEndGameWin(),this.Avatar.gameObject.transform.position, Quaternion.identity);
 			this.ImgEndGame.transform.SetParent (this.gameObject.transform);
 			this.ImgEndGame.transform.localScale = new Vector3 (1, 1, 1);
 		} else if (_endUserData.WinMoney == 0 && !_endUserData.IsFold) {
 			if (ImgEndGame != null) {
 				GameObject.Destroy (this.ImgEndGame);
 			}
-			this.ImgEndGame = (GameObject)GameObject.Instantiate(GameUIInstance.GetImgEndGameHoa(),this.Avatar.gameObject.transform.position, Quaternion.identity);
+			this.ImgEndGame = GameObject.Instantiate(GameUIInstance.GetImgEndGameHoa(),this.Avatar.gameObject.transform.position, Quaternion.identity);
 			this.ImgEndGame.transform.SetParent (this.gameObject.transform);
 			this.ImgEndGame.transform.localScale = new Vector3 (1, 1, 1);
 		} else {
 			if (ImgEndGame != null) {
 				GameObject.Destroy (this.ImgEndGame);
 			}
-			this.ImgEndGame = (GameObject)GameObject.Instantiate(GameUIInstance.GetImgEndGameLose(),this.Avatar.gameObject.transform.position, Quaternion.identity);
+			this.ImgEndGame = GameObject.Instantiate(GameUIInstance.GetImgEndGameLose(),this.Avatar.gameObject.transform.position, Quaternion.identity);
 			this.ImgEndGame.transform.SetParent (this.gameObject.transform);
 			this.ImgEndGame.transform.localScale = new Vector3 (1, 1, 1);
 		}
@@ -59,7 +59,7 @@ public class PokerPlayerControler : IngamePlayerController
 	{
 		if (ImgBetType == null) {
 			GameObject obj = Resources.Load ("DoThanh/Prefabs/InGameStatus") as GameObject;
-			ImgBetType = (GameObject)GameObject.Instantiate (obj,this.Avatar.gameObject.transform.position, Quaternion.identity);
+			ImgBetType = GameObject.Instantiate (obj,this.Avatar.gameObject.transform.position, Quaternion.identity);
 			ImgBetType.transform.SetParent (this.gameObject.transform);
 		}
 		this.mBetType = betType;

@@ -170,7 +170,7 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
             case 1104:
                 Task.Run(() => {
                     int currentUserId = int.Parse(response["c"].ToString());
-                    int mid2 = int.Parse(response["k"].ToString());
+                    int nextUserId = int.Parse(response["k"].ToString());
                     MinBet = long.Parse(response["g"].ToString());
                     MaxBet = long.Parse(response["h"].ToString());
                     int betType = int.Parse(response["f"].ToString());
@@ -190,7 +190,7 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
                     UserModel player = _MatchManager.GetPlayerByUid(currentUserId);
                     player.Money = reMoney;
                     player.MoneyBet = betMoney;
-                    UserModel playerTurn = _MatchManager.GetPlayerByUid(mid2);
+                    UserModel playerTurn = _MatchManager.GetPlayerByUid(nextUserId);
 
                     UnityMainThreadDispatcher.Instance().Enqueue(() => {
                         checkMyTurn(playerTurn, MaxBet > MinBet);
@@ -334,8 +334,8 @@ public class PokerViewController : BaseGamePlayController<PokerPlayerControler>
 
         for (int i = 0; i < _MatchManager.ListPlayer.Count; i++)
         {
-            UserModel _look = _MatchManager.ListPlayer[i];
-            _look.PlayerUI.GetComponent<PokerPlayerControler>().PlayerThingking(_look.Uid == user.Uid);
+            UserModel _player = _MatchManager.ListPlayer[i];
+            _player.PlayerUI.GetComponent<PokerPlayerControler>().PlayerThingking(_player.Uid == user.Uid);
         }
 
         if (user.Uid == BaseGameController.myPlayer.Uid)

@@ -127,7 +127,7 @@ public class PotBetController : MonoBehaviour
 		long _TienDanhThem = 0;
 		for (int i = 0; i < _chipsPlayerBet.Count; i++) {
 			if (i == 0) {
-				GameObject _chipMove = (GameObject)GameObject.Instantiate (_chipsPlayerBet [i], _chipsPlayerBet[i].transform.position, Quaternion.identity);
+				GameObject _chipMove = GameObject.Instantiate (_chipsPlayerBet [i], _chipsPlayerBet[i].transform.position, Quaternion.identity);
 				this.ListChips.Add (_chipMove);
 				_chipMove.transform.SetParent (_chipsPlayerBet [i].transform.parent);
 				ChipMoveController _temchipMove = _chipsPlayerBet [i].GetComponent<ChipMoveController> ();

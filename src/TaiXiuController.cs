@@ -158,7 +158,7 @@ public class TaiXiuController : BaseGameController
         {
             _temdHistory.GetComponent<TaiXiuHistoryItem>().SetSelect(false);
         }
-        GameObject historyItem = (GameObject)Instantiate(ItemHistoryXD, ItemHistoryXD.transform.position, Quaternion.identity);
+        GameObject historyItem = Instantiate(ItemHistoryXD, ItemHistoryXD.transform.position, Quaternion.identity);
         historyItem.transform.SetParent(HistoryList.transform);
         historyItem.GetComponent<TaiXiuHistoryItem>().setHistoryTaiXiu(result);
         historyItem.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -185,12 +185,12 @@ public class TaiXiuController : BaseGameController
                 {
                     _TaiXiuModel.MatchID = response["8"].ToString();
                     _TaiXiuModel.MatchStatus = short.Parse(response["e"].ToString());
-                    string tempTai = response["a"].ToString();
-                    string tempXiu = response["b"].ToString();
+                    string potTai = response["a"].ToString();
+                    string potXiu = response["b"].ToString();
                     _TaiXiuModel.History = response["d"].ToString();
                     int totalBet = int.Parse(response["c"].ToString());
                     _TaiXiuModel.TimeRemain = short.Parse(response["f"].ToString());
-                    string[] _valueTai = { "#" };
+                    string[] separators = { "#" };
                     if (totalBet > 0)
                     {
                         _TaiXiuModel.TaiBet = totalBet;
@@ -202,13 +202,13 @@ public class TaiXiuController : BaseGameController
                         _TaiXiuModel.TaiBet = 0;
                     }
 
-                    string[] _valueTaiSplitText = tempTai.Split(_valueTai, StringSplitOptions.RemoveEmptyEntries);
+                    string[] _valueTaiSplitText = potTai.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                     if (_valueTaiSplitText.Length == 2)
                     {
                         _TaiXiuModel.NumbTai = int.Parse(_valueTaiSplitText[0]);
                         _TaiXiuModel.TotalTaiBet = double.Parse(_valueTaiSplitText[1]);
                     }
-                    string[] _valueXiSplitText = tempXiu.Split(_valueTai, StringSplitOptions.RemoveEmptyEntries);
+                    string[] _valueXiSplitText = potXiu.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                     if (_valueXiSplitText.Length == 2)
                     {
                         _TaiXiuModel.NumbXiu = int.Parse(_valueXiSplitText[0]);
@@ -234,14 +234,14 @@ public class TaiXiuController : BaseGameController
                         {
 
                             CounterTimeWaiting.SetActive(true);
-                            CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart((int)_TaiXiuModel.TimeRemain);
+                            CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart(_TaiXiuModel.TimeRemain);
 
                             ShowNotificatonOnGame("Chờ bắt đầu trận mới.");
                             TxtMatchStatus.GetComponent<Text>().text = "Chờ bắt đầu trận mới.";
                         }
                         else
                         {
-                            CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart((int)_TaiXiuModel.TimeRemain);
+                            CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart(_TaiXiuModel.TimeRemain);
                             ShowNotificatonOnGame("Trận đấu đang diễn ra, mời đặt cược.");
                             TxtMatchStatus.GetComponent<Text>().text = "Trận đấu đang diễn ra, mời đặt cược.";
                         }                        
@@ -258,7 +258,7 @@ public class TaiXiuController : BaseGameController
                     WinObject.SetActive(false);
                     LoseObject.SetActive(false);
                     
-                    CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart((int)_TaiXiuModel.TimeRemain);
+                    CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart(_TaiXiuModel.TimeRemain);
                     Dice1.SetActive(false);
                     Dice2.SetActive(false);
                     Dice3.SetActive(false);
@@ -283,16 +283,16 @@ public class TaiXiuController : BaseGameController
                         _TaiXiuModel.XiuBet = _totalBet * -1;
                         isBet = 2;
                     }
-                    string tempTai = response["b"].ToString();
-                    string tempXiu = response["c"].ToString();
-                    string[] _valueTai = { "#" };
-                    string[] _valueTaiSplitText = tempTai.Split(_valueTai, StringSplitOptions.RemoveEmptyEntries);
+                    string potTai = response["b"].ToString();
+                    string potXiu = response["c"].ToString();
+                    string[] separators = { "#" };
+                    string[] _valueTaiSplitText = potTai.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                     if (_valueTaiSplitText.Length == 2)
                     {
                         _TaiXiuModel.NumbTai = int.Parse(_valueTaiSplitText[0]);
                         _TaiXiuModel.TotalTaiBet = double.Parse(_valueTaiSplitText[1]);
                     }
-                    string[] _valueXiSplitText = tempXiu.Split(_valueTai, StringSplitOptions.RemoveEmptyEntries);
+                    string[] _valueXiSplitText = potXiu.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                     if (_valueXiSplitText.Length == 2)
                     {
                         _TaiXiuModel.NumbXiu = int.Parse(_valueXiSplitText[0]);
@@ -336,7 +336,7 @@ public class TaiXiuController : BaseGameController
                 {
                     if (_endBetModel.MoneyReject != 0)
                     {
-                        ShowWinMoney((long)_endBetModel.MoneyReject, false);
+                        ShowWinMoney(_endBetModel.MoneyReject, false);
                         if (_endBetModel.MoneyBet == 0)
                         {
                             _TaiXiuModel.TaiBet = 0;
@@ -404,12 +404,12 @@ public class TaiXiuController : BaseGameController
                         curTotalBet = 0;
                         _TaiXiuModel.TimeRemain = 10;
                         CounterTimeWaiting.SetActive(true);
-                        CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart((int)_TaiXiuModel.TimeRemain+5);
+                        CounterTimeWaiting.GetComponent<CounterLabel>().CounterToGameStart(_TaiXiuModel.TimeRemain+5);
                         Dice1.SetActive(true);
                         Dice2.SetActive(true);
                         Dice3.SetActive(true);
-                        string[] _valueTai = { "#" };
-                        string[] _valueText = _result.Split(_valueTai, StringSplitOptions.RemoveEmptyEntries);
+                        string[] separators = { "#" };
+                        string[] _valueText = _result.Split(separators, StringSplitOptions.RemoveEmptyEntries);
                         if (_valueText.Length == 3)
                         {
                             Dice1.GetComponent<Image>().sprite = ListSpriteDice[short.Parse(_valueText[0]) - 1];
@@ -519,14 +519,14 @@ public class TaiXiuController : BaseGameController
     void ShowWinMoney(long moneyWin, bool EndGame)
     {
         if (moneyWin == 0) return;
-        GameObject _WinMoney = (GameObject)Instantiate(TxtWinMoney, TxtWinMoney.transform.position, Quaternion.identity);
+        GameObject _WinMoney = Instantiate(TxtWinMoney, TxtWinMoney.transform.position, Quaternion.identity);
         _WinMoney.SetActive(true);
         _WinMoney.transform.SetParent(TxtWinMoney.transform.parent);
         _WinMoney.transform.localScale = new Vector3(1f, 1f, 1f);
         Destroy(_WinMoney, 4);
         if (moneyWin < 0)
         {
-            _WinMoney.GetComponent<Text>().text = MPHelper.FormatGameMoney((long)moneyWin);
+            _WinMoney.GetComponent<Text>().text = MPHelper.FormatGameMoney(moneyWin);
             if (_WinMoney.GetComponent<Gradient>() != null)
             {
                 Gradient _gradient = _WinMoney.GetComponent<Gradient>();
@@ -573,7 +573,7 @@ public class TaiXiuController : BaseGameController
    
     public void ShowNotificatonOnGame(string content)
     {
-        GameObject notify = (GameObject)Instantiate(notification, notification.transform.position, Quaternion.identity);
+        GameObject notify = Instantiate(notification, notification.transform.position, Quaternion.identity);
         notify.SetActive(true);
         notify.transform.SetParent(notification.transform.parent.transform);
         notify.GetComponent<NotificationController>().ChangeContent(content);
@@ -612,16 +612,13 @@ public class TaiXiuController : BaseGameController
 
     private void userBet(GameObject piece, int chip)
     {
-        GameObject piecePot = piece;
-        Vector3 to = piecePot.GetComponent<PotBetController>().GetRandomChipPos();
+        Vector3 to = piece.GetComponent<PotBetController>().GetRandomChipPos();
         GameObject chips = Instantiate<GameObject>(_ChipMove);
-        piecePot.GetComponent<PotBetController>().ListChips.Add(chips);
-        chips.transform.SetParent(piecePot.GetComponent<PotBetController>().BetArea.transform);
+        piece.GetComponent<PotBetController>().ListChips.Add(chips);
+        chips.transform.SetParent(piece.GetComponent<PotBetController>().BetArea.transform);
         chips.transform.localPosition = new Vector3(0, 0, 0);
         chips.GetComponent<ChipMoveController>().setChipImage(chip, 0);
-        Vector3 from;
-        GameObject chipTemp = chipView.GetComponent<ChipController>().getChipWihId(chip);
-        from = chipTemp.transform.position;
+        Vector3 from = chipView.GetComponent<ChipController>().getChipWihId(chip).transform.position;
         chips.GetComponent<ChipMoveController>().moveChipFromPointToPoint(from, to, BaseGameController.myPlayer.Uid);
     }
 

@@ -63,7 +63,7 @@ public class XocDiaController : MonoBehaviour
 		TweenPosition tweenPosition = TweenPosition.Begin(Bat, 0.4f, new Vector3(0f, 0f, 0f));
 		tweenPosition.onFinished.Clear();
 		countAnim = 0;
-		GetComponent<Animator>().SetBool("XocDia", value: true);
+		GetComponent<Animator>().SetBool("XocDia", true);
 		// The sound starts half a second into the shake, when the coroutine enables the
 		// AudioSource.
 		StartCoroutine(PlaySoundLacDia(0.5f));
@@ -91,17 +91,17 @@ public class XocDiaController : MonoBehaviour
 		if (countAnim >= 20)
 		{
 			GetComponent<AudioSource>().enabled = false;
-			GetComponent<Animator>().SetBool("XocDia", value: false);
+			GetComponent<Animator>().SetBool("XocDia", false);
 		}
 	}
 
 	public void scale(float x, float y, float z)
 	{
-		Vector3 localScale = base.transform.localScale;
+		Vector3 localScale = transform.localScale;
 		localScale.x = x;
 		localScale.y = y;
 		localScale.z = z;
-		base.transform.localScale = localScale;
+		transform.localScale = localScale;
 	}
 
 	/// <summary>
@@ -113,25 +113,25 @@ public class XocDiaController : MonoBehaviour
 	public void ShowResultMatch(string result)
 	{
 		string[] separator = new string[1] { "#" };
-		string[] array = result.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
-		if (array.Length == 4)
+		string[] dice = result.Split(separator, System.StringSplitOptions.RemoveEmptyEntries);
+		if (dice.Length == 4)
 		{
-			for (int i = 0; i < array.Length; i++)
+			for (int i = 0; i < dice.Length; i++)
 			{
-				int num = short.Parse(array[i]);
+				int die = short.Parse(dice[i]);
 				switch (i)
 				{
 				case 0:
-					Dice1.GetComponent<Image>().sprite = ((num > 0) ? BlackDice : redDice);
+					Dice1.GetComponent<Image>().sprite = ((die > 0) ? BlackDice : redDice);
 					break;
 				case 1:
-					Dice2.GetComponent<Image>().sprite = ((num > 0) ? BlackDice : redDice);
+					Dice2.GetComponent<Image>().sprite = ((die > 0) ? BlackDice : redDice);
 					break;
 				case 2:
-					Dice3.GetComponent<Image>().sprite = ((num > 0) ? BlackDice : redDice);
+					Dice3.GetComponent<Image>().sprite = ((die > 0) ? BlackDice : redDice);
 					break;
 				case 3:
-					Dice4.GetComponent<Image>().sprite = ((num > 0) ? BlackDice : redDice);
+					Dice4.GetComponent<Image>().sprite = ((die > 0) ? BlackDice : redDice);
 					break;
 				}
 			}
@@ -152,7 +152,7 @@ public class XocDiaController : MonoBehaviour
 	private IEnumerator SmallDiaAnimation()
 	{
 		yield return new WaitForSeconds(4f);
-		TweenScale _twScale = TweenScale.Begin(base.gameObject, 1f, new Vector3(1f, 1f, 1f));
+		TweenScale _twScale = TweenScale.Begin(gameObject, 1f, new Vector3(1f, 1f, 1f));
 		_twScale.onFinished.Clear();
 		EventDelegate.Add(_twScale.onFinished, FinishOpenDia2);
 	}
@@ -170,7 +170,7 @@ public class XocDiaController : MonoBehaviour
 		// The Animator stays disabled for the whole reveal: 0.5 s scale to 2x, 0.5 s bowl slide, 4
 		// s wait, then 1 s back to 1x, after which FinishOpenDia2 turns it back on.
 		GetComponent<Animator>().enabled = false;
-		TweenScale tweenScale = TweenScale.Begin(base.gameObject, 0.5f, new Vector3(2f, 2f, 2f));
+		TweenScale tweenScale = TweenScale.Begin(gameObject, 0.5f, new Vector3(2f, 2f, 2f));
 		tweenScale.onFinished.Clear();
 		EventDelegate.Add(tweenScale.onFinished, FinishOpenDia);
 	}
