@@ -82,7 +82,7 @@ public class BaseViewController : MonoBehaviour
 	{
 		// Example: a 1920x1080 screen with Match 0 gives 1920/1280 = 1.5. A 1280x1024 screen with
 		// Match 0.5 gives 1*0.5 + (1024/720)*0.5 ≈ 1.21.
-		return (float)getScreenWidth() / (float)Resolution_X * (1 - Match) + (float)getScreenHeight() / (float)Resolution_Y * Match;
+		return (float)getScreenWidth() / Resolution_X * (1 - Match) + (float)getScreenHeight() / Resolution_Y * Match;
 	}
 
     /// <summary>

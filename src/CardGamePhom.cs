@@ -215,7 +215,6 @@ public class CardGamePhom : CardGame
 			if (player == null) {
 				return;
 			}
-			CardPlayer cardPlayer = player.GetComponent<CardPlayer> ();
 		} else {
 		}
 	}

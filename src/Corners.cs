@@ -61,9 +61,6 @@ public class Corners : BaseMeshEffect
         List<UIVertex> vertexList = new List<UIVertex>();
         helper.GetUIVertexStream(vertexList);
 
-        float height = GetComponent<RectTransform>().rect.height;
-        float width = GetComponent<RectTransform>().rect.width;
-
         for (int i = 0; i < vertexList.Count; i++)
         {
             
@@ -90,8 +87,8 @@ public class Corners : BaseMeshEffect
         {
             // Walks the pixels in row-major order from the bottom: row is i divided by the column
             // count, and col is the remainder.
-            int row = Mathf.FloorToInt((float)i / (float)cols);
-            int col = Mathf.FloorToInt((float)i - ((float)row * cols));
+            int row = Mathf.FloorToInt((float)i / cols);
+            int col = Mathf.FloorToInt(i - ((float)row * cols));
 
             // Top-left test: the pixel lies in the r-by-r square at the top-left and is kept only
             // if it is within r of the point (r, rows - r). Example with 100 rows and r 20: (0,99)
@@ -108,7 +105,7 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)cols - top_right && row > rows - top_right)
+            else if (col > cols - top_right && row > rows - top_right)
             {
                 if (top_right * top_right >= (cols - top_right - col) * (cols - top_right - col) + (rows - top_right - row) * (rows - top_right - row))
                 {
@@ -130,7 +127,7 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)cols - bot_right && row < bot_right)
+            else if (col > cols - bot_right && row < bot_right)
             {
                 if (bot_right * bot_right >= (cols - bot_right - col) * (cols - bot_right - col) + (bot_right - row) * (bot_right - row))
                 {
@@ -151,7 +148,7 @@ public class Corners : BaseMeshEffect
         // old contents.
         tex.Apply();
         // The sprite covers the whole texture with a centred pivot.
-        GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, (float)cols, (float)rows), new Vector2(0.5f, 0.5f));
+        GetComponent<Image>().sprite = Sprite.Create(tex, new Rect(0, 0, cols, rows), new Vector2(0.5f, 0.5f));
     }
 
     public static Texture2D CalculateTexture(int h, int w, float r, float cx, float cy, Texture2D sourceTex)
@@ -162,8 +159,8 @@ public class Corners : BaseMeshEffect
         Texture2D tex = new Texture2D(w, h);
         for (int i = 0; i < (w * h); i++)
         {
-            int row = Mathf.FloorToInt((float)i / (float)w);
-            int col = Mathf.FloorToInt((float)i - ((float)row * w));
+            int row = Mathf.FloorToInt((float)i / w);
+            int col = Mathf.FloorToInt(i - ((float)row * w));
             // Keeps the source pixel if it lies within distance r of (cx, cy) and clears it
             // otherwise, which cuts the texture to a disc.
             if (r * r >= (col - cx) * (col - cx) + (row - cy) * (row - cy))
@@ -193,8 +190,8 @@ public class Corners : BaseMeshEffect
 
         for (int i = 0; i < (rows * cols); i++)
         {
-            int row = Mathf.FloorToInt((float)i / (float)cols);
-            int col = Mathf.FloorToInt((float)i - ((float)row * cols));
+            int row = Mathf.FloorToInt((float)i / cols);
+            int col = Mathf.FloorToInt(i - ((float)row * cols));
 
             if (col < top_left && (row > rows - top_left))
             {
@@ -207,7 +204,7 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)cols - top_right && row > rows - top_right)
+            else if (col > cols - top_right && row > rows - top_right)
             {
                 if (top_right * top_right >= (cols - top_right - col) * (cols - top_right - col) + (rows - top_right - row) * (rows - top_right - row))
                 {
@@ -229,7 +226,7 @@ public class Corners : BaseMeshEffect
                     tex.SetPixel(col, row, Color.clear);
                 }
             }
-            else if (col > (float)cols - bot_right && row < bot_right)
+            else if (col > cols - bot_right && row < bot_right)
             {
                 if (bot_right * bot_right >= (cols - bot_right - col) * (cols - bot_right - col) + (bot_right - row) * (bot_right - row))
                 {

@@ -155,9 +155,6 @@ public class HomeController : BaseGameController
         switch (name)
         {
             case "TLMN":
-                SceneID = 8;
-                SceneID = 12;
-
                 SceneManager.LoadSceneAsync("Profile");
                 return;
             case "TLMNDL":
@@ -165,7 +162,6 @@ public class HomeController : BaseGameController
 
                 break;
             case "SAM":
-                SceneID = 12;
                 SceneManager.LoadSceneAsync("TopScene");
                 return;
             case "XITO":

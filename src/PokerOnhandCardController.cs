@@ -149,7 +149,7 @@ public class PokerOnhandCardController:OnhandCardController {
 			}
 			this.ListCard.Add (cardView);
 			cardView.transform.SetParent (this.gameObject.transform);
-			Vector3 _cardPos = new Vector3((float)i * spacing * _width + (_width / 2f) , 0f, 0f);
+			Vector3 _cardPos = new Vector3(i * spacing * _width + (_width / 2f) , 0f, 0f);
 			cardView.transform.localScale = new Vector3 (1, 1, 1);
 			cardView.GetComponent<CardController> ().DrawCardToHand2 (new Vector2 (_width, _height), _cards[i], i, this.gameObject, _cardPos);
 			yield return new WaitForSeconds (0);
@@ -177,7 +177,7 @@ public class PokerOnhandCardController:OnhandCardController {
 				_rectCardSize.sizeDelta = new Vector2 (_width, _height);
 				TweenTransform _xByTransform = TweenTransform.Begin(cardView, 0.1f,cardView.transform,_rectCardSize);
 				_xByTransform.onFinished.Clear();
-				Vector3 _cardPos = new Vector3((float)i * spacing * _width + (_width / 2f) , 0f, 0f);
+				Vector3 _cardPos = new Vector3(i * spacing * _width + (_width / 2f) , 0f, 0f);
 				cardView.transform.localPosition = _cardPos;
 				cardView.AddComponent<Draggable>();
 				cardView.GetComponent<CardController>().OpenCardWithAnimation(_cards[i]);
@@ -192,7 +192,7 @@ public class PokerOnhandCardController:OnhandCardController {
 			for (int i = 0; i < this.ListCard.Count; i++) {
 				GameObject cardView = this.ListCard [i];
 				cardView.GetComponent<CardController>().OpenCardWithAnimation(_cards[i]);
-				Vector3 _cardPos = new Vector3((float)i * spacing * _width + (_width / 2f) , 0f, 0f);
+				Vector3 _cardPos = new Vector3(i * spacing * _width + (_width / 2f) , 0f, 0f);
 				TweenPosition pos = TweenPosition.Begin(cardView,0.4f,_cardPos);
 				pos.onFinished.Clear();
 			}

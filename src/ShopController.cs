@@ -98,7 +98,6 @@ public class ShopController : MonoBehaviour {
     }
     public void SelectType () {
         string name = EventSystem.current.currentSelectedGameObject.name;
-        var btnSelect = EventSystem.current.currentSelectedGameObject;
         var type = 1;
         var shopCell = ShopCell;
         switch (name) {
