@@ -49,8 +49,8 @@ public class RequestDataModel
         jsnData.AddField("client", BaseGameController.appConfig.ClientType);
         jsnData.AddField("partner", BaseGameController.appConfig.PartnerID);
         jsnData.AddField("channel", 1);
-        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier.ToString());
-        jsnData.AddField("version",Application.version.ToString());
+        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier);
+        jsnData.AddField("version",Application.version);
         jsnData.AddField("openid", openID);
         return jsnData;
     }
@@ -69,10 +69,10 @@ public class RequestDataModel
         jsnData.AddField("partner", BaseGameController.appConfig.PartnerID);
         jsnData.AddField("ref", "omg");
         jsnData.AddField("channel", 3);
-        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier.ToString());
+        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier);
         jsnData.AddField("quickPlay", quickPlay ? 1 : 0);
         jsnData.AddField("version", BaseGameController.appConfig.Version.ToString());
-        jsnData.AddField("openid", SystemInfo.deviceUniqueIdentifier.ToString());
+        jsnData.AddField("openid", SystemInfo.deviceUniqueIdentifier);
 		jsnData.AddField("v", VERSION);
 		jsnData.AddField("a", BaseGameController.appConfig.CapCha);
         return jsnData;
@@ -90,7 +90,7 @@ public class RequestDataModel
         jsnData.AddField("client", BaseGameController.appConfig.ClientType);
         jsnData.AddField("partner", BaseGameController.appConfig.PartnerID);
         jsnData.AddField("ref", "omg");
-        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier.ToString());
+        jsnData.AddField("deviceId", SystemInfo.deviceUniqueIdentifier);
         jsnData.AddField("version", BaseGameController.appConfig.Version.ToString());
         jsnData.AddField("v", VERSION);
 		jsnData.AddField("a", BaseGameController.appConfig.CapCha);
@@ -263,8 +263,7 @@ public class RequestDataModel
     {
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
         jsnData.AddField("mid", 1104);
-        string text = matchID + "#" + action.ToString();
-        jsnData.AddField("xd", text);
+        jsnData.AddField("xd", matchID + "#" + action);
         jsnData.AddField("match_id", matchID);
 
         return jsnData;
@@ -501,10 +500,9 @@ public class RequestDataModel
         // paired with list[i] as AddField appends them.
         for (int i = 0; i < jsonData.keys.Count; i++)
         {
-            string keyValue = string.Empty;
             // Strings give their own text and other values their JSON text, URL-encoded so that
             // an '&', '=' or quote inside a value stays part of it.
-            keyValue = jsonData.keys[i]+ "=" + System.Uri.EscapeDataString(jsonData.list[i].type == JSONObject.Type.STRING ? jsonData.list[i].str : jsonData.list[i].ToString());
+            string keyValue = jsonData.keys[i]+ "=" + System.Uri.EscapeDataString(jsonData.list[i].type == JSONObject.Type.STRING ? jsonData.list[i].str : jsonData.list[i].ToString());
             if (i == 0)
             {
                 body = keyValue;
@@ -536,7 +534,7 @@ public class RequestDataModel
         // Phom messages use mids 89 to 95 with matchID under "8" and, where cards are involved,
         // the card string under "a". None adds a uid, so none reads myPlayer.
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
-        jsnData.AddField("mid", 95);
+        jsnData.AddField("mid", (int)ActionTypes.ACTION_GAME_PHOM_DANH);
         jsnData.AddField("8", matchID);
         jsnData.AddField("a", cards);
         return jsnData;
@@ -547,7 +545,7 @@ public class RequestDataModel
         // Carries only the match under "8"; PhomAnBai and PhomU follow the same shape with their
         // own mids.
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
-        jsnData.AddField("mid", 93);
+        jsnData.AddField("mid", (int)ActionTypes.ACTION_GAME_PHOM_BOCBAI);
         jsnData.AddField("8", matchID);
         return jsnData;
     }
@@ -557,7 +555,7 @@ public class RequestDataModel
     public static JSONObject PhomAnBai(string matchID)
     {
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
-        jsnData.AddField("mid", 92);
+        jsnData.AddField("mid", (int)ActionTypes.ACTION_GAME_PHOM_ANBAI);
         jsnData.AddField("8", matchID);
         return jsnData;
     }
@@ -565,7 +563,7 @@ public class RequestDataModel
     public static JSONObject PhomHaBai(string matchID, string cards)
     {
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
-        jsnData.AddField("mid", 91);
+        jsnData.AddField("mid", (int)ActionTypes.ACTION_GAME_PHOM_HABAI);
         jsnData.AddField("8", matchID);
         jsnData.AddField("a", cards);
         return jsnData;
@@ -583,7 +581,7 @@ public class RequestDataModel
         // Same layout as PhomDanhBai and PhomHaBai: the match under "8" and the caller's card
         // string under "a".
         JSONObject jsnData = new JSONObject(JSONObject.Type.OBJECT);
-        jsnData.AddField("mid", 90);
+        jsnData.AddField("mid", (int)ActionTypes.ACTION_GAME_PHOM_GUIBAI);
         jsnData.AddField("8", matchID);
         jsnData.AddField("a", cards);
         return jsnData;

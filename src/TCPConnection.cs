@@ -77,7 +77,7 @@ public class TCPConnection
 			remoteEndPoint = SYSAZAClientUtil.GetIPEndPointFromHostName (myHost, myPort, false);
 			mSocket = new Socket (AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
 			SocketAsyncEventArgs args = new SocketAsyncEventArgs ();
-			args.RemoteEndPoint = (EndPoint)remoteEndPoint;
+			args.RemoteEndPoint = remoteEndPoint;
 			args.UserToken = mSocket;
 			args.Completed += onSocket_Connected;
 			mSocket.ConnectAsync (args);
@@ -246,7 +246,6 @@ internal class SYSAZAClientUtil
 			return;
 		
 		Array.Clear(data, 0, data.Length);
-		data = null;
 	}
 
 	public static byte[] intToByteArray(int value) {

@@ -49,7 +49,8 @@ public class UDPConnection
 	
 	private bool mCloseSocket = false;
 	/// <summary>
-	/// Set to 2 on connect and back to 0 by disconnectServer; checkConnection does nothing otherwise.
+	/// Set to Status.CONNECTED on connect and back to Status.NOT_CONNECTED by disconnectServer;
+	/// checkConnection does nothing otherwise.
 	/// </summary>
 	private int mStatus;
 	/// <summary>
@@ -101,7 +102,7 @@ public class UDPConnection
 		this.socketReady = false;
 		this.mCloseSocket= true;
 		this.mIsSettupTingNetwok = false;
-		this.mStatus = 0;
+		this.mStatus = Status.NOT_CONNECTED;
 		this.pending = new byte[0];
 		if(this.tcpClient != null)
 		{
@@ -129,9 +130,8 @@ public class UDPConnection
 			this.tcpClient.Connect("game-server.example", 6668);
 			this.onSocket_Connected();
 		}
-		catch (Exception exception)
+		catch (Exception e)
 		{
-			var e = exception;
 			MPHelper.DebugLog("Socket error:" + e.Message);
 			// Each failure counts and retries continue while the count is below 5, so five failed
 			// attempts in a row post the no-internet message; only a successful connect resets it.
@@ -151,7 +151,7 @@ public class UDPConnection
 	{
 		this.mIsSettupTingNetwok = false;
 		this.mRetryConnection = 0;
-		this.mStatus = 2;
+		this.mStatus = Status.CONNECTED;
 		this.socketReady= true;
 		this.mStream = this.tcpClient.GetStream();
 		this.mStream.ReadTimeout = 200;
@@ -173,10 +173,9 @@ public class UDPConnection
     /// <param name="buff"></param>
     private void StartSendToServer(byte[] buff)
 	{
-		var ready = socketReady;
 		// socketReady is tested first, so mStream, which is null before the first connect, is only
 		// touched when ready.
-		ready = socketReady && mStream.CanWrite;
+		var ready = socketReady && mStream.CanWrite;
 		if(!ready)
 		{
 			this.queueData.Add(buff);
@@ -186,10 +185,8 @@ public class UDPConnection
 		try {
 			this.mStream.Write(buff, 0, buff.Length);
 		}
-		catch (IOException exception)
+		catch (IOException e)
 		{
-
-            var e = exception;
             MPHelper.DebugLog("[UDPConnection]Send data ex1:" + e.ToString());
             // An IOException closes the client and clears the queue before the expired message is
             // posted; other exceptions only post the message.
@@ -264,7 +261,7 @@ public class UDPConnection
     /// </summary>
     public void checkConnection()
 	{
-		if(this.mStatus != 2)return;
+		if(this.mStatus != Status.CONNECTED)return;
 		// A pending read owns the socket: a peek now would wait behind it and time out.
 		if(this.isWaitingReviceData)return;
 		
@@ -313,8 +310,8 @@ public class UDPConnection
             this.isWaitingReviceData = true;
             StateObject state = new StateObject();
             state.workSocket = tcpClient;
-            // Reads up to 3096 bytes into state.buffer, which must be at least that long.
-            mStream.BeginRead(state.buffer, 0, 3096, new AsyncCallback(HandleSocketReceiveData), state);
+            // Reads up to StateObject.BUFFER_SIZE bytes into state.buffer.
+            mStream.BeginRead(state.buffer, 0, StateObject.BUFFER_SIZE, new AsyncCallback(HandleSocketReceiveData), state);
         }
         catch (Exception e)
         {
@@ -384,21 +381,21 @@ public class UDPConnection
             SYSAZAClientUtil.ClearBytesArrays(data);
             return;
         }
-        byte[] results = null;
-        byte[] results2 = null;
+        byte[] compressed = null;
+        byte[] decompressed = null;
         try
         {
-            results = new byte[len - 2];
-            System.Buffer.BlockCopy(data, 2, results, 0, results.Length);
-            results2 = SYSAZAClientUtil.GzipDecompress(results);
-            this.pasterDataResponse(Encoding.UTF8.GetString(results2));
+            compressed = new byte[len - 2];
+            System.Buffer.BlockCopy(data, 2, compressed, 0, compressed.Length);
+            decompressed = SYSAZAClientUtil.GzipDecompress(compressed);
+            this.pasterDataResponse(Encoding.UTF8.GetString(decompressed));
         }
         finally
         {
             // All buffers are wiped even if decompression throws; the exception still propagates.
             SYSAZAClientUtil.ClearBytesArrays(data);
-            SYSAZAClientUtil.ClearBytesArrays(results);
-            SYSAZAClientUtil.ClearBytesArrays(results2);
+            SYSAZAClientUtil.ClearBytesArrays(compressed);
+            SYSAZAClientUtil.ClearBytesArrays(decompressed);
         }
 
         // Forces a collection at most once every 10 seconds, checked only after a reply has been
