@@ -31,7 +31,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
 
     bool sendData = false;
 
-    private GameObject _cardTemd;
+    private GameObject _cardCanEat;
 
     protected override void Start() {
         base.Start();
@@ -313,9 +313,9 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                                 currPlayerTurn.PlayerUI.GetComponent<PhomPlayerController>().PlayerThingking(false);
                                 nextPlayer.PlayerUI.GetComponent<PhomPlayerController>().PlayerBocBaiTimer();
 
-                                if (_cardTemd != null) {
-                                    _cardTemd.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
-                                    _cardTemd = null;
+                                if (_cardCanEat != null) {
+                                    _cardCanEat.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
+                                    _cardCanEat = null;
                                 }
                                 GameObject CardTmp;
                                 if (curID == myPlayer.Uid) {
@@ -342,7 +342,7 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                                     curPlayerStatus = PhomStatus.BocBai;
                                     if (canEat == 1) {
                                         CardTmp.GetComponent<PhomCardController>().ShowAnimationCanEat(true);
-                                        _cardTemd = CardTmp;
+                                        _cardCanEat = CardTmp;
                                     }
                                     isAnBai = (canEat == 1);
                                 }
@@ -360,9 +360,9 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                                 StartCoroutine(BocBaiAnylytics(_bocbaiModel));
                                 ImgBoBai.GetComponentInChildren<Text>().text = _bocbaiModel.cardRemain.ToString("00");
 
-                                if (_cardTemd != null) {
-                                    _cardTemd.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
-                                    _cardTemd = null;
+                                if (_cardCanEat != null) {
+                                    _cardCanEat.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
+                                    _cardCanEat = null;
                                 }
                             });
                         }, 0);
@@ -373,9 +373,9 @@ public class PlayPhomController : BaseGamePlayController<IngamePlayerController>
                             PhomAnBaiModel _phomAnBai = new PhomAnBaiModel();
                             _phomAnBai.PasterDataModel(response);
                             UnityMainThreadDispatcher.Instance().Enqueue(() => {
-                                if (_cardTemd != null) {
-                                    _cardTemd.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
-                                    _cardTemd = null;
+                                if (_cardCanEat != null) {
+                                    _cardCanEat.GetComponent<PhomCardController>().ShowAnimationCanEat(false);
+                                    _cardCanEat = null;
                                 }
                                 StartCoroutine(AnBaiAnylytics(_phomAnBai));
                             });

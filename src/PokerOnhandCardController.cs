@@ -209,7 +209,7 @@ public class PokerOnhandCardController:OnhandCardController {
 		this.CaculatorCardView ();
 		string[] separators = { "#" };
 		string[] _cards = cardsValue.Split (separators, StringSplitOptions.RemoveEmptyEntries);
-		int temCount = this.ListCard.Count;
+		int heldCount = this.ListCard.Count;
 		for (int i = 0; i < _cards.Length; i++) {
 			GameObject cardView = GameObject.Instantiate (card, card.transform.position, Quaternion.identity);
 			cardView.transform.SetParent (this.gameObject.transform);
@@ -220,7 +220,7 @@ public class PokerOnhandCardController:OnhandCardController {
 			_rectCard.anchorMax = new Vector2 (0f, 0.5f);
 			_rectCard.localScale = new Vector3 (1, 1, 1);
 			this.ListCard.Add (cardView);
-			Vector3 _cardPos = new Vector3((temCount + i) * spacing * this.width , 0f, 0f);
+			Vector3 _cardPos = new Vector3((heldCount + i) * spacing * this.width , 0f, 0f);
 			cardView.GetComponent<CardController> ().DrawCardToHand2 (new Vector2 (width, height), _cards[i], i, this.gameObject,_cardPos);
 			yield return new WaitForSeconds (0.1f);
 		}

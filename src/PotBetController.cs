@@ -79,9 +79,9 @@ public class PotBetController : MonoBehaviour
 
 	public void userCancelBet(UserModel cancelPlayer){
 		long _moneyCancel = 0;
-		List<GameObject> _temList = new List<GameObject> (this.ListChips);
-		for (int i = 0; i < _temList.Count; i++) {
-			GameObject _chipMove = _temList [i];
+		List<GameObject> _chips = new List<GameObject> (this.ListChips);
+		for (int i = 0; i < _chips.Count; i++) {
+			GameObject _chipMove = _chips [i];
 			if (_chipMove.GetComponent<ChipMoveController>().uid == cancelPlayer.Uid) {
 				_chipMove.GetComponent<ChipMoveController> ().CancelBet (cancelPlayer);
 				_moneyCancel += _chipMove.GetComponent<ChipMoveController> ().Money;
@@ -100,15 +100,15 @@ public class PotBetController : MonoBehaviour
 
 
 	public void TaiXiuCancelBet(bool RemoveAll){
-		int _temCount = 0;
+		int _cancelCount = 0;
 		if (RemoveAll) {
-			_temCount = this.ListChips.Count;
+			_cancelCount = this.ListChips.Count;
 		} else {
-			_temCount = this.ListChips.Count / 2;
+			_cancelCount = this.ListChips.Count / 2;
 		}
-		List<GameObject> _temList = new List<GameObject> (this.ListChips);
-		for (int i = 0; i < _temCount; i++) {
-			GameObject _chipMove = _temList [i];
+		List<GameObject> _chips = new List<GameObject> (this.ListChips);
+		for (int i = 0; i < _cancelCount; i++) {
+			GameObject _chipMove = _chips [i];
 			_chipMove.GetComponent<ChipMoveController> ().CancelBet (null);
 			this.ListChips.Remove (_chipMove);
 		}
@@ -130,10 +130,10 @@ public class PotBetController : MonoBehaviour
 				GameObject _chipMove = GameObject.Instantiate (_chipsPlayerBet [i], _chipsPlayerBet[i].transform.position, Quaternion.identity);
 				this.ListChips.Add (_chipMove);
 				_chipMove.transform.SetParent (_chipsPlayerBet [i].transform.parent);
-				ChipMoveController _temchipMove = _chipsPlayerBet [i].GetComponent<ChipMoveController> ();
-				_TienDanhThem += _temchipMove.Money;
-				_chipMove.GetComponent<ChipMoveController> ().moveChipFromPointToPoint (_temchipMove.startPos, this.GetRandomChipPos (), _temchipMove.uid);
-				_chipMove.GetComponent<ChipMoveController> ().Money = _temchipMove.Money;
+				ChipMoveController _betChip = _chipsPlayerBet [i].GetComponent<ChipMoveController> ();
+				_TienDanhThem += _betChip.Money;
+				_chipMove.GetComponent<ChipMoveController> ().moveChipFromPointToPoint (_betChip.startPos, this.GetRandomChipPos (), _betChip.uid);
+				_chipMove.GetComponent<ChipMoveController> ().Money = _betChip.Money;
 				_chipMove.transform.localScale = _chipsPlayerBet [i].transform.localScale;
 			} else {
 				ChipMoveController _chipMove = _chipsPlayerBet [i].GetComponent<ChipMoveController> ();

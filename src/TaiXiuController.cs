@@ -60,7 +60,7 @@ public class TaiXiuController : BaseGameController
     private ScrollRect scrollResultMatch;
     [SerializeField]
     private GameObject MyPlayerUI;
-    private GameObject _temdHistory;
+    private GameObject _lastHistoryItem;
     [SerializeField]
     private GameObject chipView;
     [SerializeField]
@@ -154,16 +154,16 @@ public class TaiXiuController : BaseGameController
     IEnumerator UpdateHistoryMatch(int result)
     {
         yield return new WaitForSeconds(0.5F);
-        if (_temdHistory != null)
+        if (_lastHistoryItem != null)
         {
-            _temdHistory.GetComponent<TaiXiuHistoryItem>().SetSelect(false);
+            _lastHistoryItem.GetComponent<TaiXiuHistoryItem>().SetSelect(false);
         }
         GameObject historyItem = Instantiate(ItemHistoryXD, ItemHistoryXD.transform.position, Quaternion.identity);
         historyItem.transform.SetParent(HistoryList.transform);
         historyItem.GetComponent<TaiXiuHistoryItem>().setHistoryTaiXiu(result);
         historyItem.transform.localScale = new Vector3(1f, 1f, 1f);
-        _temdHistory = historyItem;
-        _temdHistory.GetComponent<TaiXiuHistoryItem>().SetSelect(true);
+        _lastHistoryItem = historyItem;
+        _lastHistoryItem.GetComponent<TaiXiuHistoryItem>().SetSelect(true);
         yield return new WaitForSeconds(0.1F);
         scrollResultMatch.verticalNormalizedPosition = 1;
     }
